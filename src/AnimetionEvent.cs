@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AnimetionEvent : MonoBehaviour
+{
+	public void TitleScene()
+	{
+		SceneChange.FadeInOut("Title");
+	}
+}

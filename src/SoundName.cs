@@ -1,0 +1,70 @@
+using UnityEngine;
+
+//ここでSE(効果音)の名前を登録する
+public class SoundName
+{
+    public enum Bgm
+    {
+        BGM_StageSelect,
+        BGM_GameNormal,
+        BGM_GameCycle,
+    }
+
+    public enum Se
+    {
+        SE_ButtonNormal,
+        SE_ButtonCancel,
+        SE_BubbleShoot,
+        SE_BubbleErase,
+        SE_BubbleTrade,
+        SE_BubbleHitOnly,
+        SE_BubbleDropDelete,
+        SE_ItemUse,
+        SE_ItemPenetration,
+        SE_ItemAlmighty,
+        SE_ItemColorChange,
+        SE_Continue,
+        SE_ItemSelect,
+        SE_ItemCancel,
+        SE_ItemBuy,
+        SE_GetClearTarget,
+        SE_ResultStar1,
+        SE_ResultStar2,
+        SE_ResultStar3,
+        SE_ResultScore,
+        SE_LifeUse,
+        SE_DialogOpen,
+        SE_DialogClose,
+        SE_FirstClear,
+        SE_RestMove,
+        SE_LoginBonusGet,
+        SE_TicketUse,
+        SE_CycleMoveDown,
+        SE_CyclePotEnter,
+        SE_CyclePotPointUp,
+        SE_CyclePotComplete,
+        SE_FinishBubble,
+        ME_ResultClear,
+        ME_ResultGameOver,
+        ME_Start,
+        Cat_Clear,
+        SE_BubbleShoot_2,
+        ME_HighScore,
+        ME_MapClear,
+        SE_Beam,
+        SE_Fever,
+        SE_HighScoreFirewarks,
+        SE_MapDecoOpen,
+        SE_Portion_Color,
+        SE_Portion_Explosion,
+        SE_Portion_Thunder,
+        SE_WallHit,
+        SE_World1_bird,
+        SE_World1_water,
+        SE_World2_gasagasa,
+        SE_World3_owl,
+        SE_Boil,
+        SE_BetweenClear,
+        SE_BetweenGameOver
+    }
+}
