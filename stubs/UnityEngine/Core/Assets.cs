@@ -105,6 +105,26 @@ namespace EngineHost
 		}
 	}
 
+	/// <summary>An engine asset named in data (a sprite, a clip ...) becomes a blank of that name;
+	/// scene objects are never read from data (the wiring fills them).</summary>
+	internal sealed class BlankAsset : JsonConverter
+	{
+		internal static readonly BlankAsset Instance = new BlankAsset();
+		public override bool CanConvert(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
+		public override object ReadJson(JsonReader reader, Type t, object existing, JsonSerializer s)
+		{
+			JToken tok = JToken.Load(reader);
+			if (tok.Type != JTokenType.String || typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject) || t.IsAbstract) return existing;
+			var o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (UnityEngine.Object)Activator.CreateInstance(t, true);
+			o.name = (string)tok;
+			return o;
+		}
+		public override void WriteJson(JsonWriter w, object v, JsonSerializer s)
+		{
+			if (v is UnityEngine.Object o && o) w.WriteValue(o.name); else w.WriteNull();
+		}
+	}
+
 	/// <summary>JsonUtility's rules: public fields and [SerializeField] fields, no properties, no engine objects.</summary>
 	internal sealed class UnityContract : DefaultContractResolver
 	{
@@ -122,7 +142,7 @@ namespace EngineHost
 			for (Type t = objectType; t != null && t != typeof(object) && t.Assembly != typeof(UnityEngine.Object).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))
-						&& !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+						&& !typeof(Delegate).IsAssignableFrom(f.FieldType))
 						list.Add(f);
 			if (objectType.Assembly == typeof(UnityEngine.Object).Assembly && objectType.IsValueType)
 				list.AddRange(objectType.GetFields(BindingFlags.Instance | BindingFlags.Public));
@@ -133,13 +153,20 @@ namespace EngineHost
 		{
 			JsonProperty p = base.CreateProperty(member, memberSerialization);
 			p.Readable = true; p.Writable = true;
+			Type t = p.PropertyType;
+			Type item = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+			if (typeof(UnityEngine.Object).IsAssignableFrom(t)) p.Converter = BlankAsset.Instance;
+			else if (item != null && typeof(UnityEngine.Object).IsAssignableFrom(item)) p.ItemConverter = BlankAsset.Instance;
 			return p;
 		}
 
 		protected override JsonObjectContract CreateObjectContract(Type objectType)
 		{
 			JsonObjectContract c = base.CreateObjectContract(objectType);
-			if (c.DefaultCreator == null && !objectType.IsAbstract) c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+			if (c.DefaultCreator == null && !objectType.IsAbstract)
+				c.DefaultCreator = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? () => Activator.CreateInstance(objectType, true)
+					: (Func<object>)(() => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType));
 			return c;
 		}
 	}

@@ -92,6 +92,9 @@ namespace EngineHost
 		static readonly string[] OnOwner = { "Rigidbody", "Collider", "SpriteRenderer", "Animator", "AudioSource", "CanvasGroup" };
 		static readonly string[] Hidden = { "dialog", "window", "panel", "popup" };
 
+		/// <summary>How many blanks an array or list field gets, by "Type.field" (the scene files would say).</summary>
+		public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
+
 		static bool BelongsOnOwner(Type t)
 		{
 			for (; t != null; t = t.BaseType) if (OnOwner.Contains(t.Name)) return true;
@@ -125,6 +128,7 @@ namespace EngineHost
 					else if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 					{
 						var a = (Array)f.GetValue(owner);
+						if ((a == null || a.Length == 0) && Sizes.TryGetValue(t.Name + "." + f.Name, out int n)) f.SetValue(owner, a = Array.CreateInstance(ft.GetElementType(), n));
 						if (a == null) f.SetValue(owner, a = Array.CreateInstance(ft.GetElementType(), 0));
 						for (int i = 0; i < a.Length; i++)
 							if (!((UnityEngine.Object)a.GetValue(i))) a.SetValue(Make(ft.GetElementType(), f.Name + i, owner, queue), i);
@@ -133,6 +137,7 @@ namespace EngineHost
 					{
 						var l = (System.Collections.IList)f.GetValue(owner);
 						if (l == null) f.SetValue(owner, l = (System.Collections.IList)Activator.CreateInstance(ft));
+						if (l.Count == 0 && Sizes.TryGetValue(t.Name + "." + f.Name, out int n)) for (int i = 0; i < n; i++) l.Add(null);
 						for (int i = 0; i < l.Count; i++)
 							if (!((UnityEngine.Object)l[i])) l[i] = Make(ft.GetGenericArguments()[0], f.Name + i, owner, queue);
 					}
