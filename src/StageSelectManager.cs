@@ -44,7 +44,7 @@ public class StageSelectManager : MonoBehaviour
     Text releseRateText;
 
     [SerializeField]
-    StageSelectBGManager stageSelectBGManager;
+    StageSelectBGColerChange stageSelectBGManager;
 
     int totleMax;
 
