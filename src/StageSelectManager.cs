@@ -503,7 +503,7 @@ public class StageSelectManager : MonoBehaviour
             blockList[num].DecorationActive(true);
 
             // 現在のステージの装飾か
-            if (GameController.StageNumber == totleMax + firstId)
+            if (GameController.StageNumber == totleMax + firstId && blockList[num].DecorationClone != null)
             {
                 blockList[num].DecorationActive(false);
 
