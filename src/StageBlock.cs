@@ -9,9 +9,9 @@ public class StageBlock : MonoBehaviour
     /// <summary>ブロックの見た目</summary>
     [SerializeField]
     SpriteRenderer blockRenderer;
-    /// <summary>ブロックの種類ごとの画像（BlockData.type）</summary>
+    /// <summary>ブロックの種類ごとの画像（BlockData.type 0～2）</summary>
     [SerializeField]
-    Sprite[] blockSprites;
+    Sprite[] blockSprites = new Sprite[3];
     /// <summary>未解放（レベル0）の色</summary>
     [SerializeField]
     Color lockColor = new Color(0.5f, 0.5f, 0.5f, 1f);
@@ -21,9 +21,9 @@ public class StageBlock : MonoBehaviour
     /// <summary>装飾の親（DecorationActiveで表示切替）</summary>
     [SerializeField]
     GameObject decorationParent;
-    /// <summary>装飾の原型（deco_type 1～ の順）</summary>
+    /// <summary>装飾の原型（deco_type 1～3 の順）</summary>
     [SerializeField]
-    List<DecoAnimManager> decorations = new List<DecoAnimManager>();
+    List<DecoAnimManager> decorations = new List<DecoAnimManager>(new DecoAnimManager[3]);
 
     /// <summary>このマスの装飾を開放するステージ（DecoDataの1行）</summary>
     public List<int> deco_release = new List<int>();
