@@ -11,6 +11,8 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		GameScenes.RegisterAll();
 		Scenes.Load(args.Length > 0 ? args[0] : "Main");
 		string line;
@@ -26,6 +28,18 @@ public static class Program
 		return 0;
 	}
 
+	/// <summary>Runs frames at a device's frame rate, so that the server's replies come in meanwhile.</summary>
+	static void Wait(float seconds)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int n = 1; n <= Mathf.CeilToInt(seconds * 60f); n++)
+		{
+			Loop.Frame();
+			int ahead = (int)(n * 1000 / 60f - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+		}
+	}
+
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
 	/// <summary>Carries out one command and prints what it did.</summary>
@@ -34,7 +48,7 @@ public static class Program
 		switch (w[0])
 		{
 			case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Loop.Frame(); break;
-			case "wait": Loop.RunUntil(() => false, F(w[1])); break;
+			case "wait": Wait(F(w[1])); break;
 			case "call": Console.WriteLine("host: " + Call(w[1], w.Skip(2).ToArray())); break;
 			case "scene": Console.WriteLine("host: scene " + Scenes.Current); break;
 			case "prefs": foreach (var p in Host.Prefs) Console.WriteLine("host: " + p.Key + " = " + p.Value); break;
