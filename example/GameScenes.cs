@@ -36,6 +36,7 @@ public static class GameScenes
 	{
 		string[] w = SizeTable.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i + 1 < w.Length; i += 2) Wiring.Sizes[w[i]] = int.Parse(w[i + 1]);
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => PutLater();
 		Scenes.Register("Main", 0, () => Roots("MainManager"));
 		Scenes.Register("Title", 1, Title);
 		Scenes.Register("Game", 2, Game);
@@ -86,7 +87,107 @@ public static class GameScenes
 
 	static void Game()
 	{
-		Roots("GameController", "PotManager", "PlantManager", "-CycleEndManager", "-PauseDialog", "BoostRetry", "FirstAlmighty", "LaserManager");
+		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
+		Component gc = roots["GameController"];
+		Transform cam = Child(null, "Main Camera", "Camera", "ShakeCamera");
+		cam.position = new Vector3(0, 0, -7);
+		Set(gc, "cam", cam.GetComponent("Camera"));
+		Set(gc, "shakeCamera", cam.GetComponent("ShakeCamera"));
+		foreach (int x in new[] { -1, 1 })
+			Collider(Child(null, "GuideSide", "BoxCollider"), "GuideSide", 0, new Vector3(3.25f * x, 0), new Vector3(0.5f, 20, 1));
+		Collider(Child(null, "Floor", "BoxCollider"), "Floor", 0, new Vector3(0, -7), new Vector3(10, 0.5f, 1));
+
+		// the board: a scrolling parent, the bubble template at the top-left cell, the ceiling row
+		Transform board = Child(gc.transform, "moveParent");
+		Set(gc, "moveParent", board.gameObject);
+		Transform bubble = Sprite(Later(Child(null, "bubble", "Bubble", "SphereCollider", "Animator"), board), gc);
+		Collider(bubble, "Bubble", 5, new Vector3(-2.55f, 4.2f), new Vector3(0.25f, 0, 0));
+		Set(gc, "bubble", bubble.GetComponent("Bubble"));
+		Transform top = Child(board, "topBubble");
+		top.localPosition = new Vector3(0, 4.65f);
+		for (int i = 0; i < 11; i++)
+			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
+				.GetComponent("DummyBubble"), "num", i);
+		Set(gc, "topBubble", top.gameObject);
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		side.gameObject.SetActive(false);
+		Set(gc, "sideDummy", side.gameObject);
+
+		// the launcher: a pivot that turns toward the finger, the shot template and the guide dots on it
+		Transform pivot = Child(gc.transform, "launcher");
+		pivot.localPosition = new Vector3(0, -3.6f);
+		Transform shot = Sprite(Later(Child(null, "shootBubble", "ShootBubble", "SphereCollider", "Rigidbody", "Animator"), pivot), gc);
+		Collider(shot, "Untagged", 2, Vector3.zero, new Vector3(0.22f, 0, 0));
+		Set(shot.GetComponent("Rigidbody"), "useGravity", false);
+		Set(shot.GetComponent("ShootBubble"), "shootParticleList", Enumerable.Range(0, 9).Select(i => (object)Inactive(Child(shot, "particle" + i, "ParticleSystem")).GetComponent("ParticleSystem")).ToArray());
+		Set(gc, "shootBubble", shot.GetComponent("ShootBubble"));
+		Transform dot = Sprite(Collider(Child(pivot, "shootLine", "SpriteRenderer", "ShootLine", "SphereCollider", "Rigidbody"), "Untagged", 2, new Vector3(0, 0.5f), new Vector3(0.05f, 0, 0)), null);
+		Set(dot.GetComponent("SphereCollider"), "isTrigger", true);
+		Set(dot.GetComponent("Rigidbody"), "isKinematic", true);
+		Set(dot.GetComponent("ShootLine"), "spriteRenderer", dot.GetComponent("SpriteRenderer"));
+		Set(gc, "shootLineSpriteRenderer", Inactive(dot).GetComponent("SpriteRenderer"));
+		Set(gc, "dummyShootBubble", Child(pivot, "dummyShootBubble").gameObject);
+		PhysicsIgnore(2, 8);
+		PhysicsIgnore(2, 11);
+
+		// templates the code clones: each with what the code reads from the clone
+		Template(gc, "eraseOriginal", "EraseBubble");
+		foreach (string f in new[] { "finishBubble", "finishEffect" }) Template(gc, f, "FinishBubble", "SpriteRenderer", "Rigidbody");
+		Template(gc, "starGetAnim", "StarGetAnimation");
+		foreach (string f in new[] { "changeColorMyselfEffectNormal", "changeColorMyselfEffectChange" }) Template(gc, f, "ChangeColorMyselfEffect");
+		foreach (string f in new[] { "infectionApperSpecialEffectConnecter", "hitBreakDamageEffect" }) Template(gc, f, "SpecialEffectConnecter", "SpriteRenderer");
+		Own(gc);
+		Component laser = roots["LaserManager"];
+		Set(laser, "lasers", Enumerable.Range(0, 3).Select(i => (object)Inactive(Child(laser.transform, "laser" + i, "ParticleSystem")).gameObject).ToArray());
+		Set(gc, "laserManager", laser);
+		Set(gc, "laserParent", Child(gc.transform, "laserParent").gameObject);
+		Set(laser, "laserParent", Field(gc, "laserParent"));
+
+		// the start banner plays its animation, hides itself and then starts the first-play tutorial
+		Transform start = Inactive(Child(gc.transform, "startDialog", "Animator", "AnimEndInActive"));
+		Set(gc, "startDialog", start.gameObject);
+		Listen(start.GetComponent("AnimEndInActive"), "m_events", gc, "TutorialSetFirst");
+
+		// dialogs that are roots of their own; two boost-retry offers
+		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		Set(gc, "cycleEndDialog", roots["CycleEndManager"].gameObject);
+		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
+		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
+		Component end = roots["CycleEndManager"];
+		Set(end, "scoreText", Child(end.transform, "scoreText", "RollText").GetComponent("RollText"));
+		Set(end, "diaPiaceText", Child(end.transform, "diaPiaceText", "RollText").GetComponent("RollText"));
+		Set(gc, "cycleEndScoreText", Field(end, "scoreText"));
+		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
+		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
+		Set(gc, "cycleResultItem", item);
+
+		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
+		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
+		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
+		Wire();
+		Wrap(gc);
+		// what the code shows when its time comes starts hidden
+		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
+			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
+			itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack itemIconColorChange itemIconColorYesButtonGuard otherColorChange1
+			otherColorChange2 thisColorChange releaseAlParent releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject
+			upButton tutorialFirstList tutorialSecondList adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost
+			illustHeartAnimUsePause illustTicketAnimUse illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj");
+
+		// the pots and plants of cycle mode: shown in cycle mode only
+		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
+		var pots = new object[5];
+		for (int i = 0; i < pots.Length; i++)
+		{
+			Transform pot = Child(cycle, "Pot" + i, "PotManager");
+			pot.localPosition = new Vector3(-2.2f + 1.1f * i, -4.6f);
+			Set(pots[i] = pot.GetComponent("PotManager"), "num", i);
+			Set(pot.GetComponent("PotManager"), "gameController", gc);
+			Set(Collider(Child(pot, "PotCollider", "PotCollider", "BoxCollider"), "Untagged", 0, Vector3.zero, new Vector3(1, 0.4f, 1)).GetComponent("PotCollider"), "manager", pot.GetComponent("PotManager"));
+		}
+		Set(gc, "pots", pots);
+		Set(cycle.GetComponent("PotSoundManager"), "pot", pots);
+		cycle.gameObject.SetActive((bool)GameType("GameController").GetField("CycleMode").GetValue(null));
 	}
 
 	// ---- helpers ----
@@ -116,7 +217,7 @@ public static class GameScenes
 	{
 		var go = new GameObject(name);
 		foreach (string t in types) if (GameType(t) != null) go.AddComponent(GameType(t));
-		go.transform.SetParent(parent, false);
+		if (parent != null) go.transform.SetParent(parent, false);
 		return go.transform;
 	}
 
@@ -128,6 +229,114 @@ public static class GameScenes
 		go.SetActive(active);
 		return go;
 	}
+
+	/// <summary>Places a collider: tag, layer, position; size.x is a sphere's radius, else a box's size.</summary>
+	static Transform Collider(Transform t, string tag, int layer, Vector3 pos, Vector3 size)
+	{
+		t.gameObject.tag = tag;
+		t.gameObject.layer = layer;
+		t.localPosition = pos;
+		Component c = t.GetComponent("SphereCollider");
+		if (c != null) Set(c, "radius", size.x);
+		else Set(t.GetComponent("BoxCollider"), "size", size);
+		return t;
+	}
+
+	static Transform Inactive(Transform t)
+	{
+		t.gameObject.SetActive(false);
+		return t;
+	}
+
+	/// <summary>A template the code clones: an inactive child of the owner with the given components.</summary>
+	static Component Template(Component owner, string field, params string[] types)
+	{
+		Transform t = Inactive(Child(owner.transform, field, types));
+		Component c = t.GetComponent(types[0]);
+		Set(owner, field, c);
+		return c;
+	}
+
+	/// <summary>Gives each still-empty sprite renderer, animator and collider field of the owner an object of its own
+	/// (the wiring would put them all on the owner).</summary>
+	static void Own(Component owner)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
+			if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(owner) == null && new[] { "SpriteRenderer", "Animator", "BoxCollider", "SphereCollider", "Collider" }.Contains(f.FieldType.Name))
+				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
+	}
+
+	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
+	static void Hide(Component owner, string fields)
+	{
+		foreach (string f in fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+			foreach (object o in Field(owner, f) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(owner, f) })
+				(o as GameObject)?.SetActive(false);
+	}
+
+	/// <summary>Puts each child of the owner in a group of its own: the code shows and hides a part's parent
+	/// (a price tag, a button row), which must not be the owner itself.</summary>
+	static void Wrap(Component owner)
+	{
+		foreach (Transform t in owner.transform.Cast<Transform>().ToArray())
+		{
+			Transform group = Child(owner.transform, t.name + " group");
+			group.localPosition = t.localPosition;
+			t.SetParent(group, true);
+		}
+	}
+
+	/// <summary>Adds a persistent listener (what the inspector would hold): target.method on a UnityEvent field.</summary>
+	static void Listen(Component owner, string field, object target, string method)
+	{
+		object ev = Field(owner, field);
+		MethodInfo add = ev.GetType().GetMethod("AddListener");
+		add.Invoke(ev, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType, target, method) });
+	}
+
+	static object Field(object owner, string field)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(owner);
+		}
+		return null;
+	}
+
+	/// <summary>Fills a template's own references by hand: its sprite renderer, collider, body, animator and controller.</summary>
+	static Transform Sprite(Transform t, Component gc)
+	{
+		if (t.GetComponent("SpriteRenderer") == null) t.gameObject.AddComponent(GameType("SpriteRenderer"));
+		foreach (Component c in t.GetComponents<Component>())
+			foreach (FieldInfo f in c.GetType().GetFields(Fields))
+			{
+				if (f.FieldType.Name == "GameController" && gc != null) f.SetValue(c, gc);
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.Name.EndsWith("Renderer") || f.Name == "rigidBody" || f.Name == "sphereCollider" || f.Name == "animator"))
+					f.SetValue(c, t.GetComponent(f.FieldType));
+			}
+		return t;
+	}
+
+	static readonly List<(Transform t, Transform parent)> later = new List<(Transform, Transform)>();
+
+	/// <summary>An object the wiring must leave alone (its empty references are empty in the scene file too):
+	/// kept among the assets while the scene is wired, then put in place, inactive.</summary>
+	static Transform Later(Transform t, Transform parent)
+	{
+		t.SetParent(Assets.Holder, false);
+		t.gameObject.SetActive(false);
+		later.Add((t, parent));
+		return t;
+	}
+
+	static void PutLater()
+	{
+		foreach (var (t, parent) in later) t.SetParent(parent, false);
+		later.Clear();
+	}
+
+	static void PhysicsIgnore(int a, int b) => gameTypes.First(t => t.Name == "PhysicsSettings").GetMethod("IgnoreLayerCollision").Invoke(null, new object[] { a, b, true });
 
 	static void Size(GameObject go, float w, float h) => Set(go.GetComponent("RectTransform"), "sizeDelta", new Vector2(w, h));
 
