@@ -200,6 +200,7 @@ namespace UnityEngine.SceneManagement
 		internal Scene(string name, int index, int handle) { sceneName = name; this.index = index; sceneHandle = handle; }
 		public string name => sceneName;
 		public int buildIndex => index;
+		public string path => "Assets/Scenes/" + sceneName + ".unity";
 		public int handle => sceneHandle;
 		public bool isLoaded => sceneName != null;
 		public bool IsValid() => sceneName != null;
