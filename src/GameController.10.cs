@@ -2,13 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Sounds;
-using Extensions;
-using CI.HttpClient;
 using Newtonsoft.Json;
-using welnerio;
-using Stores;
-using Stores.InAppPurchase;
 
 public partial class GameController : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using JALNEDOR;
 using LitJson;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -2,14 +2,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Firebase;
 using Firebase.Analytics;
 using UnityEngine.SceneManagement;
-using TMPro;
 
 #if UNITY_ANDROID
-using Stores;
 using UnityEngine.Purchasing;
 using UnityEngine.Events;
 using UnityEngine.UI;
