@@ -128,7 +128,12 @@ namespace UnityEngine
 		internal Vector3[] axes;
 		internal float[] half;
 
-		internal virtual void Cache() { }
+		internal virtual void Cache()
+		{
+			wc = transform.position;
+			axes = null;
+			half = new[] { 0f };
+		}
 
 		// Distance from p to the cached shape's surface (0 inside) and the nearest surface point.
 		internal float Distance(Vector3 p, out Vector3 closest)
