@@ -128,6 +128,9 @@ namespace UnityEngine
 		internal Vector3[] axes;
 		internal float[] half;
 
+		// Radius of a sphere about wc that holds the whole shape.
+		internal float Bound { get { return axes == null ? half[0] : (float)Math.Sqrt(half[0] * half[0] + half[1] * half[1] + half[2] * half[2]); } }
+
 		internal virtual void Cache()
 		{
 			wc = transform.position;
@@ -413,25 +416,32 @@ namespace EngineHost
 				}
 			}
 			List<Collider> live = new List<Collider>();
-			List<Rigidbody> bodies = new List<Rigidbody>();
-			List<int> layers = new List<int>();
 			foreach (Collider c in Registry.All<Collider>())
 			{
 				if (c.Live)
 				{
 					c.Cache();
 					live.Add(c);
-					bodies.Add(c.Body);
-					layers.Add(c.gameObject.layer);
 				}
 			}
+			// Sweep along x over bounding spheres; only pairs whose spheres meet are tested.
+			live.Sort((p, q) => (p.wc.x - p.Bound).CompareTo(q.wc.x - q.Bound));
+			Rigidbody[] bodies = live.ConvertAll(c => c.Body).ToArray();
+			int[] layers = live.ConvertAll(c => c.gameObject.layer).ToArray();
 			HashSet<Contact> now = new HashSet<Contact>();
 			List<Contact> events = new List<Contact>();
 			for (int i = 0; i < live.Count; i++)
 			{
-				for (int j = i + 1; j < live.Count; j++)
+				Collider a = live[i];
+				for (int j = i + 1; j < live.Count && live[j].wc.x - live[j].Bound <= a.wc.x + a.Bound; j++)
 				{
-					Collider a = live[i], b = live[j];
+					Collider b = live[j];
+					Vector3 d = b.wc - a.wc;
+					float reach = a.Bound + b.Bound;
+					if (Physics.Dot(d, d) > reach * reach)
+					{
+						continue;
+					}
 					// Parts of one object or of one body do not touch each other.
 					if (ReferenceEquals(a.gameObject, b.gameObject) || (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])))
 					{
