@@ -61,11 +61,6 @@ namespace UnityEngine
 			time = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * ClipLength;
 		}
 
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-		{
-			Play(StringToHash(stateName), layer, normalizedTime);
-		}
-
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 
