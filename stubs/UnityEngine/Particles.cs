@@ -1,22 +1,8 @@
-// Stands in for Unity's Material, Renderer and ParticleSystem: nothing is drawn; they keep the
-// values the game sets (shader properties, particle module settings).
-using System.Collections.Generic;
+// Stands in for Unity's ParticleSystem: nothing is emitted or drawn; it keeps the module
+// settings the game sets.
 
 namespace UnityEngine
 {
-	public class Material : Object
-	{
-		readonly Dictionary<string, Vector4> values = new Dictionary<string, Vector4>();
-
-		public void SetFloat(string name, float value) { values[name] = new Vector4(value, 0f, 0f, 0f); }
-		public void SetVector(string name, Vector4 value) { values[name] = value; }
-	}
-
-	public class Renderer : Component
-	{
-		public bool enabled = true;
-	}
-
 	public class ParticleSystem : Component
 	{
 		[SerializeField] Vector3 shapeScale = new Vector3(1f, 1f, 1f);
