@@ -139,7 +139,10 @@ namespace EngineHost
 		protected override JsonObjectContract CreateObjectContract(Type objectType)
 		{
 			JsonObjectContract c = base.CreateObjectContract(objectType);
-			if (c.DefaultCreator == null && !objectType.IsAbstract) c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+			if (c.DefaultCreator == null && !objectType.IsAbstract)
+				c.DefaultCreator = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? () => Activator.CreateInstance(objectType, true)
+					: () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
 			return c;
 		}
 	}
