@@ -112,7 +112,7 @@ namespace EngineHost
 			{
 				object n = Activator.CreateInstance(vt, true);
 				foreach (FieldInfo f in vt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-					f.SetValue(n, CopyValue(f.GetValue(v), remap));
+					if (!f.IsNotSerialized) f.SetValue(n, CopyValue(f.GetValue(v), remap));
 				return n;
 			}
 			return v;

@@ -164,6 +164,11 @@ namespace EngineHost
 					Component found = Registry.All<Component>().FirstOrDefault(c => ft.IsInstanceOfType(c) && !Assets.IsAsset(c.gameObject));
 					return found ?? Child(name, owner, queue).AddComponent(ft);
 				}
+				if (ft.Name == "Camera")
+				{
+					Component cam = Registry.All<Component>().FirstOrDefault(c => ft.IsInstanceOfType(c) && !Assets.IsAsset(c.gameObject));
+					if (cam != null) return cam;
+				}
 				if (BelongsOnOwner(ft)) return owner.gameObject.GetComponent(ft) ?? owner.gameObject.AddComponent(ft);
 				GameObject go = Child(name, owner, queue);
 				return ft == typeof(Transform) ? go.tr : go.AddComponent(ft);
