@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine.Camera (orthographic projection onto a 720x1280 screen), Screen and
+// SleepTimeout.
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float orthographicSize { get; set; } = 5f;
+
+		float HalfWidth { get { return orthographicSize * Screen.width / Screen.height; } }
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 view = new Vector3((position.x / Screen.width * 2f - 1f) * HalfWidth, (position.y / Screen.height * 2f - 1f) * orthographicSize, position.z);
+			return transform.position + transform.rotation * view;
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 view = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			return new Vector3((view.x / HalfWidth + 1f) * 0.5f * Screen.width, (view.y / orthographicSize + 1f) * 0.5f * Screen.height, view.z);
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 720; } }
+		public static int height { get { return 1280; } }
+		public static int sleepTimeout { get; set; } = -2;
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+}
