@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Camera (orthographic projection onto a 720x1280 screen), Screen and
-// SleepTimeout.
+// Stand-in for UnityEngine.Camera (orthographic projection onto the 720x1280 Screen).
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -19,17 +18,5 @@ namespace UnityEngine
 			Vector3 view = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			return new Vector3((view.x / HalfWidth + 1f) * 0.5f * Screen.width, (view.y / orthographicSize + 1f) * 0.5f * Screen.height, view.z);
 		}
-	}
-
-	public static class Screen
-	{
-		public static int width { get { return 720; } }
-		public static int height { get { return 1280; } }
-		public static int sleepTimeout { get; set; } = -2;
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
 	}
 }

@@ -16,6 +16,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable, IPointerClickHandler
 	{
+		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
 
 		ButtonClickedEvent click = new ButtonClickedEvent();
