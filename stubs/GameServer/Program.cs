@@ -3,6 +3,8 @@
 using System;
 using System.Threading;
 
+namespace GameServer
+{
 public static class Program
 {
 	public static int Main(string[] args)
@@ -21,4 +23,5 @@ public static class Program
 		}
 		return 0;
 	}
+}
 }

@@ -1,0 +1,44 @@
+// Test base: a fresh engine, save folder and game server stand-in for each test; scenes built by the host's code.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using EngineHost;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameServer.Server Server;
+
+	protected GameTest()
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Loop.Reset();
+		Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Server = GameServer.Server.Start(0);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", Server.Url);
+		GameScenes.RegisterAll();
+	}
+
+	/// <summary>Builds a scene as the host does and runs its first frames.</summary>
+	protected static void Open(string scene, int frames = 2)
+	{
+		Scenes.Load(scene);
+		Frames(frames);
+	}
+
+	protected static void Frames(int n) { for (; n > 0; n--) Loop.Frame(); }
+	protected static bool RunUntil(Func<bool> condition, float seconds = 10f) => Loop.RunUntil(condition, seconds);
+	protected static T Find<T>() where T : Component => Registry.All<T>().FirstOrDefault(c => !Assets.IsAsset(c.gameObject));
+	protected static string Call(string target, params string[] args) => Program.Call(target, args);
+
+	public void Dispose()
+	{
+		Server.Dispose();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		Loop.Reset();
+	}
+}
