@@ -228,6 +228,8 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string name) => Scenes.Request(name, -1);
 		public static void LoadScene(int index) => Scenes.Request(null, index);
 		public static void LoadScene(string name, LoadSceneMode mode) => Scenes.Request(name, -1);
+		public static void LoadScene(int index, LoadSceneMode mode) => Scenes.Request(null, index);
+		public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => Scenes.Request(null, index);
 		public static AsyncOperation LoadSceneAsync(string name) => Scenes.Request(name, -1);
 		public static AsyncOperation LoadSceneAsync(int index) => Scenes.Request(null, index);
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Scenes.Request(name, -1);
