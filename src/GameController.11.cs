@@ -691,18 +691,6 @@ public partial class GameController : MonoBehaviour
 	}
 	#endregion
 	#region プレイヤーモーションセット
-	/// <summary>
-	/// 猫１の全モーション
-	/// </summary>
-	enum Cat1Motion
-	{
-		Normal,
-		Aim,
-		Throw,
-		Finish,
-		Length
-	}
-
 	private void Cat1MotionSet(Cat1Motion motion,System.Action endAction = null)
 	{
 		// These names must match the Animator state names exactly, including the spelling "Nomal",
@@ -795,13 +783,6 @@ public partial class GameController : MonoBehaviour
 				Cat1MotionSet(GameController.Cat1Motion.Normal);
 			}
 		}
-	}
-
-	enum Cat2Motion
-	{
-		Normal,
-		Shuffle,
-		Length
 	}
 
 	private void Cat2MotionSet(Cat2Motion motion, Action endAction = null)
