@@ -834,7 +834,7 @@ public partial class GameController : MonoBehaviour
 					{
 						//エフェクト生成・置く場所
 						GameObject go = Instantiate(effectObject) as GameObject;
-						if (StageType == (int)StageTypeEnum.NormalStage)
+						if (StageType == (int)StageName.Fall)
 						{
 							//これまたすでに消されているバブルを参照してしまうのでこの当たりで調整してますね
 							go.transform.SetParent(bubbleList[getEraseBubble.y][getEraseBubble.x].transform.parent);
@@ -860,7 +860,7 @@ public partial class GameController : MonoBehaviour
 					//ImagePlayerとの兼ね合いで、親子付けを変更します
 					else
 					{
-						if (StageType == (int)StageTypeEnum.NormalStage)
+						if (StageType == (int)StageName.Fall)
 						{
 							bubbleList[getEraseBubble.y][getEraseBubble.x].transform.SetParent(bubbleList[getEraseBubble.y][getEraseBubble.x].transform.parent);
 						}
@@ -1012,7 +1012,7 @@ public partial class GameController : MonoBehaviour
 			{
 				GameObject go = eraseEffectClearColorList[dropBubbleList[i].colorSubType - 1];
 				GameObject go_second = Instantiate(go) as GameObject;
-				if (StageType == (int)StageTypeEnum.NormalStage)
+				if (StageType == (int)StageName.Fall)
 				{
 					go_second.transform.SetParent(dropBubbleList[i].transform.parent);
 				}

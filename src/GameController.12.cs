@@ -9,7 +9,7 @@ public partial class GameController : MonoBehaviour
     private void RotateStageChangeColor(bool insert)
     {
         //揃えるか
-        if (StageType == StageType.Rotate)
+        if (StageType == (int)StageName.Pazzle)
         {
             // Inserting re-parents every non-Rotate bubble under the rotate bubble, so the whole
             // board turns with it. Odd rows hold one cell fewer than mapSizeX, so their last index
