@@ -304,4 +304,322 @@ public partial class GameController : MonoBehaviour
 	List<DebugAutoClearData> debugAutoClearDataList = new List<DebugAutoClearData>();
 	int yosokuCount;
 	#endregion
+
+	#region 開始
+	void Start()
+	{
+		// ステージ情報（周回は通常幅の盤面）
+		StageData.StageSet(StageNumber);
+		StageType = CycleMode ? (int)StageName.Fall : StageData.StageType;
+		Initialize();
+	}
+
+	/// <summary>
+	/// 盤面・射撃・ゲージを作り、開始状態にする
+	/// </summary>
+	public void Initialize()
+	{
+		bubbleList.Clear();
+		clearDropBubbleSubList.Clear();
+		clearGrowthBubbleSubList.Clear();
+		clearGrowthBubbleList.Clear();
+		clearDropMax = clearColorMax = clearRotateMax = clearGrowthMax = 0;
+		rotateParentBubble = null;
+
+		if (CycleMode)
+		{
+			// 周回は手数で終わらない（ゲームオーバーはラインのみ）
+			StageData.DeathMoves = 0;
+			moves = 9999;
+			cycleAddTime = cycleAddTimeMax;
+			addLineBreakScore = lineBreakScore;
+			addAroundBreakScore = aroundBreakScore;
+			addColorChangeScore = colorChangeScore;
+		}
+		else
+		{
+			moves = StageData.DeathMoves;
+		}
+
+		AdInit();
+		DebugInitialize();
+		MapGenerate();
+		moMoveSpeed = 5f * moveActivePosition / 30f;
+		MoveStart();
+		CreateShoot(true);
+		shootBubbleTemp = shootBubbleTempNext;
+		ShootLineGenerate();
+		StarGaugeSetFirst();
+		FirstReliefGenerate();
+		GuideReset();
+		ItemButtonReflesh();
+		almightyLockObject.SetActive(!CycleMode && StageNumber < almightyReleaseLevel);
+		BoostRetryInitialize();
+		CycleGameFirstServiceChack();
+		DebugAutoClearSet();
+	}
+
+	/// <summary>
+	/// 盤面のスクロールが終わったら開始ダイアログ（閉じるとTutorialSetFirst）
+	/// </summary>
+	void StartDialogSet()
+	{
+		startDialog.SetActive(true);
+	}
+	#endregion
+
+	#region フレーム
+	void Update()
+	{
+		// リトライ：演出のあとステージを読み直す
+		if (gameStartFlg)
+		{
+			gameStartTimer -= Time.deltaTime;
+			if (gameStartTimer <= 0)
+			{
+				gameStartFlg = false;
+				SceneChange.FadeInOut(SceneName.Game.ToString());
+			}
+		}
+
+		bool playing = !ClearFlg && !GameOverFlg && !EndFlg && !continueDialog.activeSelf;
+		if (playing)
+		{
+			TapCheck();
+		}
+		ShootLineCheck();
+		FrameCheck();
+		if (shootFlg)
+		{
+			RayCastDummy();
+			RayCastCheck();
+		}
+		RotateCheck();
+		ShootChangeCheck();
+		EraseEffectCheck();
+		DropEffectCheck();
+		TurnEndGimmickCheck();
+		ParticleDialogCheck();
+		ButtonReliefColliderCheck();
+		MoveObjectCheck();
+		ItemEffectCheck();
+		ShootBubbleEffect();
+		Cat1AnimatorCheck();
+		Cat2AnimatorCheck();
+		if (playing)
+		{
+			GuideCheck();
+		}
+
+		if (CycleMode)
+		{
+			if (!EndFlg && !gameOverDialogShown)
+			{
+				CycleAddBubble();
+				LineOverChack();
+				CycleBubbleAllDeleteChack();
+				CycleBubbleAddChack();
+				cyclePlayTime += Time.deltaTime;
+			}
+			PrintCycleHeader();
+		}
+		else
+		{
+			TargetCount();
+			StarGaugeCheck();
+			UpBuutonActiveChack();
+		}
+		ScoreCount();
+		movesText.text = moves.ToString();
+		ClearScoreCount();
+		EscapeCheck();
+		if (!EndFlg)
+		{
+			playTime += Time.deltaTime;
+		}
+		GameEndCheck();
+		DebugAutoClearCheck();
+	}
+	#endregion
+
+	#region 終了
+	/// <summary>
+	/// クリア：待ち→残りバブル落下→残り手数ボーナス→結果
+	/// ゲームオーバー：待ち→コンティニュー→（やめる）ゲームオーバー結果
+	/// </summary>
+	void GameEndCheck()
+	{
+		// コンティニュー選択中はゲームオーバー状態を持ち越さない
+		if (continueDialog.activeSelf)
+		{
+			GameOverFlg = false;
+			return;
+		}
+		if (ClearFlg)
+		{
+			if (!resultClear)
+			{
+				ClearCheck();
+			}
+			return;
+		}
+		if (EndFlg)
+		{
+			return;
+		}
+		if (gameOverDialogShown)
+		{
+			endStartTimer -= Time.deltaTime;
+			if (endStartTimer <= 0)
+			{
+				GameOverResult();
+			}
+			return;
+		}
+		if (GameOverFlg && !shootFlg)
+		{
+			endStartTimer -= Time.deltaTime;
+			if (endStartTimer <= 0)
+			{
+				continueDialog.SetActive(true);
+				GameOverFlg = false;
+			}
+		}
+	}
+
+	void ClearCheck()
+	{
+		if (endStartTimer > 0)
+		{
+			endStartTimer -= Time.deltaTime;
+			return;
+		}
+		// 残ったバブルを落とす
+		if (!finishBubbleDropChacked)
+		{
+			EndFlg = true;
+			FinishBubbleDropChack();
+			if (finishBubbleDropTimer > 0)
+			{
+				FinishBubbleDrop();
+			}
+			return;
+		}
+		// 残り手数をフィニッシュバブルにする
+		if (restFinishMoves > 0)
+		{
+			FinishEffectGenerate();
+			FinishEffectCheck();
+			return;
+		}
+		ClearResult();
+	}
+
+	void ClearResult()
+	{
+		resultClear = true;
+		endType = 0;
+		int star = 1;
+		if (score >= StageData.Star2)
+		{
+			star = 2;
+		}
+		if (score >= StageData.Star3)
+		{
+			star = 3;
+		}
+		// 記録は良い方を残す
+		if (SaveData.StarLoad(StageNumber) < star)
+		{
+			SaveData.StarRecord(StageNumber, star);
+		}
+		if (SaveData.NormalBestScoreLoad(StageNumber) < score)
+		{
+			SaveData.NormalBestScoreRecord(StageNumber, score);
+		}
+		if (SaveData.BestStageNum < StageNumber)
+		{
+			SaveData.BestStageNum = StageNumber;
+		}
+		StageSelectData ssd = new StageSelectData();
+		for (int i = 0; i < ssd.OrderIdMaxArrey.Length; i++)
+		{
+			int total = ssd.TotleOrderIdMax(i);
+			if (StageNumber > total && StageNumber <= total + ssd.OrderIdMaxArrey[i] && SaveData.NowStageLoad(i) < StageNumber - total)
+			{
+				SaveData.NowStageRecord(i, StageNumber - total);
+			}
+		}
+		PlayerPrefs.Save();
+
+		clearScoreNow = 0;
+		clearScoreTimer = clearScoreStartTime;
+		resultSeCalled = false;
+		clearDialog.SetActive(true);
+		StartCoroutine(StarGetSoundRoutine());
+		RateCheck(endType);
+		BoostRetryResultJudge(false, star < 3);
+		GameHistory.InsertGameNormal(StageNumber, endType, score, star, sendShootCount, StageData.DeathMoves, (int)playTime, continueCount, plusBallCount, sendAlmighty, sendPenetrate, sendColorChange, sendComboCount, string.Empty);
+		if (DebugMode && DebugAutoClearMode)
+		{
+			DebugAutoClearResult();
+		}
+	}
+
+	void GameOverResult()
+	{
+		EndFlg = true;
+		endType = 1;
+		BoostRetryResultJudge(true, false);
+		GameHistory.InsertGameNormal(StageNumber, endType, score, 0, sendShootCount, StageData.DeathMoves, (int)playTime, continueCount, plusBallCount, sendAlmighty, sendPenetrate, sendColorChange, sendComboCount, string.Empty);
+		if (DebugMode && DebugAutoClearMode)
+		{
+			DebugAutoClearResult();
+		}
+	}
+
+	/// <summary>
+	/// 周回終了：獲得アイテムを受け取り、週間ベストを更新して結果画面へ
+	/// </summary>
+	void CycleEnd()
+	{
+		EndFlg = true;
+		gameOverDialogShown = true;
+		endType = 1;
+		SaveData.ItemAlmightyHave += itemGet[0];
+		SaveData.ItemPenetrationHave += itemGet[1];
+		SaveData.ItemColorChangeHave += itemGet[2];
+		LifeManager.LifePlus(itemGet[3]);
+		TicketManager.TicketPlus(itemGet[4]);
+		SaveData.Diamond += itemGet[5];
+		SaveData.DiamondPiace += itemGet[6];
+		SaveData.CyclePlayCount++;
+		CycleHighScore = score > SaveData.CycleBestScore;
+		if (CycleHighScore)
+		{
+			SaveData.CycleBestScore = score;
+			SaveData.CycleBestScoreTime = DateTime.Now.ToString();
+		}
+		PlayerPrefs.Save();
+		CycleHistory.InsertGameCycle(score, SaveData.CyclePlayCount, continueCount, itemGet[0], itemGet[1], itemGet[2], itemGet[3], itemGet[4], itemGet[5], itemGet[6]);
+
+		// RollTextは有効になった時のテキストを目標値にする
+		cycleEndScoreText.text.text = score.ToString();
+		int count = 0;
+		for (int i = 0; i < itemGet.Length; i++)
+		{
+			if (itemGet[i] <= 0)
+			{
+				continue;
+			}
+			CycleResultItem item = Instantiate(cycleResultItem);
+			item.transform.SetParent(cycleResultItem.transform.parent);
+			item.transform.localScale = cycleResultItem.transform.localScale;
+			item.SetInfo(i, itemGet[i], count);
+			item.gameObject.SetActive(true);
+			count++;
+		}
+		cycleEndDialog.SetActive(true);
+	}
+	#endregion
 }
