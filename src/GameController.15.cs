@@ -186,7 +186,7 @@ public partial class GameController : MonoBehaviour
 	[SerializeField] Bubble[] cycleFirstBubbleOriginals = new Bubble[1];
 	[SerializeField] GameObject cycleFirstBubbleParent, allDeleteImage, pinchObj;
 	[SerializeField] Animator pinchEffect;
-	[SerializeField] GameObject cycleEndDialog;
+	[SerializeField] CycleEndManager cycleEndManager;
 	[SerializeField] RollText cycleEndScoreText;
 	[SerializeField] CycleResultItem cycleResultItem;
 	// デバッグ
@@ -449,12 +449,6 @@ public partial class GameController : MonoBehaviour
 	/// </summary>
 	void GameEndCheck()
 	{
-		// コンティニュー選択中はゲームオーバー状態を持ち越さない
-		if (continueDialog.activeSelf)
-		{
-			GameOverFlg = false;
-			return;
-		}
 		if (ClearFlg)
 		{
 			if (!resultClear)
@@ -474,6 +468,12 @@ public partial class GameController : MonoBehaviour
 			{
 				GameOverResult();
 			}
+			return;
+		}
+		// コンティニュー選択中はゲームオーバー状態を持ち越さない
+		if (continueDialog.activeSelf)
+		{
+			GameOverFlg = false;
 			return;
 		}
 		if (GameOverFlg && !shootFlg)
@@ -589,8 +589,8 @@ public partial class GameController : MonoBehaviour
 		SaveData.ItemAlmightyHave += itemGet[0];
 		SaveData.ItemPenetrationHave += itemGet[1];
 		SaveData.ItemColorChangeHave += itemGet[2];
-		LifeManager.LifePlus(itemGet[3]);
-		TicketManager.TicketPlus(itemGet[4]);
+		SaveData.Life += itemGet[3];
+		SaveData.Ticket += itemGet[4];
 		SaveData.Diamond += itemGet[5];
 		SaveData.DiamondPiace += itemGet[6];
 		SaveData.CyclePlayCount++;
@@ -619,7 +619,7 @@ public partial class GameController : MonoBehaviour
 			item.gameObject.SetActive(true);
 			count++;
 		}
-		cycleEndDialog.SetActive(true);
+		cycleEndManager.gameObject.SetActive(true);
 	}
 	#endregion
 }
