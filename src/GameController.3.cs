@@ -265,7 +265,7 @@ public partial class GameController : MonoBehaviour {
         if (!penetrate)
         {
 
-            if (NearX >= bubbleList.Count - 1)
+            if (generateY >= bubbleList.Count)
             {
                 List<Bubble> listtem = new List<Bubble>();
                 for (int x = 0; x < mapSizeX; x++)
