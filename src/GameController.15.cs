@@ -413,7 +413,7 @@ public partial class GameController : MonoBehaviour
 
 		if (CycleMode)
 		{
-			if (!EndFlg && !gameOverDialogShown)
+			if (!EndFlg && !gameOverDialogShown && !continueDialog.activeSelf)
 			{
 				CycleAddBubble();
 				LineOverChack();
