@@ -2,13 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Sounds;
-using Extensions;
-using CI.HttpClient;
 using Newtonsoft.Json;
-using welnerio;
-using Stores;
-using Stores.InAppPurchase;
 
 public partial class GameController : MonoBehaviour
 {
@@ -834,7 +828,7 @@ public partial class GameController : MonoBehaviour
 					{
 						//エフェクト生成・置く場所
 						GameObject go = Instantiate(effectObject) as GameObject;
-						if (StageType == (int)StageTypeEnum.NormalStage)
+						if (StageType == (int)StageName.Fall)
 						{
 							//これまたすでに消されているバブルを参照してしまうのでこの当たりで調整してますね
 							go.transform.SetParent(bubbleList[getEraseBubble.y][getEraseBubble.x].transform.parent);
@@ -860,7 +854,7 @@ public partial class GameController : MonoBehaviour
 					//ImagePlayerとの兼ね合いで、親子付けを変更します
 					else
 					{
-						if (StageType == (int)StageTypeEnum.NormalStage)
+						if (StageType == (int)StageName.Fall)
 						{
 							bubbleList[getEraseBubble.y][getEraseBubble.x].transform.SetParent(bubbleList[getEraseBubble.y][getEraseBubble.x].transform.parent);
 						}
@@ -1012,7 +1006,7 @@ public partial class GameController : MonoBehaviour
 			{
 				GameObject go = eraseEffectClearColorList[dropBubbleList[i].colorSubType - 1];
 				GameObject go_second = Instantiate(go) as GameObject;
-				if (StageType == (int)StageTypeEnum.NormalStage)
+				if (StageType == (int)StageName.Fall)
 				{
 					go_second.transform.SetParent(dropBubbleList[i].transform.parent);
 				}

@@ -2,14 +2,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Firebase;
 using Firebase.Analytics;
 using UnityEngine.SceneManagement;
-using TMPro;
 
 #if UNITY_ANDROID
-using Stores;
 using UnityEngine.Purchasing;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -268,7 +265,7 @@ public partial class GameController : MonoBehaviour {
         if (!penetrate)
         {
 
-            if (NearX >= bubbleList.Count - 1)
+            if (generateY >= bubbleList.Count)
             {
                 List<Bubble> listtem = new List<Bubble>();
                 for (int x = 0; x < mapSizeX; x++)

@@ -47,6 +47,7 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
@@ -200,6 +201,7 @@ namespace UnityEngine.SceneManagement
 		internal Scene(string name, int index, int handle) { sceneName = name; this.index = index; sceneHandle = handle; }
 		public string name => sceneName;
 		public int buildIndex => index;
+		public string path => "Assets/Scenes/" + sceneName + ".unity";
 		public int handle => sceneHandle;
 		public bool isLoaded => sceneName != null;
 		public bool IsValid() => sceneName != null;
@@ -226,6 +228,8 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string name) => Scenes.Request(name, -1);
 		public static void LoadScene(int index) => Scenes.Request(null, index);
 		public static void LoadScene(string name, LoadSceneMode mode) => Scenes.Request(name, -1);
+		public static void LoadScene(int index, LoadSceneMode mode) => Scenes.Request(null, index);
+		public static AsyncOperation LoadSceneAsync(int index, LoadSceneMode mode) => Scenes.Request(null, index);
 		public static AsyncOperation LoadSceneAsync(string name) => Scenes.Request(name, -1);
 		public static AsyncOperation LoadSceneAsync(int index) => Scenes.Request(null, index);
 		public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode) => Scenes.Request(name, -1);
