@@ -36,7 +36,8 @@ public static class GameScenes
 	{
 		string[] w = SizeTable.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i + 1 < w.Length; i += 2) Wiring.Sizes[w[i]] = int.Parse(w[i + 1]);
-		UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => PutLater();
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= PutLater;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += PutLater;
 		Scenes.Register("Main", 0, () => Roots("MainManager"));
 		Scenes.Register("Title", 1, Title);
 		Scenes.Register("Game", 2, Game);
@@ -330,7 +331,7 @@ public static class GameScenes
 		return t;
 	}
 
-	static void PutLater()
+	static void PutLater(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
 	{
 		foreach (var (t, parent) in later) t.SetParent(parent, false);
 		later.Clear();

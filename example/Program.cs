@@ -21,8 +21,10 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
+			string scene = Scenes.Current;
 			try { Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
 			catch (Exception e) { Console.WriteLine("host: " + (e.InnerException ?? e).Message); }
+			if (Scenes.Current != scene) Console.WriteLine("host: now in scene " + Scenes.Current);
 		}
 		PlayerPrefs.Save();
 		return 0;
@@ -48,6 +50,21 @@ public static class Program
 		switch (w[0])
 		{
 			case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Loop.Frame(); break;
+			case "mouse":
+				InputState.MouseMove(new Vector2(F(w[1]), F(w[2])));
+				if (w.Length > 3) InputState.MouseButton(0, w[3] == "down");
+				Loop.Frame();
+				Console.WriteLine("host: mouse at " + w[1] + "," + w[2] + (w.Length > 3 ? " " + w[3] : ""));
+				break;
+			case "key":
+				var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);
+				InputState.Key(key, true);
+				Loop.Frame();
+				InputState.Key(key, false);
+				Loop.Frame();
+				Console.WriteLine("host: pressed " + key);
+				break;
+			case "texts": foreach (var t in Texts.All()) Console.WriteLine("host: " + t.Key + " = " + t.Value.Replace("\n", " / ")); break;
 			case "wait": Wait(F(w[1])); break;
 			case "call": Console.WriteLine("host: " + Call(w[1], w.Skip(2).ToArray())); break;
 			case "scene": Console.WriteLine("host: scene " + Scenes.Current); break;
