@@ -151,7 +151,7 @@ public static class GameScenes
 
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
-		Set(gc, "cycleEndDialog", roots["CycleEndManager"].gameObject);
+		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
 		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Component end = roots["CycleEndManager"];
@@ -351,7 +351,7 @@ public static class GameScenes
 			PropertyInfo p = t.GetProperty(field, Fields | BindingFlags.DeclaredOnly);
 			if (p != null) { p.SetValue(owner, Convert(value, p.PropertyType)); return; }
 		}
-		throw new ArgumentException("host: no field " + owner.GetType().Name + "." + field);
+		Debug.LogWarning("host: no field " + owner.GetType().Name + "." + field);
 	}
 
 	static void Set(string typeField, object value)
