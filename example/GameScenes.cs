@@ -49,8 +49,18 @@ public static class GameScenes
 	{
 		Roots("TitleManager", "EscapeManager", "-ExitDialog", "SettingManager", "SaveDataDialogManager", "ChackUidReturn", "ContactManager", "GotoStageSelect");
 		Link("TitleManager.GameEscapeDialog", "ExitDialog");
-		Set("SaveDataDialogManager.saveDialog", Holding("saveDialog", "SaveDataDialogManager", "SaveDataIDDialog", false));
-		Set("SaveDataDialogManager.saveChangeDialog", Holding("saveChangeDialog", "SaveDataDialogManager", "SaveDataIDDialog", false));
+		foreach (string f in new[] { "saveDialog", "saveChangeDialog" })
+		{
+			// the ID and password fields, each with its length check
+			GameObject dialog = Holding(f, "SaveDataDialogManager", "SaveDataIDDialog", false);
+			Set("SaveDataDialogManager." + f, dialog);
+			Transform[] inputs = { Child(dialog.transform, "ID", "RectTransform", "InputField", "InputLimit"), Child(dialog.transform, "Password", "RectTransform", "InputField", "InputLimit") };
+			foreach (Transform t in inputs) Set(t.GetComponent("InputLimit"), "inputField", t.GetComponent("InputField"));
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputField", inputs.Select(t => (object)t.GetComponent("InputField")).ToArray());
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputLimit", inputs.Select(t => (object)t.GetComponent("InputLimit")).ToArray());
+		}
+		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
+		Labels(R("ExitDialog"), "Exit", "Yes", "No");
 	}
 
 	static void StageSelect()
@@ -79,6 +89,8 @@ public static class GameScenes
 			}
 		}
 		Set(kitten, "stagePages", pages);
+		Labels(R("NormalStageDialog"), "Mission", "Play", "Close");
+		Labels(R("CycleStageDialog"), "CycleMode", "Play", "Close");
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
@@ -161,6 +173,9 @@ public static class GameScenes
 		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
 		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
 		Set(gc, "cycleResultItem", item);
+
+		Labels(gc, "Score", "Moves");
+		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
 		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
 		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
@@ -265,6 +280,20 @@ public static class GameScenes
 		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
 			if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(owner) == null && new[] { "SpriteRenderer", "Animator", "BoxCollider", "SphereCollider", "Collider" }.Contains(f.FieldType.Name))
 				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
+	}
+
+	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
+
+	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
+	static void Labels(Component owner, params string[] keys)
+	{
+		if (owner == null) return;
+		foreach (string key in keys)
+		{
+			Transform t = Child(owner.transform, "label " + key, "RectTransform", "Text", "LocalizationUGUI");
+			Set(t.GetComponent("LocalizationUGUI"), "text", t.GetComponent("Text"));
+			Set(t.GetComponent("LocalizationUGUI"), "key", key);
+		}
 	}
 
 	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
