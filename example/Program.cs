@@ -76,6 +76,9 @@ public static class Program
 		}
 	}
 
+	static MethodInfo Find(Type t, string name, int count) => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+		.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == count);
+
 	/// <summary>Presses a button: calls Type.Method on the scene's instance (an active one first).</summary>
 	public static string Call(string target, string[] args)
 	{
@@ -84,12 +87,14 @@ public static class Program
 		var all = Registry.All<MonoBehaviour>().Where(b => b.GetType().Name == type && !Assets.IsAsset(b.gameObject)).ToList();
 		MonoBehaviour mb = all.FirstOrDefault(b => b.isActiveAndEnabled) ?? all.FirstOrDefault();
 		if (mb == null) return "no " + type + " in scene " + Scenes.Current;
-		MethodInfo m = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
-			?? throw new ArgumentException("no " + target + " with " + args.Length + " arguments");
+		// a button may also call its object's own methods (SetActive true opens a dialog)
+		object on = mb;
+		MethodInfo m = Find(mb.GetType(), method, args.Length);
+		if (m == null && (m = Find(typeof(GameObject), method, args.Length)) != null) on = mb.gameObject;
+		if (m == null) throw new ArgumentException("no " + target + " with " + args.Length + " arguments");
 		object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
 			: Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
-		object r = m.Invoke(mb, values);
+		object r = m.Invoke(on, values);
 		if (r is System.Collections.IEnumerator e) mb.StartCoroutine(e);
 		return "called " + target + (r == null || r is System.Collections.IEnumerator ? "" : " -> " + r);
 	}
