@@ -25,7 +25,7 @@ public static class GameScenes
 		PlantItem.plantSprite 21  CycleGamePlantItem.plantSprite 21  PotManager.itemSprites 7  CycleResultItem.sprite 7
 		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
-		PurchaseShopManager.spriteList 6  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
+		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
 		ProductChangeWorldManager.child 2";
 
@@ -96,6 +96,10 @@ public static class GameScenes
 		Wire();
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
+		Values("ProductChangeWorld", "{'speed':30}");
+		// the present row template shows an icon
+		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
+		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
 	}
 
 	static void Game()
@@ -282,6 +286,14 @@ public static class GameScenes
 				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
 	}
 
+	/// <summary>An engine asset (a sprite, a clip ...) of that name, as a scene file would name one.</summary>
+	static object Blank(string type, string name)
+	{
+		var o = (UnityEngine.Object)Activator.CreateInstance(gameTypes.First(t => t.Name == type && typeof(UnityEngine.Object).IsAssignableFrom(t)), true);
+		o.name = name;
+		return o;
+	}
+
 	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
 
 	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
@@ -326,6 +338,7 @@ public static class GameScenes
 
 	static object Field(object owner, string field)
 	{
+		if (owner == null) return null;
 		for (Type t = owner.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
