@@ -126,7 +126,7 @@ public static class GameScenes
 			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
 				.GetComponent("DummyBubble"), "num", i);
 		Set(gc, "topBubble", top.gameObject);
-		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "GuideSide", 0, Vector3.zero, new Vector3(0.25f, 0, 0));
 		side.gameObject.SetActive(false);
 		Set(gc, "sideDummy", side.gameObject);
 
