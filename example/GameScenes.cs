@@ -42,7 +42,7 @@ public static class GameScenes
 		Scenes.Register("Title", 1, Title);
 		Scenes.Register("Game", 2, Game);
 		Scenes.Register("StageSelect", 3, StageSelect);
-		Scenes.Register("CreateWorldData", 4, () => Roots("CreateWorldDataManager"));
+		Scenes.Register("CreateWorldData", 4, CreateWorldData);
 	}
 
 	static void Title()
@@ -71,6 +71,8 @@ public static class GameScenes
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
 			"GoogleAnalyticsManager", "OutProgressSend");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
+		Camera(4.7f);
+		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
 
 		// the scroll map: four page templates of 25 stage buttons each
@@ -102,12 +104,38 @@ public static class GameScenes
 		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
 	}
 
+	static void CreateWorldData()
+	{
+		Roots("CSVToStageData", "CreateWorldDataManager");
+		Camera(4.7f);
+		Component m = roots["CreateWorldDataManager"];
+		Values("CreateWorldDataManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
+		// the editor's fields start with world 1
+		foreach (var (f, text) in new[] { ("worldNum", "1"), ("worldName", "World"), ("worldEnName", "World"), ("worldIconNo", "1"), ("AddLineNum", "1") })
+		{
+			Transform t = Child(m.transform, f, "RectTransform", "InputField");
+			Set(t.GetComponent("InputField"), "text", text);
+			Set(m, f, t.GetComponent("InputField"));
+		}
+	}
+
+	/// <summary>The scene's camera, orthographic, looking at the plane z = 0.</summary>
+	static Component Camera(float size)
+	{
+		Transform cam = Child(null, "Main Camera", "Camera");
+		cam.position = new Vector3(0, 0, -10);
+		Set(cam.GetComponent("Camera"), "orthographicSize", size);
+		return cam.GetComponent("Camera");
+	}
+
 	static void Game()
 	{
 		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
 		Component gc = roots["GameController"];
-		Transform cam = Child(null, "Main Camera", "Camera", "ShakeCamera");
+		// the camera 7 in front of the board (the code maps the finger at depth 7), 5 high: the walls at +-2.75 in view
+		Transform cam = Camera(5f).transform;
 		cam.position = new Vector3(0, 0, -7);
+		cam.gameObject.AddComponent(GameType("ShakeCamera"));
 		Set(gc, "cam", cam.GetComponent("Camera"));
 		Set(gc, "shakeCamera", cam.GetComponent("ShakeCamera"));
 		foreach (int x in new[] { -1, 1 })
