@@ -30,7 +30,7 @@ public class BeginnerQuestItem : MonoBehaviour
     {
         this.questID = questID;
         this.data = data;
-        if (Language.NowLanguage == Language.Value.Japanese)
+        if (Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             this.questText.text = data.questText;
         }
@@ -78,7 +78,7 @@ public class BeginnerQuestItem : MonoBehaviour
     {
         // Text is reapplied every frame so a language switch takes effect without rebuilding the
         // row.
-        if (Language.NowLanguage == Language.Value.Japanese)
+        if (Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             this.questText.text = data.questText;
         }

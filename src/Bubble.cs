@@ -33,6 +33,8 @@ public class Bubble : MonoBehaviour {
         ClearDrop,          //22.正解ロールケーキ
         ClearColor,         //23.色消しロールケーキ
         Needle,             //24.針
+        Non = Rotate,       //通常色(NormalBubbleCheck)の境界
+        Special = 10,       //10.特殊弾(貫通弾と同じ属性値)
 	};
 
     //----- meta -----

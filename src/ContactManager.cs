@@ -16,7 +16,7 @@ public class ContactManager : ContactManagerBase
     {
         get{
             // Any language other than Japanese falls back to English.
-            if( Language.NowLanguage == LANGUAGE_TYPE.JAPANESE )
+            if( Language.NowLanguage == Language.LANGUAGE.Japanese )
             {
                 // A new array is built on every read, so the list follows a language change at the
                 // next read.
@@ -65,7 +65,7 @@ public class ContactManager : ContactManagerBase
     {
         get
         {
-            if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+            if(Language.NowLanguage == Language.LANGUAGE.Japanese)
             {
                 return "お問い合わせ";
             }
@@ -79,7 +79,7 @@ public class ContactManager : ContactManagerBase
     {
         get
         {
-            if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+            if(Language.NowLanguage == Language.LANGUAGE.Japanese)
             {
                 return "※未反映商品のお客様は\n購入した商品の再タップをお試しください。";
             }
@@ -96,7 +96,7 @@ public class ContactManager : ContactManagerBase
     {
         get
         {
-            if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+            if(Language.NowLanguage == Language.LANGUAGE.Japanese)
             {
                 return "Gmailアドレスを入力してください！";
             }
@@ -113,7 +113,7 @@ public class ContactManager : ContactManagerBase
     {
         get
         {
-            if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+            if(Language.NowLanguage == Language.LANGUAGE.Japanese)
             {
                 return "例:etc@gmail.com";
             }
@@ -131,7 +131,7 @@ public class ContactManager : ContactManagerBase
     {
         get
         {
-            if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+            if(Language.NowLanguage == Language.LANGUAGE.Japanese)
             {
                 return "--------- 以下の内容はそのままで ---------";
             }

@@ -85,7 +85,7 @@ public class ExitDialog : MonoBehaviour
         }
 
         //日本語ならテキストを日本語に
-        if(Language.NowLanguage == Language.Country.Japan)
+        if(Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             buttonText.text = ServerButtonTitleString;
         }

@@ -16,7 +16,7 @@ public class LocalNotificationController : MonoBehaviour
     void SetNotification()
     {
         string appTitle = AppTitleJP;
-        if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+        if(Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             appTitle = AppTitleJP;
         }
@@ -40,7 +40,7 @@ public class LocalNotificationController : MonoBehaviour
                 if( target1 > 0 )//プラスなら
                 {
                     string message1 = string.Empty;
-                    if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+                    if(Language.NowLanguage == Language.LANGUAGE.Japanese)
                     {
                         message1 = Message1JP;
                     }
@@ -62,7 +62,7 @@ public class LocalNotificationController : MonoBehaviour
                 if( target2 > 0 )//プラスなら
                 {
                     string message2 = string.Empty;
-                    if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+                    if(Language.NowLanguage == Language.LANGUAGE.Japanese)
                     {
                         message2 = Message2JP;
                     }
@@ -79,7 +79,7 @@ public class LocalNotificationController : MonoBehaviour
                 // 432000 seconds is five days, the general reminder to play.
                 var target3 = 432000;
                 string message3 = string.Empty;
-                    if(Language.NowLanguage == LANGUAGE_TYPE.JAPANESE)
+                    if(Language.NowLanguage == Language.LANGUAGE.Japanese)
                     {
                         message3 = Message3JP;
                     }

@@ -148,7 +148,7 @@ public class NormalStageDialog : MonoBehaviour
             }
         }
 
-        if (Language.NowLanguage == Language.NowLanguageName.Japanese)
+        if (Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             missionText.text = missionTextData[missionType];
         }

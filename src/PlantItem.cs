@@ -68,7 +68,7 @@ public class PlantItem : MonoBehaviour
                     // never exceeds 30 minutes.
                     TimeSpan span = new TimeSpan(0, 0, totalSeconds);
 
-                    if (Language.NowLanguage == Language.NowLanguageName.Japanese)
+                    if (Language.NowLanguage == Language.LANGUAGE.Japanese)
                     {
                         timerText.text = "あと " + span.Minutes.ToString("00") + ":" + span.Seconds.ToString("00");
                     }

@@ -35,7 +35,7 @@ public class PurchaseShop : MonoBehaviour
         }
         priceNumText.text = "￥" + this.priceNum.ToString();
         getNumText.text = "x" + this.getNum.ToString();
-        if(Language.NowLanguage == eLangages.JAPAN)
+        if(Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             bonusNumText.text = "" + this.bonusNum.ToString() + "個"; ;
         }

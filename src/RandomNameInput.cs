@@ -16,7 +16,7 @@ public class RandomNameInput : MonoBehaviour
 
     private void Start()
     {
-        if(Language.NowLanguage == Language.list.ja)
+        if(Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             // Splitting on '\n' alone leaves any '\r' from CRLF text at the end of names. An empty
             // string still gives one empty entry, so the length check below never stops it.

@@ -40,7 +40,7 @@ public class SaveDataDialogManager : MonoBehaviour
 		{
 			switch ((int)Language.NowLanguage)
 			{
-				case (int)Language.Type.JP:
+				case (int)Language.LANGUAGE.Japanese:
 					saveButtonText.text = saveButtonStrList[0];
 					break;
 				default:
@@ -53,7 +53,7 @@ public class SaveDataDialogManager : MonoBehaviour
 		{
 			switch ((int)Language.NowLanguage)
 			{
-				case (int)Language.Type.JP:
+				case (int)Language.LANGUAGE.Japanese:
 					saveButtonText.text = saveButtonStrList[1];
 					break;
 				default:

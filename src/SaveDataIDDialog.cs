@@ -185,7 +185,7 @@ public class SaveDataIDDialog : MonoBehaviour
 	{
 		switch ((int)Language.NowLanguage)
 		{
-			case (int)Language.Type.JP:
+			case (int)Language.LANGUAGE.Japanese:
 				errorMessege.text = textStr[nowtextStrNum];
 				break;
 			default:

@@ -130,7 +130,7 @@ public class StageSelectCatText : MonoBehaviour
 
 
             //各言語で分ける
-            if (Language.NowLanguage ==　Language.LanguageType.Japanese)
+            if (Language.NowLanguage ==　Language.LANGUAGE.Japanese)
             {
                 finalText = serifDataList[serifSelect].text;
             }
@@ -186,7 +186,7 @@ public class StageSelectCatText : MonoBehaviour
             balloomSpriteRenderer.size = new Vector2(startImageSize + oneCharacterSize * charaCount, balloomSpriteRenderer.size.y);
 
             //バグ予防
-            if (Language.NowLanguage !=Language.LanguageType.Japanese)
+            if (Language.NowLanguage !=Language.LANGUAGE.Japanese)
             {
                 // Non-Japanese width is divided by 1.8. Latin characters take less room than
                 // full-width ones.

@@ -27,7 +27,7 @@ public class TutorialNewMapText : MonoBehaviour
         string jp = strOne[2];
         string en = strOne[3];
 
-        if(Language.NowLanguage == Language.NowLanguageName.Japanese)
+        if(Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             text.text = jp + "が開放されました";
         }

@@ -7,7 +7,7 @@ using UnityEngine;
 		private int m_lastStateHash;
 		private int m_layerNo;
 
-		public WaitForAnimation(Animator animator, int layerNo)
+		public WaitForAnimation(Animator animator, int layerNo = 0)
 		{
 			// Records the layer's current state when constructed.
 			Init(animator, layerNo, animator.GetCurrentAnimatorStateInfo(layerNo).fullPathHash);

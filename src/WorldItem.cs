@@ -100,7 +100,7 @@ public class WorldItem : MonoBehaviour
 
     public void LanguageUpdate()
     {
-        if (Language.NowLanguage == Language.NowLanguageName.Japanese)
+        if (Language.NowLanguage == Language.LANGUAGE.Japanese)
         {
             worldItemText.text = worldName;
         }

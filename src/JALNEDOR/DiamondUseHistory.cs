@@ -14,7 +14,7 @@ namespace JALNEDOR
 		/// </summary>
 		/// <param name="success">成功したとき</param>
 		/// <param name="failure">失敗したとき</param>
-		public static void InsertDiamondUse(string type_name, int type_id, int use_num, int rest_num, int sub_int, string sub_string, Action<JsonBase> success = null, Action failure = null)
+		public static void InsertDiamondUse(string type_name, int type_id, int use_num, int rest_num, int sub_int = 0, string sub_string = "", Action<JsonBase> success = null, Action failure = null)
 		{
 			// A null response is treated as a failed request: failure runs if given, then the
 			// error is logged. Success runs only with a non-null response.
