@@ -84,8 +84,10 @@ namespace JALNEDOR.Ad
                     case AdfurikunMovieNativeAdViewUtility.ADF_MovieStatus.NativeLoadError:
                         _iAdEventList[i].OnAdFailedToLoad();    // ロード失敗
                         break;
-                    // Any status other than the two load results ends the whole dispatch, so no
-                    // listener is notified.
+                    case AdfurikunMovieNativeAdViewUtility.ADF_MovieStatus.NativePlayFinish:
+                        _iAdEventList[i].OnAdRewarded();   // 最後まで再生(報酬)
+                        break;
+                    // Any other status ends the whole dispatch, so no listener is notified.
                     default:
                         return;
                 }
