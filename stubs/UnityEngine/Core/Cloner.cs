@@ -110,7 +110,8 @@ namespace EngineHost
 			Type vt = v.GetType();
 			if (vt.IsClass && vt.IsSerializable && vt.Assembly != typeof(object).Assembly)
 			{
-				object n = Activator.CreateInstance(vt, true);
+				object n = vt.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance(vt, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
 				foreach (FieldInfo f in vt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsNotSerialized) f.SetValue(n, CopyValue(f.GetValue(v), remap));
 				return n;
