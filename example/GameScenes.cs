@@ -25,7 +25,7 @@ public static class GameScenes
 		PlantItem.plantSprite 21  CycleGamePlantItem.plantSprite 21  PotManager.itemSprites 7  CycleResultItem.sprite 7
 		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
-		PurchaseShopManager.spriteList 6  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
+		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
 		ProductChangeWorldManager.child 2";
 
@@ -57,7 +57,7 @@ public static class GameScenes
 	{
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
-			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
+			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
 			"GoogleAnalyticsManager", "OutProgressSend");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
@@ -82,6 +82,7 @@ public static class GameScenes
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
 	}
