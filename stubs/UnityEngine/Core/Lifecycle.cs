@@ -211,6 +211,9 @@ namespace EngineHost
 			for (int n = Mathf.CeilToInt(seconds / FrameStep); n > 0; n--) Frame();
 		}
 
+		/// <summary>Work outside the frame (web requests): while any is open, frames keep pace with real time.</summary>
+		internal static readonly List<System.Threading.Tasks.Task> Waiting = new List<System.Threading.Tasks.Task>();
+
 		/// <summary>Runs frames until the condition holds or the seconds run out; true if it held.</summary>
 		public static bool RunUntil(Func<bool> condition, float seconds)
 		{
@@ -218,7 +221,8 @@ namespace EngineHost
 			{
 				if (condition()) return true;
 				Frame();
-				if (n % 30 == 0) System.Threading.Thread.Sleep(1);
+				Waiting.RemoveAll(t => t.IsCompleted);
+				if (Waiting.Count > 0) System.Threading.Thread.Sleep((int)(FrameStep * 1000));
 			}
 			return condition();
 		}
@@ -348,7 +352,7 @@ namespace EngineHost
 		{
 			foreach (GameObject go in Registry.objects.ToArray()) if (go.tr.parentTr == null) Lifecycle.DestroyNow(go);
 			Registry.objects.Clear(); Registry.behaviours.Clear();
-			startQueue.Clear(); routines.Clear(); destroys.Clear(); invokes.Clear(); Errors.Clear();
+			startQueue.Clear(); routines.Clear(); Waiting.Clear(); destroys.Clear(); invokes.Clear(); Errors.Clear();
 			Assets.Clear();
 			Scenes.Clear();
 			Time.timeScale = 1f;

@@ -33,6 +33,7 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			Task task = Task.Run(Send);
+			EngineHost.Loop.Waiting.Add(task);
 			return new UnityWebRequestAsyncOperation { doneWhen = () => task.IsCompleted };
 		}
 
