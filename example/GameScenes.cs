@@ -49,8 +49,18 @@ public static class GameScenes
 	{
 		Roots("TitleManager", "EscapeManager", "-ExitDialog", "SettingManager", "SaveDataDialogManager", "ChackUidReturn", "ContactManager", "GotoStageSelect");
 		Link("TitleManager.GameEscapeDialog", "ExitDialog");
-		Set("SaveDataDialogManager.saveDialog", Holding("saveDialog", "SaveDataDialogManager", "SaveDataIDDialog", false));
-		Set("SaveDataDialogManager.saveChangeDialog", Holding("saveChangeDialog", "SaveDataDialogManager", "SaveDataIDDialog", false));
+		foreach (string f in new[] { "saveDialog", "saveChangeDialog" })
+		{
+			// the ID and password fields, each with its length check
+			GameObject dialog = Holding(f, "SaveDataDialogManager", "SaveDataIDDialog", false);
+			Set("SaveDataDialogManager." + f, dialog);
+			Transform[] inputs = { Child(dialog.transform, "ID", "RectTransform", "InputField", "InputLimit"), Child(dialog.transform, "Password", "RectTransform", "InputField", "InputLimit") };
+			foreach (Transform t in inputs) Set(t.GetComponent("InputLimit"), "inputField", t.GetComponent("InputField"));
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputField", inputs.Select(t => (object)t.GetComponent("InputField")).ToArray());
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputLimit", inputs.Select(t => (object)t.GetComponent("InputLimit")).ToArray());
+		}
+		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
+		Labels(R("ExitDialog"), "Exit", "Yes", "No");
 	}
 
 	static void StageSelect()
@@ -79,12 +89,18 @@ public static class GameScenes
 			}
 		}
 		Set(kitten, "stagePages", pages);
+		Labels(R("NormalStageDialog"), "Mission", "Play", "Close");
+		Labels(R("CycleStageDialog"), "CycleMode", "Play", "Close");
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
 		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
+		Values("ProductChangeWorld", "{'speed':30}");
+		// the present row template shows an icon
+		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
+		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
 	}
 
 	static void Game()
@@ -111,7 +127,7 @@ public static class GameScenes
 			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
 				.GetComponent("DummyBubble"), "num", i);
 		Set(gc, "topBubble", top.gameObject);
-		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "GuideSide", 0, Vector3.zero, new Vector3(0.25f, 0, 0));
 		side.gameObject.SetActive(false);
 		Set(gc, "sideDummy", side.gameObject);
 
@@ -162,6 +178,9 @@ public static class GameScenes
 		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
 		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
 		Set(gc, "cycleResultItem", item);
+
+		Labels(gc, "Score", "Moves");
+		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
 		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
 		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
@@ -268,6 +287,28 @@ public static class GameScenes
 				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
 	}
 
+	/// <summary>An engine asset (a sprite, a clip ...) of that name, as a scene file would name one.</summary>
+	static object Blank(string type, string name)
+	{
+		var o = (UnityEngine.Object)Activator.CreateInstance(gameTypes.First(t => t.Name == type && typeof(UnityEngine.Object).IsAssignableFrom(t)), true);
+		o.name = name;
+		return o;
+	}
+
+	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
+
+	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
+	static void Labels(Component owner, params string[] keys)
+	{
+		if (owner == null) return;
+		foreach (string key in keys)
+		{
+			Transform t = Child(owner.transform, "label " + key, "RectTransform", "Text", "LocalizationUGUI");
+			Set(t.GetComponent("LocalizationUGUI"), "text", t.GetComponent("Text"));
+			Set(t.GetComponent("LocalizationUGUI"), "key", key);
+		}
+	}
+
 	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
 	static void Hide(Component owner, string fields)
 	{
@@ -298,6 +339,7 @@ public static class GameScenes
 
 	static object Field(object owner, string field)
 	{
+		if (owner == null) return null;
 		for (Type t = owner.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
