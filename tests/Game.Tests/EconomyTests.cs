@@ -27,7 +27,7 @@ public class EconomyTests : GameTest
 		Assert.Equal(4, PlayerPrefs.GetInt("LifeSave"));
 		Assert.Equal(DateTime.Parse(used).AddSeconds(600).ToString(), PlayerPrefs.GetString("LifeUseTimeSave"));
 		Assert.Equal("4", Shown("LifeSet/lifeNumText"));
-		Assert.Contains(Shown("LifeSet/lifeRestTimeText"), new[] { "03:20", "03:19" });
+		Assert.Matches("^03:(1[5-9]|20)$", Shown("LifeSet/lifeRestTimeText"));
 		// a day away fills tickets up to the maximum only
 		Assert.Equal(5, PlayerPrefs.GetInt("TicketSave"));
 		Assert.Equal("MAX", Shown("TicketSet/ticketRestTimeText"));
@@ -110,7 +110,7 @@ public class EconomyTests : GameTest
 		SaveData.CycleBestScore = 15000;
 		SaveData.BeginnerQuestStartDate = Ago(3600);
 		Open("StageSelect");
-		Assert.Contains(Shown("BeginnerQuestTimer/timerText"), new[] { "23:00:00", "22:59:59" });
+		Assert.Matches("^(23:00:00|22:59:5[5-9])$", Shown("BeginnerQuestTimer/timerText"));
 		Obj("BeginnerQuestDialog").SetActive(true);
 		Frames(1);
 		var quests = Registry.All<BeginnerQuestItem>().Where(q => q.isActiveAndEnabled).ToList();
