@@ -67,7 +67,7 @@ public static class GameScenes
 	{
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
-			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
+			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
 			"GoogleAnalyticsManager", "OutProgressSend");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
@@ -96,6 +96,7 @@ public static class GameScenes
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
 		Values("ProductChangeWorld", "{'speed':30}");

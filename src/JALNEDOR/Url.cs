@@ -50,5 +50,6 @@ namespace JALNEDOR
 		public static string DiamondUseHistory(string action) { return Get("DiamondUseHistory", action); }
 		public static string CycleHistory(string action) { return Get("CycleHistory", action); }
 		public static string FeedBack(string action) { return Get("FeedBack", action); }
+		public static string Incentive(string action) { return Get("Incentive", action); }
 	}
 }

@@ -21,6 +21,7 @@ namespace GameServer
 		readonly HttpListener listener = new HttpListener();
 		readonly object gate = new object();
 		readonly JArray generalList, presents;
+		readonly JObject incentive;
 		readonly Dictionary<string, Dictionary<string, string>> users = new Dictionary<string, Dictionary<string, string>>();
 		readonly Dictionary<string, JObject> ranking = new Dictionary<string, JObject>();
 		readonly Dictionary<string, List<JObject>> presentHistory = new Dictionary<string, List<JObject>>();
@@ -42,6 +43,7 @@ namespace GameServer
 			string dir = Path.GetDirectoryName(typeof(Server).Assembly.Location);
 			generalList = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(dir, "GeneralList.json")))["generalList"];
 			presents = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(dir, "PresentList.json")))["presentList"];
+			incentive = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "Incentive.json")))["incentive"];
 			listener.Prefixes.Add(Url);
 			listener.Start();
 			Task.Run(Listen);
@@ -165,6 +167,8 @@ namespace GameServer
 
 				case "General/GetGeneralList":
 					return Ok(new JObject { ["generalList"] = generalList.DeepClone() });
+				case "Incentive/GetDefaultIncentive":
+					return Ok(new JObject { ["incentive"] = incentive.DeepClone() });
 
 				case "Ranking/GetRankingList":
 					return Ok(RankingList());
