@@ -197,8 +197,8 @@ public static class GameScenes
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
 		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
-		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
-		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
+		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", false).GetComponent("BoostRetry"));
+		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", false).GetComponent("BoostRetry"));
 		Component end = roots["CycleEndManager"];
 		Set(end, "scoreText", Child(end.transform, "scoreText", "RollText").GetComponent("RollText"));
 		Set(end, "diaPiaceText", Child(end.transform, "diaPiaceText", "RollText").GetComponent("RollText"));
@@ -206,6 +206,12 @@ public static class GameScenes
 		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
 		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
 		Set(gc, "cycleResultItem", item);
+		// the review prompt opens after a clear and from the satisfaction prompt's "yes"; that prompt's holder stays shown
+		GameObject rate = Holding("rateDialog", "GameController", "RateDialog", false);
+		Set(gc, "rateDialog", rate);
+		Component second = Holding("secondRateDialog", "GameController", "SecondRateDialog", true).GetComponent("SecondRateDialog");
+		Set(gc, "secondRateDialog", second);
+		Set(second, "rateDialog", rate);
 
 		Labels(gc, "Score", "Moves");
 		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
@@ -215,6 +221,13 @@ public static class GameScenes
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
+		// the result screen: the piece count rolls (its text) once the piece row shows it; what it shows later starts hidden
+		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
+		((Behaviour)Field(end, "diaPiaceText")).enabled = false;
+		Hide(end, "highScoreObj diamondPiaceObj");
+		// a dialog that animates its opening shows it on its "Frame" and "Back Filter"
+		foreach (Component d in Registry.All<Component>().Where(c => c.GetType().Name == "DialogOpenClose" && !Assets.IsAsset(c.gameObject)).ToList())
+			foreach (string part in new[] { "Frame", "Back Filter" }) if (d.transform.Find(part) == null) Child(d.transform, part);
 		// what the code shows when its time comes starts hidden
 		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
 			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
@@ -226,6 +239,7 @@ public static class GameScenes
 		// the pots and plants of cycle mode: shown in cycle mode only
 		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
 		var pots = new object[5];
+		var gifts = new object[5];
 		for (int i = 0; i < pots.Length; i++)
 		{
 			Transform pot = Child(cycle, "Pot" + i, "PotManager");
@@ -233,8 +247,13 @@ public static class GameScenes
 			Set(pots[i] = pot.GetComponent("PotManager"), "num", i);
 			Set(pot.GetComponent("PotManager"), "gameController", gc);
 			Set(Collider(Child(pot, "PotCollider", "PotCollider", "BoxCollider"), "Untagged", 0, Vector3.zero, new Vector3(1, 0.4f, 1)).GetComponent("PotCollider"), "manager", pot.GetComponent("PotManager"));
+			// the first-play gift: a bubble template above each pot, cloned under the same parent to fall in
+			Transform gift = Sprite(Later(Child(null, "cycleFirstBubble" + i, "Bubble", "SphereCollider", "Rigidbody", "Animator"), cycle), gc);
+			gifts[i] = Collider(gift, "Bubble", 8, new Vector3(pot.localPosition.x, -4f), new Vector3(0.25f, 0, 0)).GetComponent("Bubble");
 		}
 		Set(gc, "pots", pots);
+		Set(gc, "cycleFirstBubbleOriginals", gifts);
+		Set(gc, "cycleFirstBubbleParent", cycle.gameObject);
 		Set(cycle.GetComponent("PotSoundManager"), "pot", pots);
 		cycle.gameObject.SetActive((bool)GameType("GameController").GetField("CycleMode").GetValue(null));
 	}
