@@ -107,9 +107,11 @@ public class CycleTests : GameTest, IDisposable
 		Frames(120);
 		Assert.Equal(board, BoardCells()); // no rows before the first shot
 		Pot(1).BubbleGet();
+		float shot = Time.time;
 		Shoot();
 		board = BoardCells();
 		Assert.True(RunUntil(() => BoardCells() != board, 11f));
+		Assert.InRange(Time.time - shot, 10f, 11f); // 10 s, then the board shakes half a second
 		Assert.Equal(board + 11 + 10, BoardCells()); // two rows, the odd one a cell shorter
 		Assert.True(RunUntil(() => Gc("continueDialog").activeSelf, 22f));
 
@@ -134,6 +136,28 @@ public class CycleTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void ACycleRetryWithoutATicketCostsTwoLivesAndWithoutThoseItIsRefused()
+	{
+		SaveData.Ticket = 0;
+		SaveData.TicketUseTime = SaveData.LifeUseTime = DateTime.Now.ToString(); // as stage select leaves them
+		for (int i = 0; i < 5; i++) SaveData.PlantItemRecord(i, 6);
+		OpenGame(1, true);
+		Call("GameController.ContinueNoButton");
+		Frames(1);
+		Assert.True(Shown("CycleEndManager/useIcon1")); // the retry shows its price: two lives
+		Call("GameController.CycleRetryButton");
+		Assert.Equal(3, SaveData.Life);
+
+		SaveData.Life = 1;
+		OpenGame(1, true);
+		Call("GameController.ContinueNoButton");
+		Frames(1);
+		Call("GameController.CycleRetryButton");
+		Assert.True(Gc("noTicketDialog").activeSelf);
+		Assert.Equal(1, SaveData.Life);
+	}
+
+	[Fact]
 	public void PotsFillTwelveBubblesALevelAndYieldTheirItemOnTheThirdAndFifteenPiecesMakeADiamond()
 	{
 		SaveData.DiamondPiace = 36;
@@ -151,6 +175,11 @@ public class CycleTests : GameTest, IDisposable
 		for (int i = 0; i < 12; i++) Pot(0).BubbleGet();
 		Assert.Equal((1, 0), (SaveData.PlantLevelLoad(0), SaveData.PotBubbleCountLoad(0)));
 		Assert.InRange((DateTime.Now - DateTime.Parse(SaveData.PlantTimeLoad(0))).TotalSeconds, 0, 2);
+
+		// the next plant is drawn by weight: mostly diamond pieces (72 in 100), then diamonds (10)
+		var draws = Enumerable.Range(0, 2000).Select(_ => GameController.GetAllCountRandom).ToList();
+		Assert.InRange(draws.Count(d => d == 6), 1300, 1580);
+		Assert.InRange(draws.Count(d => d == 5), 120, 280);
 
 		Call("GameController.ContinueNoButton");
 		Assert.Equal(1300, SaveData.CycleBestScore); // 100 a bubble once the gift is over
