@@ -1,17 +1,117 @@
+using System;
 using System.Linq;
 using EngineHost;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-public class BootTests : GameTest
+public class BootTests : OnlineTest
 {
 	[Fact]
 	public void BootRegistersLogsInAppliesSettingsAndOpensTitle()
 	{
-		Open("Main");
-		Assert.True(RunUntil(() => Scenes.Current == "Title", 20f), "scene " + Scenes.Current + " errors: " + string.Join("\n", Loop.Errors.Select(e => e.ToString())));
+		GeneralController.GeneralChecked = false;
+		PlayerPrefs.SetInt("LifeRepairTimeSave", 1);
+		PlayerPrefs.SetInt("PlantMaxPointSave", 1);
+		bool title = false;
+		string printed = Printed(() => { Open("Main"); title = Online(() => Scenes.Current == "Title"); });
+		Assert.True(title, "scene " + Scenes.Current + " errors: " + Errors());
+
+		MainManager main = Find<MainManager>();
+		Assert.Equal(1f, Field<Image>(main, "_progressGaugeImage").fillAmount);
+		Assert.Equal("100%", Field<Text>(main, "_progressText").text);
 		string id = PlayerPrefs.GetString("GenerateIdSave");
 		Assert.False(string.IsNullOrEmpty(id));
-		Assert.NotNull(Server.UserRecord(id));
+		Assert.Equal("1", Server.UserRecord(id)["login_count"]);
+		Assert.Equal(0, SaveData.IsRegister);
+		Assert.Contains(Server.Kept("Referrer/SendReferrerTypeUser"), f => f["generate_id"] == id);
+		Assert.Contains("FirebaseAnalytics: user id " + id, printed);
+		Assert.Contains("FirebaseAnalytics: event login", printed);
+		// rows 6 and 5 of stubs/GameServer/GeneralList.json replaced what was stored
+		Assert.Equal(300, LifeManager.LifeRepairTime);
+		Assert.Equal(12, SaveData.PlantMaxPoint);
+		Assert.Empty(Loop.Errors);
+	}
+
+	[Fact]
+	public void BootWithAStoredIdLogsInWithoutRegistering()
+	{
+		PlayerPrefs.SetString("GenerateIdSave", "known");
+		Open("Main");
+		Assert.True(Online(() => Scenes.Current == "Title"), Errors());
+		Assert.Equal("known", PlayerPrefs.GetString("GenerateIdSave"));
+		Assert.Equal("1", Server.UserRecord("known")["login_count"]);
+	}
+
+	[Fact]
+	public void BootWithTheServerDownStillReachesTitleWithoutAnId()
+	{
+		Server.Stop();
+		GeneralController.GeneralChecked = false;
+		Open("Main");
+		Assert.True(Online(() => Scenes.Current == "Title"), "scene " + Scenes.Current + " errors: " + Errors());
+		Assert.Equal("", PlayerPrefs.GetString("GenerateIdSave"));
+		Assert.True(GeneralController.GeneralChecked);
+	}
+
+	[Fact]
+	public void FadeChangesSceneBehindAFullCoverAndRemovesItself()
+	{
+		Open("Title");
+		SceneChange.FadeInOut(3);
+		SceneChange.FadeInOut("Game"); // a second request during a change is ignored
+		var fade = Registry.All<SceneChangeEffect.FadeCanvasGroup>().Single(f => f.gameObject.activeSelf && !Assets.IsAsset(f.gameObject));
+		CanvasGroup cover = fade.GetComponent<CanvasGroup>();
+		float alphaAtChange = -1;
+		for (int i = 0; i < 200 && fade != null; i++)
+		{
+			string before = Scenes.Current;
+			Frames(1);
+			if (before == "Title" && Scenes.Current != "Title") alphaAtChange = cover.alpha;
+		}
+		Assert.Equal("StageSelect", Scenes.Current);
+		Assert.Equal(1f, alphaAtChange);
+		Assert.True(fade == null, "the fade effect is still there");
+		Assert.Equal(0f, cover.alpha);
+		Assert.False(SceneLoader.IsActive);
+	}
+
+	[Fact]
+	public void TitleBackKeyTogglesExitDialogWithServerLinkAndGoesToStageSelect()
+	{
+		Host.QuitRequested = false;
+		Host.OpenedUrls.Clear();
+		Open("Title");
+		ExitDialog dialog = Find<ExitDialog>();
+		Back();
+		Assert.True(dialog.gameObject.activeSelf);
+		GameObject link = Field<GameObject>(dialog, "urlButton");
+		Assert.False(link.activeSelf); // no link row from the server
+		Back();
+		Assert.False(dialog.gameObject.activeSelf);
+
+		ServerSave.ServerUrlButtonUse2 = 1;
+		ServerSave.ServerButtonTitleString2 = "店●ブログ";
+		ServerSave.ServerButtonTitleStringEN2 = "Shop●Blog";
+		ServerSave.ServerButtonUrlString2 = "https://shop.example/●https://blog.example/";
+		Back();
+		Assert.True(link.activeSelf);
+		string caption = Field<Text>(dialog, "buttonText").text;
+		Call("ExitDialog.UrlButtonOpen");
+		Assert.Equal(caption == "店" ? "https://shop.example/" : "https://blog.example/", Host.OpenedUrls.Single());
+		Call("ExitDialog.GameEscape");
+		Assert.True(Host.QuitRequested);
+		Host.QuitRequested = false;
+
+		Call("GotoStageSelect.OpenStageSelect");
+		Assert.True(RunUntil(() => Scenes.Current == "StageSelect", 10f), Errors());
+	}
+
+	static void Back()
+	{
+		InputState.Key(KeyCode.Escape, true);
+		Frames(1);
+		InputState.Key(KeyCode.Escape, false);
+		Frames(1);
 	}
 }
