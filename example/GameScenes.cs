@@ -96,6 +96,9 @@ public static class GameScenes
 		Wire();
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
+		// the gift row template shows a picture: the code reads its name before a row gets its present's picture
+		Component gift = (Component)Field(roots["GiftWinodw"], "indexOriginal");
+		Set(Field(gift, "icon"), "sprite", ((System.Collections.IList)Field(gift, "presentSpriteList"))[0]);
 	}
 
 	static void Game()
