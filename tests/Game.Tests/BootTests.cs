@@ -81,19 +81,19 @@ public class BootTests : OnlineTest
 	{
 		Host.QuitRequested = false;
 		Host.OpenedUrls.Clear();
+		ServerSave.ServerButtonTitleString2 = "店●ブログ";
+		ServerSave.ServerButtonTitleStringEN2 = "Shop●Blog";
+		ServerSave.ServerButtonUrlString2 = "https://shop.example/●https://blog.example/";
 		Open("Title");
 		ExitDialog dialog = Find<ExitDialog>();
 		Back();
 		Assert.True(dialog.gameObject.activeSelf);
 		GameObject link = Field<GameObject>(dialog, "urlButton");
-		Assert.False(link.activeSelf); // no link row from the server
+		Assert.False(link.activeSelf); // the server's row 4 doesn't turn the link on
 		Back();
 		Assert.False(dialog.gameObject.activeSelf);
 
 		ServerSave.ServerUrlButtonUse2 = 1;
-		ServerSave.ServerButtonTitleString2 = "店●ブログ";
-		ServerSave.ServerButtonTitleStringEN2 = "Shop●Blog";
-		ServerSave.ServerButtonUrlString2 = "https://shop.example/●https://blog.example/";
 		Back();
 		Assert.True(link.activeSelf);
 		string caption = Field<Text>(dialog, "buttonText").text;
