@@ -84,7 +84,9 @@ public class BootTests : OnlineTest
 		ServerSave.ServerButtonTitleString2 = "店●ブログ";
 		ServerSave.ServerButtonTitleStringEN2 = "Shop●Blog";
 		ServerSave.ServerButtonUrlString2 = "https://shop.example/●https://blog.example/";
+		SoundManager.NowBgmName = string.Empty;
 		Open("Title");
+		Assert.Equal("BGM_StageSelect", SoundManager.NowBgmName);
 		ExitDialog dialog = Find<ExitDialog>();
 		Back();
 		Assert.True(dialog.gameObject.activeSelf);
