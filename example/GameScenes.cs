@@ -1,37 +1,423 @@
 // The host's part: what a Unity player would load from the scene files (which don't exist here).
-// Each builder creates the root objects its scene holds; the engine stand-in's wiring fills the rest.
+// Each builder creates the root objects its scene holds and the few links, templates and values the
+// wiring can't guess; the engine stand-in's wiring fills the rest.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using EngineHost;
 using UnityEngine;
 
 public static class GameScenes
 {
-	static readonly Type[] gameTypes = System.Reflection.Assembly.Load("Assembly-CSharp").GetTypes();
+	static readonly Type[] gameTypes = Assembly.Load("Assembly-CSharp").GetTypes().Concat(typeof(GameObject).Assembly.GetTypes()).ToArray();
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	/// <summary>How many blanks a list gets ("Type.field n"), as the code indexes it.</summary>
+	const string SizeTable = @"
+		SettingManager.configBGMList 2  SettingManager.configSEList 2  SettingManager.configNoticeList 2  SettingManager.configLanguageList 2
+		SettingManager.configLaserList 3  PauseDialog.configBGMList 2  PauseDialog.configSEList 2  PauseDialog.configLaserList 3
+		LaserManager.laserTypes 3  LaserManager.lasers 3  SaveDataIDDialog.inputField 2  SaveDataIDDialog.inputLimit 2
+		StageSelectNode.buttonSprites 3  StageSelectNode.starSprites 4  StageSelectKittenManager.outRanges 3
+		LoginBonusManager.giftSpriteList 2  NormalStageDialog.missionIconSprite 4  NormalStageDialog.starImage 3
+		NormalStageDialog.starImageSprite 2  NormalStageDialog.downObj 1  NormalStageItem.starSprite 4  NormalStageItem.backSprite 2
+		CycleStageDialog.useItemSprites 2  TicketChackDialog.openDialog 2  TicketChackDialog.useIcon 1  TicketChackDialog.useItemSprites 2
+		PlantItem.plantSprite 21  CycleGamePlantItem.plantSprite 21  PotManager.itemSprites 7  CycleResultItem.sprite 7
+		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
+		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
+		PurchaseShopManager.spriteList 6  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
+		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
+		ProductChangeWorldManager.child 2";
+
+	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
 	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
 	public static void RegisterAll()
 	{
+		string[] w = SizeTable.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		for (int i = 0; i + 1 < w.Length; i += 2) Wiring.Sizes[w[i]] = int.Parse(w[i + 1]);
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= PutLater;
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += PutLater;
 		Scenes.Register("Main", 0, () => Roots("MainManager"));
-		Scenes.Register("Title", 1, () => Roots("TitleManager", "EscapeManager", "-ExitDialog", "SettingManager", "SaveDataDialogManager", "ContactManager"));
-		Scenes.Register("Game", 2, () => Roots("GameController", "PotManager", "PlantManager", "-CycleEndManager", "-PauseDialog", "BoostRetry", "FirstAlmighty", "LaserManager"));
-		Scenes.Register("StageSelect", 3, () => Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog",
-			"-CycleStageDialog", "LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
-			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "PlantItem"));
+		Scenes.Register("Title", 1, Title);
+		Scenes.Register("Game", 2, Game);
+		Scenes.Register("StageSelect", 3, StageSelect);
 		Scenes.Register("CreateWorldData", 4, () => Roots("CreateWorldDataManager"));
 	}
+
+	static void Title()
+	{
+		Roots("TitleManager", "EscapeManager", "-ExitDialog", "SettingManager", "SaveDataDialogManager", "ChackUidReturn", "ContactManager", "GotoStageSelect");
+		Link("TitleManager.GameEscapeDialog", "ExitDialog");
+		foreach (string f in new[] { "saveDialog", "saveChangeDialog" })
+		{
+			// the ID and password fields, each with its length check
+			GameObject dialog = Holding(f, "SaveDataDialogManager", "SaveDataIDDialog", false);
+			Set("SaveDataDialogManager." + f, dialog);
+			Transform[] inputs = { Child(dialog.transform, "ID", "RectTransform", "InputField", "InputLimit"), Child(dialog.transform, "Password", "RectTransform", "InputField", "InputLimit") };
+			foreach (Transform t in inputs) Set(t.GetComponent("InputLimit"), "inputField", t.GetComponent("InputField"));
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputField", inputs.Select(t => (object)t.GetComponent("InputField")).ToArray());
+			Set(dialog.GetComponent("SaveDataIDDialog"), "inputLimit", inputs.Select(t => (object)t.GetComponent("InputLimit")).ToArray());
+		}
+		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
+		Labels(R("ExitDialog"), "Exit", "Yes", "No");
+	}
+
+	static void StageSelect()
+	{
+		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
+			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
+			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
+			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
+			"GoogleAnalyticsManager", "OutProgressSend");
+		Link("StageSelectManager.normalStage", "NormalStageDialog");
+		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
+
+		// the scroll map: four page templates of 25 stage buttons each
+		Component kitten = roots["StageSelectKittenManager"];
+		Transform pageParent = Child(kitten.transform, "stagePagePerent", "RectTransform");
+		var pages = new GameObject[4];
+		for (int p = 0; p < pages.Length; p++)
+		{
+			pages[p] = Child(pageParent, "Page" + p, "RectTransform", "Image").gameObject;
+			Size(pages[p], 450, 800);
+			for (int i = 0; i < 25; i++)
+			{
+				Component node = Child(pages[p].transform, "Stage" + i, "RectTransform", "StageSelectNode").GetComponent("StageSelectNode");
+				Set(node, "normalStageDialog", roots["NormalStageDialog"].gameObject);
+				Set(node, "cycleScore", Child(node.transform, "cycleScore", "RectTransform", "CycleScore").GetComponent("CycleScore"));
+			}
+		}
+		Set(kitten, "stagePages", pages);
+		Labels(R("NormalStageDialog"), "Mission", "Play", "Close");
+		Labels(R("CycleStageDialog"), "CycleMode", "Play", "Close");
+		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
+		Set(kitten, "stagePagePerent", pageParent);
+		Wire();
+		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
+		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
+	}
+
+	static void Game()
+	{
+		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
+		Component gc = roots["GameController"];
+		Transform cam = Child(null, "Main Camera", "Camera", "ShakeCamera");
+		cam.position = new Vector3(0, 0, -7);
+		Set(gc, "cam", cam.GetComponent("Camera"));
+		Set(gc, "shakeCamera", cam.GetComponent("ShakeCamera"));
+		foreach (int x in new[] { -1, 1 })
+			Collider(Child(null, "GuideSide", "BoxCollider"), "GuideSide", 0, new Vector3(3.25f * x, 0), new Vector3(0.5f, 20, 1));
+		Collider(Child(null, "Floor", "BoxCollider"), "Floor", 0, new Vector3(0, -7), new Vector3(10, 0.5f, 1));
+
+		// the board: a scrolling parent, the bubble template at the top-left cell, the ceiling row
+		Transform board = Child(gc.transform, "moveParent");
+		Set(gc, "moveParent", board.gameObject);
+		Transform bubble = Sprite(Later(Child(null, "bubble", "Bubble", "SphereCollider", "Animator"), board), gc);
+		Collider(bubble, "Bubble", 5, new Vector3(-2.55f, 4.2f), new Vector3(0.25f, 0, 0));
+		Set(gc, "bubble", bubble.GetComponent("Bubble"));
+		Transform top = Child(board, "topBubble");
+		top.localPosition = new Vector3(0, 4.65f);
+		for (int i = 0; i < 11; i++)
+			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
+				.GetComponent("DummyBubble"), "num", i);
+		Set(gc, "topBubble", top.gameObject);
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		side.gameObject.SetActive(false);
+		Set(gc, "sideDummy", side.gameObject);
+
+		// the launcher: a pivot that turns toward the finger, the shot template and the guide dots on it
+		Transform pivot = Child(gc.transform, "launcher");
+		pivot.localPosition = new Vector3(0, -3.6f);
+		Transform shot = Sprite(Later(Child(null, "shootBubble", "ShootBubble", "SphereCollider", "Rigidbody", "Animator"), pivot), gc);
+		Collider(shot, "Untagged", 2, Vector3.zero, new Vector3(0.22f, 0, 0));
+		Set(shot.GetComponent("Rigidbody"), "useGravity", false);
+		Set(shot.GetComponent("ShootBubble"), "shootParticleList", Enumerable.Range(0, 9).Select(i => (object)Inactive(Child(shot, "particle" + i, "ParticleSystem")).GetComponent("ParticleSystem")).ToArray());
+		Set(gc, "shootBubble", shot.GetComponent("ShootBubble"));
+		Transform dot = Sprite(Collider(Child(pivot, "shootLine", "SpriteRenderer", "ShootLine", "SphereCollider", "Rigidbody"), "Untagged", 2, new Vector3(0, 0.5f), new Vector3(0.05f, 0, 0)), null);
+		Set(dot.GetComponent("SphereCollider"), "isTrigger", true);
+		Set(dot.GetComponent("Rigidbody"), "isKinematic", true);
+		Set(dot.GetComponent("ShootLine"), "spriteRenderer", dot.GetComponent("SpriteRenderer"));
+		Set(gc, "shootLineSpriteRenderer", Inactive(dot).GetComponent("SpriteRenderer"));
+		Set(gc, "dummyShootBubble", Child(pivot, "dummyShootBubble").gameObject);
+		PhysicsIgnore(2, 8);
+		PhysicsIgnore(2, 11);
+
+		// templates the code clones: each with what the code reads from the clone
+		Template(gc, "eraseOriginal", "EraseBubble");
+		foreach (string f in new[] { "finishBubble", "finishEffect" }) Template(gc, f, "FinishBubble", "SpriteRenderer", "Rigidbody");
+		Template(gc, "starGetAnim", "StarGetAnimation");
+		foreach (string f in new[] { "changeColorMyselfEffectNormal", "changeColorMyselfEffectChange" }) Template(gc, f, "ChangeColorMyselfEffect");
+		foreach (string f in new[] { "infectionApperSpecialEffectConnecter", "hitBreakDamageEffect" }) Template(gc, f, "SpecialEffectConnecter", "SpriteRenderer");
+		Own(gc);
+		Component laser = roots["LaserManager"];
+		Set(laser, "lasers", Enumerable.Range(0, 3).Select(i => (object)Inactive(Child(laser.transform, "laser" + i, "ParticleSystem")).gameObject).ToArray());
+		Set(gc, "laserManager", laser);
+		Set(gc, "laserParent", Child(gc.transform, "laserParent").gameObject);
+		Set(laser, "laserParent", Field(gc, "laserParent"));
+
+		// the start banner plays its animation, hides itself and then starts the first-play tutorial
+		Transform start = Inactive(Child(gc.transform, "startDialog", "Animator", "AnimEndInActive"));
+		Set(gc, "startDialog", start.gameObject);
+		Listen(start.GetComponent("AnimEndInActive"), "m_events", gc, "TutorialSetFirst");
+
+		// dialogs that are roots of their own; two boost-retry offers
+		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
+		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
+		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
+		Component end = roots["CycleEndManager"];
+		Set(end, "scoreText", Child(end.transform, "scoreText", "RollText").GetComponent("RollText"));
+		Set(end, "diaPiaceText", Child(end.transform, "diaPiaceText", "RollText").GetComponent("RollText"));
+		Set(gc, "cycleEndScoreText", Field(end, "scoreText"));
+		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
+		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
+		Set(gc, "cycleResultItem", item);
+
+		Labels(gc, "Score", "Moves");
+		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
+
+		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
+		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
+		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
+		Wire();
+		Wrap(gc);
+		// what the code shows when its time comes starts hidden
+		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
+			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
+			itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack itemIconColorChange itemIconColorYesButtonGuard otherColorChange1
+			otherColorChange2 thisColorChange releaseAlParent releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject
+			upButton tutorialFirstList tutorialSecondList adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost
+			illustHeartAnimUsePause illustTicketAnimUse illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj");
+
+		// the pots and plants of cycle mode: shown in cycle mode only
+		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
+		var pots = new object[5];
+		for (int i = 0; i < pots.Length; i++)
+		{
+			Transform pot = Child(cycle, "Pot" + i, "PotManager");
+			pot.localPosition = new Vector3(-2.2f + 1.1f * i, -4.6f);
+			Set(pots[i] = pot.GetComponent("PotManager"), "num", i);
+			Set(pot.GetComponent("PotManager"), "gameController", gc);
+			Set(Collider(Child(pot, "PotCollider", "PotCollider", "BoxCollider"), "Untagged", 0, Vector3.zero, new Vector3(1, 0.4f, 1)).GetComponent("PotCollider"), "manager", pot.GetComponent("PotManager"));
+		}
+		Set(gc, "pots", pots);
+		Set(cycle.GetComponent("PotSoundManager"), "pot", pots);
+		cycle.gameObject.SetActive((bool)GameType("GameController").GetField("CycleMode").GetValue(null));
+	}
+
+	// ---- helpers ----
+
+	static Type GameType(string name) => gameTypes.FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
 
 	/// <summary>One root object per component type; a leading '-' makes it start inactive (a closed dialog).</summary>
 	static void Roots(params string[] names)
 	{
+		roots.Clear();
 		foreach (string n in names)
 		{
 			string name = n.TrimStart('-');
-			Type t = gameTypes.FirstOrDefault(x => x.Name == name);
+			Type t = GameType(name);
 			if (t == null) { Debug.LogWarning("host: no type " + name + " in this build"); continue; }
 			var go = new GameObject(name);
-			go.AddComponent(t);
+			roots[name] = go.AddComponent(t);
 			if (n.StartsWith("-")) go.SetActive(false);
 		}
 	}
+
+	/// <summary>Wires the scene now, so that the builder can set values on what the wiring made.</summary>
+	static void Wire() => Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+
+	/// <summary>A child object carrying the named components.</summary>
+	static Transform Child(Transform parent, string name, params string[] types)
+	{
+		var go = new GameObject(name);
+		foreach (string t in types) if (GameType(t) != null) go.AddComponent(GameType(t));
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go.transform;
+	}
+
+	/// <summary>A child of a root that holds a component of ours (a dialog with its script).</summary>
+	static GameObject Holding(string name, string root, string type, bool active)
+	{
+		if (!roots.ContainsKey(root)) return null;
+		GameObject go = Child(roots[root].transform, name, type).gameObject;
+		go.SetActive(active);
+		return go;
+	}
+
+	/// <summary>Places a collider: tag, layer, position; size.x is a sphere's radius, else a box's size.</summary>
+	static Transform Collider(Transform t, string tag, int layer, Vector3 pos, Vector3 size)
+	{
+		t.gameObject.tag = tag;
+		t.gameObject.layer = layer;
+		t.localPosition = pos;
+		Component c = t.GetComponent("SphereCollider");
+		if (c != null) Set(c, "radius", size.x);
+		else Set(t.GetComponent("BoxCollider"), "size", size);
+		return t;
+	}
+
+	static Transform Inactive(Transform t)
+	{
+		t.gameObject.SetActive(false);
+		return t;
+	}
+
+	/// <summary>A template the code clones: an inactive child of the owner with the given components.</summary>
+	static Component Template(Component owner, string field, params string[] types)
+	{
+		Transform t = Inactive(Child(owner.transform, field, types));
+		Component c = t.GetComponent(types[0]);
+		Set(owner, field, c);
+		return c;
+	}
+
+	/// <summary>Gives each still-empty sprite renderer, animator and collider field of the owner an object of its own
+	/// (the wiring would put them all on the owner).</summary>
+	static void Own(Component owner)
+	{
+		foreach (FieldInfo f in owner.GetType().GetFields(Fields))
+			if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(owner) == null && new[] { "SpriteRenderer", "Animator", "BoxCollider", "SphereCollider", "Collider" }.Contains(f.FieldType.Name))
+				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
+	}
+
+	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
+
+	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
+	static void Labels(Component owner, params string[] keys)
+	{
+		if (owner == null) return;
+		foreach (string key in keys)
+		{
+			Transform t = Child(owner.transform, "label " + key, "RectTransform", "Text", "LocalizationUGUI");
+			Set(t.GetComponent("LocalizationUGUI"), "text", t.GetComponent("Text"));
+			Set(t.GetComponent("LocalizationUGUI"), "key", key);
+		}
+	}
+
+	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
+	static void Hide(Component owner, string fields)
+	{
+		foreach (string f in fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+			foreach (object o in Field(owner, f) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(owner, f) })
+				(o as GameObject)?.SetActive(false);
+	}
+
+	/// <summary>Puts each child of the owner in a group of its own: the code shows and hides a part's parent
+	/// (a price tag, a button row), which must not be the owner itself.</summary>
+	static void Wrap(Component owner)
+	{
+		foreach (Transform t in owner.transform.Cast<Transform>().ToArray())
+		{
+			Transform group = Child(owner.transform, t.name + " group");
+			group.localPosition = t.localPosition;
+			t.SetParent(group, true);
+		}
+	}
+
+	/// <summary>Adds a persistent listener (what the inspector would hold): target.method on a UnityEvent field.</summary>
+	static void Listen(Component owner, string field, object target, string method)
+	{
+		object ev = Field(owner, field);
+		MethodInfo add = ev.GetType().GetMethod("AddListener");
+		add.Invoke(ev, new object[] { Delegate.CreateDelegate(add.GetParameters()[0].ParameterType, target, method) });
+	}
+
+	static object Field(object owner, string field)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(owner);
+		}
+		return null;
+	}
+
+	/// <summary>Fills a template's own references by hand: its sprite renderer, collider, body, animator and controller.</summary>
+	static Transform Sprite(Transform t, Component gc)
+	{
+		if (t.GetComponent("SpriteRenderer") == null) t.gameObject.AddComponent(GameType("SpriteRenderer"));
+		foreach (Component c in t.GetComponents<Component>())
+			foreach (FieldInfo f in c.GetType().GetFields(Fields))
+			{
+				if (f.FieldType.Name == "GameController" && gc != null) f.SetValue(c, gc);
+				else if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(c) == null && (f.Name.EndsWith("Renderer") || f.Name == "rigidBody" || f.Name == "sphereCollider" || f.Name == "animator"))
+					f.SetValue(c, t.GetComponent(f.FieldType));
+			}
+		return t;
+	}
+
+	static readonly List<(Transform t, Transform parent)> later = new List<(Transform, Transform)>();
+
+	/// <summary>An object the wiring must leave alone (its empty references are empty in the scene file too):
+	/// kept among the assets while the scene is wired, then put in place, inactive.</summary>
+	static Transform Later(Transform t, Transform parent)
+	{
+		t.SetParent(Assets.Holder, false);
+		t.gameObject.SetActive(false);
+		later.Add((t, parent));
+		return t;
+	}
+
+	static void PutLater(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+	{
+		foreach (var (t, parent) in later) t.SetParent(parent, false);
+		later.Clear();
+	}
+
+	static void PhysicsIgnore(int a, int b) => gameTypes.First(t => t.Name == "PhysicsSettings").GetMethod("IgnoreLayerCollision").Invoke(null, new object[] { a, b, true });
+
+	static void Size(GameObject go, float w, float h) => Set(go.GetComponent("RectTransform"), "sizeDelta", new Vector2(w, h));
+
+	/// <summary>Sets a field or property (private too) of a component.</summary>
+	static void Set(object owner, string field, object value)
+	{
+		for (Type t = owner.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+			if (f != null) { f.SetValue(owner, Convert(value, f.FieldType)); return; }
+			PropertyInfo p = t.GetProperty(field, Fields | BindingFlags.DeclaredOnly);
+			if (p != null) { p.SetValue(owner, Convert(value, p.PropertyType)); return; }
+		}
+		Debug.LogWarning("host: no field " + owner.GetType().Name + "." + field);
+	}
+
+	static void Set(string typeField, object value)
+	{
+		int dot = typeField.IndexOf('.');
+		if (roots.ContainsKey(typeField.Substring(0, dot))) Set(roots[typeField.Substring(0, dot)], typeField.Substring(dot + 1), value);
+	}
+
+	/// <summary>Points a field at other roots of the scene (the object or its component, as the field's type needs).</summary>
+	static void Link(string typeField, params string[] targets) => Set(typeField, targets.Where(roots.ContainsKey).Select(r => (object)roots[r]).ToArray());
+
+	static object Convert(object value, Type to)
+	{
+		if (value is object[] many && !to.IsArray && !typeof(System.Collections.IList).IsAssignableFrom(to)) value = many[0];
+		if (value is Component c && to == typeof(GameObject)) return c.gameObject;
+		if (value is GameObject g && typeof(Component).IsAssignableFrom(to)) return g.GetComponent(to);
+		if (value is Array a && (to.IsArray || typeof(System.Collections.IList).IsAssignableFrom(to)) && !to.IsInstanceOfType(value))
+		{
+			Type item = to.IsArray ? to.GetElementType() : to.GetGenericArguments()[0];
+			var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+			foreach (object o in a) list.Add(Convert(o, item));
+			if (!to.IsArray) return list;
+			Array arr = Array.CreateInstance(item, list.Count);
+			list.CopyTo(arr, 0);
+			return arr;
+		}
+		return value;
+	}
+
+	/// <summary>Sets value fields from JSON (JsonUtility rules) on the root of that type.</summary>
+	static void Values(string root, string json)
+	{
+		if (roots.TryGetValue(root, out Component c)) JsonUtility.FromJsonOverwrite(json.Replace('\'', '"'), c);
+		else foreach (Component x in Registry.All<Component>().Where(x => x.GetType().Name == root && !Assets.IsAsset(x.gameObject)))
+			JsonUtility.FromJsonOverwrite(json.Replace('\'', '"'), x);
+	}
+
+	/// <summary>n distinct opaque colours as JSON.</summary>
+	static string Colors(int n) => string.Join(",", Enumerable.Range(0, n).Select(i => "{'r':" + (i + 1) / (float)n + ",'g':0.5,'b':" + (n - i) / (float)n + ",'a':1}"));
 }

@@ -11,6 +11,8 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		GameScenes.RegisterAll();
 		Scenes.Load(args.Length > 0 ? args[0] : "Main");
 		string line;
@@ -19,11 +21,25 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
+			string scene = Scenes.Current;
 			try { Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
 			catch (Exception e) { Console.WriteLine("host: " + (e.InnerException ?? e).Message); }
+			if (Scenes.Current != scene) Console.WriteLine("host: now in scene " + Scenes.Current);
 		}
 		PlayerPrefs.Save();
 		return 0;
+	}
+
+	/// <summary>Runs frames at a device's frame rate, so that the server's replies come in meanwhile.</summary>
+	static void Wait(float seconds)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int n = 1; n <= Mathf.CeilToInt(seconds * 60f); n++)
+		{
+			Loop.Frame();
+			int ahead = (int)(n * 1000 / 60f - clock.ElapsedMilliseconds);
+			if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+		}
 	}
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -34,7 +50,22 @@ public static class Program
 		switch (w[0])
 		{
 			case "frames": for (int i = int.Parse(w[1]); i > 0; i--) Loop.Frame(); break;
-			case "wait": Loop.RunUntil(() => false, F(w[1])); break;
+			case "mouse":
+				InputState.MouseMove(new Vector2(F(w[1]), F(w[2])));
+				if (w.Length > 3) InputState.MouseButton(0, w[3] == "down");
+				Loop.Frame();
+				Console.WriteLine("host: mouse at " + w[1] + "," + w[2] + (w.Length > 3 ? " " + w[3] : ""));
+				break;
+			case "key":
+				var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);
+				InputState.Key(key, true);
+				Loop.Frame();
+				InputState.Key(key, false);
+				Loop.Frame();
+				Console.WriteLine("host: pressed " + key);
+				break;
+			case "texts": foreach (var t in Texts.All()) Console.WriteLine("host: " + t.Key + " = " + t.Value.Replace("\n", " / ")); break;
+			case "wait": Wait(F(w[1])); break;
 			case "call": Console.WriteLine("host: " + Call(w[1], w.Skip(2).ToArray())); break;
 			case "scene": Console.WriteLine("host: scene " + Scenes.Current); break;
 			case "prefs": foreach (var p in Host.Prefs) Console.WriteLine("host: " + p.Key + " = " + p.Value); break;
