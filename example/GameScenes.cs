@@ -96,6 +96,7 @@ public static class GameScenes
 		Wire();
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
+		Values("ProductChangeWorld", "{'speed':30}");
 	}
 
 	static void Game()
