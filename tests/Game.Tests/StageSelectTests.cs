@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.Linq;
+using EngineHost;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StageSelectTests : GameTest
+{
+	public StageSelectTests()
+	{
+		Language.NowLanguage = Language.LANGUAGE.Japanese;
+		GameController.StageNumber = 1;
+	}
+
+	static string Text(string path) => Texts.All().FirstOrDefault(t => t.Key.EndsWith(path)).Value;
+	static GameObject Part(Component owner, string name) => owner.transform.Find(name).gameObject;
+	static string SpriteOf(Component owner, string name) => Part(owner, name).GetComponent<Image>().sprite.name;
+
+	/// <summary>The scroll map's buttons in stage order (the map moves them to one zone in that order).</summary>
+	static List<StageSelectNode> Nodes() => Registry.All<StageSelectNode>().First(n => n.gameObject.activeInHierarchy).transform.parent
+		.Cast<Transform>().Select(t => t.GetComponent<StageSelectNode>()).Where(n => n != null).ToList();
+
+	[Fact]
+	public void ScrollMapShowsButtonsFromSavedStarsAndOpensTheStageDialog()
+	{
+		SaveData.BestStageNum = 3;
+		SaveData.StarRecord(1, 3);
+		SaveData.StarRecord(2, 1);
+		SaveData.StarRecord(3, 2);
+		Open("StageSelect");
+		List<StageSelectNode> nodes = Nodes();
+		Assert.Equal(StageData.ReleaseStageMax, nodes.Count);
+		Assert.Equal("buttonSprites2", SpriteOf(nodes[0], "buttonImage"));
+		Assert.Equal("starSprites3", SpriteOf(nodes[0], "starImage"));
+		Assert.Equal("starSprites2", SpriteOf(nodes[2], "starImage"));
+		Assert.Equal("buttonSprites1", SpriteOf(nodes[3], "buttonImage"));
+		Assert.False(Part(nodes[3], "starImage").activeSelf);
+		Assert.Equal("buttonSprites0", SpriteOf(nodes[4], "buttonImage"));
+		Assert.False(Part(nodes[4], "button").activeSelf);
+		Assert.Equal(1, SaveData.StageSelectButtonFirstLoad(4));
+
+		nodes[3].Open();
+		Frames(2);
+		Assert.True(Find<NormalStageDialog>().gameObject.activeSelf);
+		Assert.Equal("STAGE4", Text("NormalStageDialog/titleText"));
+	}
+
+	[Fact]
+	public void StageDialogShowsTheStageAndPlaySpendsALifeAndOpensGame()
+	{
+		SaveData.StarRecord(6, 2);
+		Open("StageSelect");
+		GameController.StageNumber = 6;
+		Find<NormalStageDialog>().gameObject.SetActive(true);
+		Frames(2);
+		Assert.Equal("STAGE6", Text("NormalStageDialog/titleText"));
+		Assert.Equal("おばけを退治しよう", Text("NormalStageDialog/missionText"));
+		Assert.Equal(new[] { "starImageSprite1", "starImageSprite1", "starImageSprite0" },
+			Find<NormalStageDialog>().GetComponentsInChildren<Image>().Where(i => i.name.StartsWith("starImage")).Select(i => i.sprite.name));
+
+		Call("NormalStageDialog.Play");
+		Assert.True(RunUntil(() => Scenes.Current == "Game"));
+		Assert.Equal(4, PlayerPrefs.GetInt("LifeSave"));
+		Assert.Equal(6, GameController.StageNumber);
+		Assert.False(GameController.CycleMode);
+	}
+
+	[Fact]
+	public void PlayWithoutALifeShowsTheNoLifeDialogAndStays()
+	{
+		SaveData.Life = 0;
+		SaveData.LifeUseTime = System.DateTime.Now.ToString();
+		Open("StageSelect");
+		Find<NormalStageDialog>().gameObject.SetActive(true);
+		Call("NormalStageDialog.Play");
+		Frames(30);
+		Assert.Equal("StageSelect", Scenes.Current);
+		Assert.Equal(0, SaveData.Life);
+		Assert.True(Part(Find<NormalStageDialog>(), "lifeNotHaveDialog").activeSelf);
+	}
+
+	static GameObject Cover() => Part(Find<StageSelectManager>(), "inputCover");
+	static List<StageBlock> Blocks() => Part(Find<StageSelectManager>(), "blockParent").transform.Cast<Transform>().Select(t => t.GetComponent<StageBlock>()).ToList();
+
+	[Fact]
+	public void WorldChangeBuildsTheWorldsBlocksWithDecorationsFromStars()
+	{
+		SaveData.BestStageNum = 10;
+		SaveData.StarRecord(7, 3);
+		SaveData.StarRecord(9, 3);
+		SaveData.StarRecord(10, 2);
+		Open("StageSelect");
+		Color before = Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color;
+		SaveData.SelectWorld = 1;
+		Call("StageSelectManager.ChangeWorld");
+		Frames(2);
+		Assert.True(RunUntil(() => !Cover().activeSelf));
+		Frames(1);
+		List<StageBlock> blocks = Blocks();
+		Assert.Equal(4 * 4, blocks.Count);
+		Assert.Equal(11, blocks.Count(b => b.gameObject.activeSelf));
+		Assert.True(Part(blocks[1], "decorationParent").activeSelf);
+		Assert.False(Part(blocks[5], "decorationParent").activeSelf);
+		Assert.False(Part(blocks[9], "decorationParent").activeSelf);
+		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
+		Assert.NotEqual(before, Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color);
+		Assert.Single(Registry.All<StageSelectCat>().Where(c => c.gameObject.activeInHierarchy));
+		Assert.Empty(Loop.Errors);
+	}
+
+	[Fact]
+	public void WorldMapListsUnlockedWorldsAndSwitchesToThePickedOne()
+	{
+		SaveData.BestStageNum = 6;
+		SaveData.StarRecord(1, 3);
+		Open("StageSelect");
+		Find<WorldMapDialog>().gameObject.SetActive(true);
+		Frames(2);
+		List<WorldItem> cards = Registry.All<WorldItem>().Where(w => w.gameObject.activeInHierarchy).ToList();
+		Assert.Equal(new[] { "はじまりの丘", "きのこの森" }, cards.Select(c => Part(c, "worldItemText").GetComponent<Text>().text));
+		Assert.Equal("3/18", Part(cards[0], "worldItemStarText").GetComponent<Text>().text);
+
+		cards[1].SelectWorld();
+		Call("WorldMapDialog.ChangeWorld");
+		Frames(2);
+		Assert.True(RunUntil(() => !Cover().activeSelf));
+		Assert.Equal(1, PlayerPrefs.GetInt("SelectWorldSave"));
+		Assert.Equal(16, Blocks().Count);
+		Assert.Equal("きのこの森", Text("StageSelectManager/worldTitleText"));
+	}
+
+	static void Press(KeyCode key)
+	{
+		InputState.Key(key, true);
+		Frames(1);
+		InputState.Key(key, false);
+		Frames(1);
+	}
+
+	[Fact]
+	public void BackKeyClosesTheOpenDialogFirstThenGoesToTitle()
+	{
+		Open("StageSelect");
+		Find<NormalStageDialog>().gameObject.SetActive(true);
+		Press(KeyCode.Escape);
+		Assert.False(Find<NormalStageDialog>().gameObject.activeSelf);
+		Assert.Equal("StageSelect", Scenes.Current);
+		Press(KeyCode.Escape);
+		Assert.True(RunUntil(() => Scenes.Current == "Title"));
+	}
+
+	[Fact]
+	public void HelpPagesWrapAroundAndTabsSwitchThePageSet()
+	{
+		Open("StageSelect");
+		Transform help = Find<HelpManager>().transform;
+		string Shown() => string.Join(",", help.Cast<Transform>().Where(t => t.name.StartsWith("help") && t.gameObject.activeSelf).Select(t => t.name));
+		Assert.Equal("1/3", Text("HelpManager/pageText"));
+		Call("HelpManager.HelpCountChange", "-1");
+		Assert.Equal("3/3", Text("HelpManager/pageText"));
+		Assert.Equal("helpHowToList2", Shown());
+		Call("HelpManager.HelpCountChange", "1");
+		Call("HelpManager.HelpCountChange", "1");
+		Assert.Equal("2/3", Text("HelpManager/pageText"));
+		Call("HelpManager.ChangeTab", "1");
+		Assert.Equal("1/3", Text("HelpManager/pageText"));
+		Assert.Equal("helpGimmickList0", Shown());
+	}
+}
