@@ -167,4 +167,81 @@ public class StageSelectTests : GameTest
 		Assert.Equal("1/3", Text("HelpManager/pageText"));
 		Assert.Equal("helpGimmickList0", Shown());
 	}
+
+	[Fact]
+	public void WorldEditorImportsGrowsExportsAndReadsBackAWorld()
+	{
+		Open("StageSelect");
+		Open("CreateWorldData");
+		CreateWorldDataManager editor = Find<CreateWorldDataManager>();
+		Transform parent = Part(editor, "blockParent").transform;
+		Assert.Equal(9 * 9, parent.childCount);
+		Part(editor, "worldNum").GetComponent<InputField>().text = "2";
+		Call("CreateWorldDataManager.Import");
+		Frames(1);
+		Assert.Equal(4 * 4, parent.childCount);
+		Part(editor, "AddLineNum").GetComponent<InputField>().text = "1";
+		Call("CreateWorldDataManager.AddLine");
+		Call("CreateWorldDataManager.Export");
+
+		string folder = System.IO.Path.Combine(Application.dataPath, "Resources", "CSV");
+		string[] world = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "WorldData2.csv"));
+		string[] deco = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "DecoData2.csv"));
+		string[] source = StageSelectData.stageData[1], sourceDeco = StageSelectData.openStageData[1];
+		Assert.StartsWith("5,5,", world[0]);
+		Assert.Equal(5 * 5, deco.Length);
+		for (int i = 0; i < 16; i++)
+		{
+			int moved = (i / 4 + 1) * 5 + i % 4 + 1;
+			Assert.Equal(source[i + 1], world[moved + 1]);
+			Assert.Equal(sourceDeco[i], deco[moved]);
+		}
+		Assert.All(world.Skip(1).Take(5).Concat(deco.Take(5)), line => Assert.StartsWith("0", line));
+
+		try
+		{
+			StageSelectData.stageData[1] = world;
+			StageSelectData.openStageData[1] = deco;
+			Call("CreateWorldDataManager.Import");
+			Frames(1);
+			Assert.Equal(5 * 5, parent.childCount);
+			Assert.Equal(11, parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+		}
+		finally
+		{
+			StageSelectData.stageData[1] = source;
+			StageSelectData.openStageData[1] = sourceDeco;
+		}
+	}
+
+	[Fact]
+	public void DebugPanelStaysHiddenAndItsKeysDoNothingWithoutDebugMode()
+	{
+		Open("Title");
+		Assert.False(Part(Find<TitleManager>(), "debugObject").activeInHierarchy);
+		Open("StageSelect");
+		Assert.False(Part(Find<StageSelectManager>(), "debugObj").activeInHierarchy);
+		Assert.DoesNotContain(Texts.All(), t => t.Key.Contains("starCountText") || t.Key.Contains("scoreCountText") || t.Key.Contains("debugText"));
+		Press(KeyCode.RightArrow);
+		Press(KeyCode.DownArrow);
+		Assert.Equal(5, SaveData.Life);
+		Assert.Equal(5, SaveData.Ticket);
+	}
+
+	[Fact]
+	public void AutoPlayButtonDoesNotShootWithoutDebugMode()
+	{
+		GameController.CycleMode = false;
+		Open("Game", 60);
+		Call("GameController.DebugAutoClearButton");
+		try
+		{
+			Frames(120);
+			Assert.Equal(StageData.DeathMoves.ToString(), Text("movesText"));
+		}
+		finally
+		{
+			GameController.DebugAutoClearMode = false;
+		}
+	}
 }
