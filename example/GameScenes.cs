@@ -196,6 +196,9 @@ public static class GameScenes
 
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		GameObject rate = Holding("rateDialog", "GameController", "RateDialog", false);
+		Set(gc, "rateDialog", rate);
+		Set(Field(gc, "secondRateDialog") ?? Holding("secondRateDialog", "GameController", "SecondRateDialog", false).GetComponent("SecondRateDialog"), "rateDialog", rate);
 		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
 		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
