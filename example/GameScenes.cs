@@ -25,7 +25,7 @@ public static class GameScenes
 		PlantItem.plantSprite 21  CycleGamePlantItem.plantSprite 21  PotManager.itemSprites 7  CycleResultItem.sprite 7
 		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
-		PurchaseShopManager.spriteList 6  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
+		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
 		ProductChangeWorldManager.child 2";
 
@@ -42,7 +42,7 @@ public static class GameScenes
 		Scenes.Register("Title", 1, Title);
 		Scenes.Register("Game", 2, Game);
 		Scenes.Register("StageSelect", 3, StageSelect);
-		Scenes.Register("CreateWorldData", 4, () => Roots("CreateWorldDataManager"));
+		Scenes.Register("CreateWorldData", 4, CreateWorldData);
 	}
 
 	static void Title()
@@ -67,10 +67,12 @@ public static class GameScenes
 	{
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
-			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
+			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
 			"GoogleAnalyticsManager", "OutProgressSend");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
+		Camera(4.7f);
+		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
 
 		// the scroll map: four page templates of 25 stage buttons each
@@ -94,17 +96,50 @@ public static class GameScenes
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
 		Values("ProductChangeWorld", "{'speed':30}");
+		// the debug panel's parts sit on the debug panel, which shows only in debug mode
+		foreach (string f in new[] { "starCountText", "scoreCountText", "stargeNumInput", "debugText", "debugStageMax" })
+			((Component)Field(roots["StageSelectManager"], f)).transform.SetParent(((GameObject)Field(roots["StageSelectManager"], "debugObj")).transform, false);
+		// the present row template shows an icon
+		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
+		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
+	}
+
+	static void CreateWorldData()
+	{
+		Roots("CSVToStageData", "CreateWorldDataManager");
+		Camera(4.7f);
+		Component m = roots["CreateWorldDataManager"];
+		Values("CreateWorldDataManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
+		// the editor's fields start with world 1
+		foreach (var (f, text) in new[] { ("worldNum", "1"), ("worldName", "World"), ("worldEnName", "World"), ("worldIconNo", "1"), ("AddLineNum", "1") })
+		{
+			Transform t = Child(m.transform, f, "RectTransform", "InputField");
+			Set(t.GetComponent("InputField"), "text", text);
+			Set(m, f, t.GetComponent("InputField"));
+		}
+	}
+
+	/// <summary>The scene's camera, orthographic, looking at the plane z = 0.</summary>
+	static Component Camera(float size)
+	{
+		Transform cam = Child(null, "Main Camera", "Camera");
+		cam.position = new Vector3(0, 0, -10);
+		Set(cam.GetComponent("Camera"), "orthographicSize", size);
+		return cam.GetComponent("Camera");
 	}
 
 	static void Game()
 	{
 		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
 		Component gc = roots["GameController"];
-		Transform cam = Child(null, "Main Camera", "Camera", "ShakeCamera");
+		// the camera 7 in front of the board (the code maps the finger at depth 7), 5 high: the walls at +-2.75 in view
+		Transform cam = Camera(5f).transform;
 		cam.position = new Vector3(0, 0, -7);
+		cam.gameObject.AddComponent(GameType("ShakeCamera"));
 		Set(gc, "cam", cam.GetComponent("Camera"));
 		Set(gc, "shakeCamera", cam.GetComponent("ShakeCamera"));
 		foreach (int x in new[] { -1, 1 })
@@ -123,7 +158,7 @@ public static class GameScenes
 			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
 				.GetComponent("DummyBubble"), "num", i);
 		Set(gc, "topBubble", top.gameObject);
-		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "GuideSide", 0, Vector3.zero, new Vector3(0.25f, 0, 0));
 		side.gameObject.SetActive(false);
 		Set(gc, "sideDummy", side.gameObject);
 
@@ -164,6 +199,9 @@ public static class GameScenes
 
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		GameObject rate = Holding("rateDialog", "GameController", "RateDialog", false);
+		Set(gc, "rateDialog", rate);
+		Set(Field(gc, "secondRateDialog") ?? Holding("secondRateDialog", "GameController", "SecondRateDialog", false).GetComponent("SecondRateDialog"), "rateDialog", rate);
 		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
 		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
@@ -283,6 +321,14 @@ public static class GameScenes
 				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
 	}
 
+	/// <summary>An engine asset (a sprite, a clip ...) of that name, as a scene file would name one.</summary>
+	static object Blank(string type, string name)
+	{
+		var o = (UnityEngine.Object)Activator.CreateInstance(gameTypes.First(t => t.Name == type && typeof(UnityEngine.Object).IsAssignableFrom(t)), true);
+		o.name = name;
+		return o;
+	}
+
 	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
 
 	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
@@ -327,6 +373,7 @@ public static class GameScenes
 
 	static object Field(object owner, string field)
 	{
+		if (owner == null) return null;
 		for (Type t = owner.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);

@@ -171,7 +171,6 @@ public class StageSelectTests : GameTest
 	[Fact]
 	public void WorldEditorImportsGrowsExportsAndReadsBackAWorld()
 	{
-		Open("StageSelect");
 		Open("CreateWorldData");
 		CreateWorldDataManager editor = Find<CreateWorldDataManager>();
 		Transform parent = Part(editor, "blockParent").transform;
