@@ -80,7 +80,8 @@ public class NormalStageDialog : MonoBehaviour
         openVec = -1;
         bottomBarIcon.localScale = new Vector3(bottomBarIcon.localScale.x, 1f, bottomBarIcon.localScale.z);
         stageListMask.enabled = true;
-        int nowStageNum = GameController.StageNumber;
+        // StageNumber is a global number; PrintDialog takes one within the selected world.
+        int nowStageNum = GameController.StageNumber - new StageSelectData().TotleOrderIdMax(SaveData.SelectWorld);
         if(StageSelectManager.NextFlg)
         {
             StageSelectManager.NextFlg = false;

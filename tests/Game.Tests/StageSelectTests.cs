@@ -67,6 +67,26 @@ public class StageSelectTests : GameTest
 	}
 
 	[Fact]
+	public void StageListOfTheSelectedWorldShowsClearedStagesAndTheNextWithGlobalNumbers()
+	{
+		SaveData.SelectWorld = 1;
+		SaveData.NowStageRecord(1, 2);
+		Open("StageSelect");
+		GameController.StageNumber = 8;
+		Find<NormalStageDialog>().gameObject.SetActive(true);
+		Frames(5);
+		Assert.Equal("STAGE8", Text("NormalStageDialog/titleText"));
+		List<NormalStageItem> items = Registry.All<NormalStageItem>().Where(i => i.gameObject.activeInHierarchy).ToList();
+		Assert.Equal(new[] { "7", "8", "9" }, items.Select(i => Part(i, "numText").GetComponent<Text>().text));
+		Assert.True(Part(items[2], "selectFrameObj").activeSelf);
+
+		items[0].PrintDialog();
+		Assert.Equal("STAGE7", Text("NormalStageDialog/titleText"));
+		Call("NormalStageDialog.Play");
+		Assert.Equal(7, GameController.StageNumber);
+	}
+
+	[Fact]
 	public void PlayWithoutALifeShowsTheNoLifeDialogAndStays()
 	{
 		SaveData.Life = 0;
