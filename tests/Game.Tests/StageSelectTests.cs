@@ -126,6 +126,7 @@ public class StageSelectTests : GameTest
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
 		Assert.NotEqual(before, Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color);
 		Assert.Single(Registry.All<StageSelectCat>().Where(c => c.gameObject.activeInHierarchy));
+		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Any(d => d.worldnum == 1 && Texts.All().Any(t => t.Key.Contains("(Clone)/") && t.Key.EndsWith("balloomText") && t.Value == d.text))));
 		Assert.Empty(Loop.Errors);
 	}
 
