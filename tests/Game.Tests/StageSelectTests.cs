@@ -251,6 +251,7 @@ public class StageSelectTests : GameTest
 	[Fact]
 	public void AutoPlayButtonDoesNotShootWithoutDebugMode()
 	{
+		GameController.StageNumber = 3;
 		GameController.CycleMode = false;
 		Open("Game", 60);
 		Call("GameController.DebugAutoClearButton");
