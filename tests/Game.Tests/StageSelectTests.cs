@@ -151,6 +151,34 @@ public class StageSelectTests : GameTest
 		Assert.Equal("きのこの森", Text("StageSelectManager/worldTitleText"));
 	}
 
+	[Fact]
+	public void PinchZoomsWithinLimitsAndDragPansOnlyAsFarAsTheZoomAllows()
+	{
+		Open("StageSelect");
+		Camera cam = Find<Camera>();
+		Pointer.Down(Find<StageSelectControlArea>().gameObject, new Vector2(360, 640));
+		InputState.TouchDown(0, new Vector2(300, 600));
+		InputState.TouchDown(1, new Vector2(420, 680));
+		Frames(1);
+		InputState.TouchMove(1, new Vector2(700, 1200));
+		Frames(2);
+		Assert.Equal(2.5f, cam.orthographicSize);
+		InputState.TouchUp(1);
+		Frames(2);
+		InputState.TouchMove(0, new Vector2(-2000, -2000));
+		Frames(2);
+		Assert.Equal(new Vector3(4, 4, cam.transform.localPosition.z), cam.transform.localPosition);
+		InputState.TouchUp(0);
+		Frames(1);
+		InputState.TouchDown(0, new Vector2(100, 100));
+		InputState.TouchDown(1, new Vector2(700, 1200));
+		Frames(1);
+		InputState.TouchMove(1, new Vector2(110, 110));
+		Frames(2);
+		Assert.Equal(5.5f, cam.orthographicSize);
+		Assert.Equal(new Vector3(0, 0, cam.transform.localPosition.z), cam.transform.localPosition);
+	}
+
 	static void Press(KeyCode key)
 	{
 		InputState.Key(key, true);
