@@ -110,6 +110,7 @@ public class StageSelectTests : GameTest
 		SaveData.StarRecord(7, 3);
 		SaveData.StarRecord(9, 3);
 		SaveData.StarRecord(10, 2);
+		SaveData.WorldTitleShowRecord(1, 1);
 		Open("StageSelect");
 		Color before = Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color;
 		SaveData.SelectWorld = 1;
@@ -126,7 +127,7 @@ public class StageSelectTests : GameTest
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
 		Assert.NotEqual(before, Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color);
 		Assert.Single(Registry.All<StageSelectCat>().Where(c => c.gameObject.activeInHierarchy));
-		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Any(d => d.worldnum == 1 && Texts.All().Any(t => t.Key.Contains("(Clone)/") && t.Key.EndsWith("balloomText") && t.Value == d.text))));
+		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Where(d => d.worldnum == 1).Select(d => d.text).Contains(Text("(Clone)/stageSelectCatText/balloomText"))));
 		Assert.Empty(Loop.Errors);
 	}
 
