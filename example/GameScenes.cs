@@ -61,6 +61,7 @@ public static class GameScenes
 		}
 		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
 		Labels(R("ExitDialog"), "Exit", "Yes", "No");
+		Wire();
 	}
 
 	static void StageSelect()
@@ -262,7 +263,14 @@ public static class GameScenes
 	}
 
 	/// <summary>Wires the scene now, so that the builder can set values on what the wiring made.</summary>
-	static void Wire() => Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+	static void Wire()
+	{
+		Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+		// a dialog that animates open and shut has its frame and back filter
+		foreach (Component d in Registry.All<Component>().Where(c => c.GetType().Name == "DialogOpenClose" && !Assets.IsAsset(c.gameObject)).ToList())
+			foreach (string part in new[] { "Frame", "Back Filter" })
+				if (d.transform.Find(part) == null) Child(d.transform, part, "Animator");
+	}
 
 	/// <summary>A child object carrying the named components.</summary>
 	static Transform Child(Transform parent, string name, params string[] types)
