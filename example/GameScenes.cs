@@ -29,6 +29,9 @@ public static class GameScenes
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
 		ProductChangeWorldManager.child 2";
 
+	/// <summary>In every scene of the game: screen analytics, local notices and progress on pause.</summary>
+	static readonly string[] Everywhere = { "GoogleAnalyticsManager", "LocalNotificationController", "OutProgressSend" };
+
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
 	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
@@ -69,8 +72,7 @@ public static class GameScenes
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
 			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
-			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
-			"GoogleAnalyticsManager", "OutProgressSend");
+			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
 		Camera(4.7f);
 		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
@@ -251,7 +253,7 @@ public static class GameScenes
 	static void Roots(params string[] names)
 	{
 		roots.Clear();
-		foreach (string n in names)
+		foreach (string n in names.Concat(Scenes.Current == "CreateWorldData" ? new string[0] : Everywhere))
 		{
 			string name = n.TrimStart('-');
 			Type t = GameType(name);
