@@ -32,6 +32,26 @@ public static class GameScenes
 	/// <summary>In every scene of the game: screen analytics, local notices and progress on pause.</summary>
 	static readonly string[] Everywhere = { "GoogleAnalyticsManager", "LocalNotificationController", "OutProgressSend" };
 
+	/// <summary>Objects the code shows when their time comes ("Type: fields"): a scene starts with them hidden.</summary>
+	const string ShownLater = @"
+		BeginnerQuestItem: getButton notGetButton chackIcon  CycleEndManager: buttonParent highScoreObj diamondPiaceObj useIcon
+		CycleStageDialog: ticketNotHaveDialog nameInputDialog tutorialCycle_2_1  DiamondExchangeManager: changeCheckDialog resultDialog
+		ExitDialog: urlButton  GiftWinodw: newLabel newLabel2 newLabel3  IncentiveManager2: incentiveDialog  LifeSet: lifeBuyDialog
+		LockObject: lockObj  LoginBonusManager: loginBonusDialog rewardGetDialog  MarketInduction: dialogObject closeButton
+		NormalStageDialog: bottomBarButton lifeNotHaveDialog  PlantItem: timerTextParent  PotManager: efParent  PurchaseShop: saleParent
+		PurchaseShopManager: success failure  RankingManager: nameInputDialogNoName rankingDialog loadObj myDatatextParent rankingButton
+		SaveDataIDDialog: errerMessage buttonCover loadObj completeDialog  StageSelectCat: catParent  StageSelectCatMovePos: catParent
+		StageSelectCatText: balloomObj  StageSelectManager: normalStage clearSkipButton inputCover tutorialCycleDialog tutorialCycle_1_2
+		tutorialNewMapDialog tutorialNewMap_3_1 tutorialFirstDialog tutorialNormalArrow1_1 tutorialNormalArrow2_1
+		tutorialStageSelectExplanDialog  TicketChackDialog: openDialog  TicketSet: ticketBuyDialog  WorldMapDialog: tutorialNewMap_4_1
+		tutorialNewMap_5_1  GameController: laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList
+		itemEffectNormal itemEffectPenetration itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get
+		starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack
+		itemIconColorChange itemIconColorYesButtonGuard otherColorChange1 otherColorChange2 thisColorChange releaseAlParent
+		releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject upButton tutorialFirstList tutorialSecondList
+		adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost illustHeartAnimUsePause illustTicketAnimUse
+		illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj";
+
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
 	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
@@ -217,17 +237,11 @@ public static class GameScenes
 		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
 		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
-		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
+		Transform ray = Inactive(Child(gc.transform, "shootRay"));
+		Transform effects = Child(ray, "effects");
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
-		// what the code shows when its time comes starts hidden
-		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
-			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
-			itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack itemIconColorChange itemIconColorYesButtonGuard otherColorChange1
-			otherColorChange2 thisColorChange releaseAlParent releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject
-			upButton tutorialFirstList tutorialSecondList adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost
-			illustHeartAnimUsePause illustTicketAnimUse illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj");
 
 		// the pots and plants of cycle mode: shown in cycle mode only
 		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
@@ -268,6 +282,16 @@ public static class GameScenes
 	static void Wire()
 	{
 		Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+		// what the code shows when its time comes starts hidden
+		string[] w = ShownLater.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string type = null;
+		foreach (string word in w)
+		{
+			if (word.EndsWith(":")) { type = word.TrimEnd(':'); continue; }
+			foreach (Component c in Registry.All<Component>().Where(c => c.GetType().Name == type && !Assets.IsAsset(c.gameObject)).ToList())
+				foreach (object o in Field(c, word) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(c, word) })
+					if (o is GameObject g && Under(g.transform, c.transform)) g.SetActive(false);
+		}
 		// a dialog that animates open and shut has its frame and back filter
 		foreach (Component d in Registry.All<Component>().Where(c => c.GetType().Name == "DialogOpenClose" && !Assets.IsAsset(c.gameObject)).ToList())
 			foreach (string part in new[] { "Frame", "Back Filter" })
@@ -350,12 +374,10 @@ public static class GameScenes
 		}
 	}
 
-	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
-	static void Hide(Component owner, string fields)
+	static bool Under(Transform t, Transform owner)
 	{
-		foreach (string f in fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
-			foreach (object o in Field(owner, f) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(owner, f) })
-				(o as GameObject)?.SetActive(false);
+		for (t = t.parent; t != null; t = t.parent) if (t == owner) return true;
+		return false;
 	}
 
 	/// <summary>Puts each child of the owner in a group of its own: the code shows and hides a part's parent
