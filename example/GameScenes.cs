@@ -25,9 +25,32 @@ public static class GameScenes
 		PlantItem.plantSprite 21  CycleGamePlantItem.plantSprite 21  PotManager.itemSprites 7  CycleResultItem.sprite 7
 		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
-		PurchaseShopManager.spriteList 6  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
+		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
 		ProductChangeWorldManager.child 2";
+
+	/// <summary>In every scene of the game: screen analytics, local notices and progress on pause.</summary>
+	static readonly string[] Everywhere = { "GoogleAnalyticsManager", "LocalNotificationController", "OutProgressSend" };
+
+	/// <summary>Objects the code shows when their time comes ("Type: fields"): a scene starts with them hidden.</summary>
+	const string ShownLater = @"
+		BeginnerQuestItem: getButton notGetButton chackIcon  CycleEndManager: buttonParent highScoreObj diamondPiaceObj useIcon
+		CycleStageDialog: ticketNotHaveDialog nameInputDialog tutorialCycle_2_1  DiamondExchangeManager: changeCheckDialog resultDialog
+		ExitDialog: urlButton  GiftWinodw: newLabel newLabel2 newLabel3  IncentiveManager2: incentiveDialog  LifeSet: lifeBuyDialog
+		LockObject: lockObj  LoginBonusManager: loginBonusDialog rewardGetDialog  MarketInduction: dialogObject closeButton
+		NormalStageDialog: bottomBarButton lifeNotHaveDialog  PlantItem: timerTextParent  PotManager: efParent  PurchaseShop: saleParent
+		PurchaseShopManager: success failure  RankingManager: nameInputDialogNoName rankingDialog loadObj myDatatextParent rankingButton
+		SaveDataIDDialog: errerMessage buttonCover loadObj completeDialog  StageSelectCat: catParent  StageSelectCatMovePos: catParent
+		StageSelectCatText: balloomObj  StageSelectManager: normalStage clearSkipButton inputCover tutorialCycleDialog tutorialCycle_1_2
+		tutorialNewMapDialog tutorialNewMap_3_1 tutorialFirstDialog tutorialNormalArrow1_1 tutorialNormalArrow2_1
+		tutorialStageSelectExplanDialog  TicketChackDialog: openDialog  TicketSet: ticketBuyDialog  WorldMapDialog: tutorialNewMap_4_1
+		tutorialNewMap_5_1  GameController: laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList
+		itemEffectNormal itemEffectPenetration itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get
+		starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack
+		itemIconColorChange itemIconColorYesButtonGuard otherColorChange1 otherColorChange2 thisColorChange releaseAlParent
+		releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject upButton tutorialFirstList tutorialSecondList
+		adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost illustHeartAnimUsePause illustTicketAnimUse
+		illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj";
 
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
@@ -42,7 +65,7 @@ public static class GameScenes
 		Scenes.Register("Title", 1, Title);
 		Scenes.Register("Game", 2, Game);
 		Scenes.Register("StageSelect", 3, StageSelect);
-		Scenes.Register("CreateWorldData", 4, () => Roots("CreateWorldDataManager"));
+		Scenes.Register("CreateWorldData", 4, CreateWorldData);
 	}
 
 	static void Title()
@@ -61,16 +84,18 @@ public static class GameScenes
 		}
 		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
 		Labels(R("ExitDialog"), "Exit", "Yes", "No");
+		Wire();
 	}
 
 	static void StageSelect()
 	{
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
-			"-BeginnerQuestDialog", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
-			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
-			"GoogleAnalyticsManager", "OutProgressSend");
+			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
+			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
+		Camera(4.7f);
+		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
 
 		// the scroll map: four page templates of 25 stage buttons each
@@ -94,19 +119,50 @@ public static class GameScenes
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
-		// the gift row template shows a picture: the code reads its name before a row gets its present's picture
-		Component gift = (Component)Field(roots["GiftWinodw"], "indexOriginal");
-		Set(Field(gift, "icon"), "sprite", ((System.Collections.IList)Field(gift, "presentSpriteList"))[0]);
+		Values("ProductChangeWorld", "{'speed':30}");
+		// the debug panel's parts sit on the debug panel, which shows only in debug mode
+		foreach (string f in new[] { "starCountText", "scoreCountText", "stargeNumInput", "debugText", "debugStageMax" })
+			((Component)Field(roots["StageSelectManager"], f)).transform.SetParent(((GameObject)Field(roots["StageSelectManager"], "debugObj")).transform, false);
+		// the present row template shows an icon
+		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
+		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
+	}
+
+	static void CreateWorldData()
+	{
+		Roots("CSVToStageData", "CreateWorldDataManager");
+		Camera(4.7f);
+		Component m = roots["CreateWorldDataManager"];
+		Values("CreateWorldDataManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
+		// the editor's fields start with world 1
+		foreach (var (f, text) in new[] { ("worldNum", "1"), ("worldName", "World"), ("worldEnName", "World"), ("worldIconNo", "1"), ("AddLineNum", "1") })
+		{
+			Transform t = Child(m.transform, f, "RectTransform", "InputField");
+			Set(t.GetComponent("InputField"), "text", text);
+			Set(m, f, t.GetComponent("InputField"));
+		}
+	}
+
+	/// <summary>The scene's camera, orthographic, looking at the plane z = 0.</summary>
+	static Component Camera(float size)
+	{
+		Transform cam = Child(null, "Main Camera", "Camera");
+		cam.position = new Vector3(0, 0, -10);
+		Set(cam.GetComponent("Camera"), "orthographicSize", size);
+		return cam.GetComponent("Camera");
 	}
 
 	static void Game()
 	{
 		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
 		Component gc = roots["GameController"];
-		Transform cam = Child(null, "Main Camera", "Camera", "ShakeCamera");
+		// the camera 7 in front of the board (the code maps the finger at depth 7), 5 high: the walls at +-2.75 in view
+		Transform cam = Camera(5f).transform;
 		cam.position = new Vector3(0, 0, -7);
+		cam.gameObject.AddComponent(GameType("ShakeCamera"));
 		Set(gc, "cam", cam.GetComponent("Camera"));
 		Set(gc, "shakeCamera", cam.GetComponent("ShakeCamera"));
 		foreach (int x in new[] { -1, 1 })
@@ -125,7 +181,7 @@ public static class GameScenes
 			Set(Collider(Child(top, "TopBubble" + i, "DummyBubble", "SphereCollider"), "TopBubble", 0, new Vector3(-2.55f + 0.51f * i, 0), new Vector3(0.25f, 0, 0))
 				.GetComponent("DummyBubble"), "num", i);
 		Set(gc, "topBubble", top.gameObject);
-		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "Bubble", 5, Vector3.zero, new Vector3(0.25f, 0, 0));
+		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "GuideSide", 0, Vector3.zero, new Vector3(0.25f, 0, 0));
 		side.gameObject.SetActive(false);
 		Set(gc, "sideDummy", side.gameObject);
 
@@ -166,6 +222,9 @@ public static class GameScenes
 
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		GameObject rate = Holding("rateDialog", "GameController", "RateDialog", false);
+		Set(gc, "rateDialog", rate);
+		Set(Field(gc, "secondRateDialog") ?? Holding("secondRateDialog", "GameController", "SecondRateDialog", false).GetComponent("SecondRateDialog"), "rateDialog", rate);
 		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
 		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
@@ -181,17 +240,11 @@ public static class GameScenes
 		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
 		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
-		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
+		Transform ray = Inactive(Child(gc.transform, "shootRay"));
+		Transform effects = Child(ray, "effects");
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
-		// what the code shows when its time comes starts hidden
-		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
-			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
-			itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack itemIconColorChange itemIconColorYesButtonGuard otherColorChange1
-			otherColorChange2 thisColorChange releaseAlParent releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject
-			upButton tutorialFirstList tutorialSecondList adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost
-			illustHeartAnimUsePause illustTicketAnimUse illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj");
 
 		// the pots and plants of cycle mode: shown in cycle mode only
 		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
@@ -217,7 +270,7 @@ public static class GameScenes
 	static void Roots(params string[] names)
 	{
 		roots.Clear();
-		foreach (string n in names)
+		foreach (string n in names.Concat(Scenes.Current == "CreateWorldData" ? new string[0] : Everywhere))
 		{
 			string name = n.TrimStart('-');
 			Type t = GameType(name);
@@ -229,7 +282,24 @@ public static class GameScenes
 	}
 
 	/// <summary>Wires the scene now, so that the builder can set values on what the wiring made.</summary>
-	static void Wire() => Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+	static void Wire()
+	{
+		Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+		// what the code shows when its time comes starts hidden
+		string[] w = ShownLater.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string type = null;
+		foreach (string word in w)
+		{
+			if (word.EndsWith(":")) { type = word.TrimEnd(':'); continue; }
+			foreach (Component c in Registry.All<Component>().Where(c => c.GetType().Name == type && !Assets.IsAsset(c.gameObject)).ToList())
+				foreach (object o in Field(c, word) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(c, word) })
+					if (o is GameObject g && Under(g.transform, c.transform)) g.SetActive(false);
+		}
+		// a dialog that animates open and shut has its frame and back filter
+		foreach (Component d in Registry.All<Component>().Where(c => c.GetType().Name == "DialogOpenClose" && !Assets.IsAsset(c.gameObject)).ToList())
+			foreach (string part in new[] { "Frame", "Back Filter" })
+				if (d.transform.Find(part) == null) Child(d.transform, part, "Animator");
+	}
 
 	/// <summary>A child object carrying the named components.</summary>
 	static Transform Child(Transform parent, string name, params string[] types)
@@ -285,6 +355,14 @@ public static class GameScenes
 				f.SetValue(owner, Child(owner.transform, f.Name, f.FieldType.Name == "Collider" ? "BoxCollider" : f.FieldType.Name).GetComponent(f.FieldType));
 	}
 
+	/// <summary>An engine asset (a sprite, a clip ...) of that name, as a scene file would name one.</summary>
+	static object Blank(string type, string name)
+	{
+		var o = (UnityEngine.Object)Activator.CreateInstance(gameTypes.First(t => t.Name == type && typeof(UnityEngine.Object).IsAssignableFrom(t)), true);
+		o.name = name;
+		return o;
+	}
+
 	static Component R(string root) => roots.TryGetValue(root, out Component c) ? c : null;
 
 	/// <summary>Fixed captions: a Text with its localisation key each, under the owner.</summary>
@@ -299,12 +377,10 @@ public static class GameScenes
 		}
 	}
 
-	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
-	static void Hide(Component owner, string fields)
+	static bool Under(Transform t, Transform owner)
 	{
-		foreach (string f in fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
-			foreach (object o in Field(owner, f) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(owner, f) })
-				(o as GameObject)?.SetActive(false);
+		for (t = t.parent; t != null; t = t.parent) if (t == owner) return true;
+		return false;
 	}
 
 	/// <summary>Puts each child of the owner in a group of its own: the code shows and hides a part's parent
@@ -329,6 +405,7 @@ public static class GameScenes
 
 	static object Field(object owner, string field)
 	{
+		if (owner == null) return null;
 		for (Type t = owner.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
