@@ -14,7 +14,7 @@ public class BootTests : OnlineTest
 		PlayerPrefs.SetInt("LifeRepairTimeSave", 1);
 		PlayerPrefs.SetInt("PlantMaxPointSave", 1);
 		bool title = false;
-		string printed = Printed(() => { Open("Main"); title = Online(() => Scenes.Current == "Title"); });
+		string printed = Printed(() => { Open("Main"); title = RunUntil(() => Scenes.Current == "Title"); });
 		Assert.True(title, "scene " + Scenes.Current + " errors: " + Errors());
 
 		MainManager main = Find<MainManager>();
@@ -38,7 +38,7 @@ public class BootTests : OnlineTest
 	{
 		PlayerPrefs.SetString("GenerateIdSave", "known");
 		Open("Main");
-		Assert.True(Online(() => Scenes.Current == "Title"), Errors());
+		Assert.True(RunUntil(() => Scenes.Current == "Title"), Errors());
 		Assert.Equal("known", PlayerPrefs.GetString("GenerateIdSave"));
 		Assert.Equal("1", Server.UserRecord("known")["login_count"]);
 	}
@@ -49,7 +49,7 @@ public class BootTests : OnlineTest
 		Server.Stop();
 		GeneralController.GeneralChecked = false;
 		Open("Main");
-		Assert.True(Online(() => Scenes.Current == "Title"), "scene " + Scenes.Current + " errors: " + Errors());
+		Assert.True(RunUntil(() => Scenes.Current == "Title"), "scene " + Scenes.Current + " errors: " + Errors());
 		Assert.Equal("", PlayerPrefs.GetString("GenerateIdSave"));
 		Assert.True(GeneralController.GeneralChecked);
 	}
