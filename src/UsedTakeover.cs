@@ -95,7 +95,7 @@ public class UsedTakeover
 	}
 
 	/// <summary>
-	/// サーバーに預けたセーブデータを読み込み、SaveData に戻します
+	/// サーバーに預けたセーブデータを読み込み、別の端末(GenerateId)で預けたものなら SaveData に戻します
 	/// </summary>
 	public void LoadData(Action<TakeoverJson> callback)
 	{
@@ -116,7 +116,7 @@ public class UsedTakeover
 			else
 			{
 				UserSaveData save = UsedUserSaveData.Instance.userSaveData.FromJSON(json.takeover.data);
-				if (save != null)
+				if (save != null && save.GenerateId != MainManager.GenerateId)
 				{
 					UsedUserSaveData.Instance.userSaveData = save;
 					save.Load();
