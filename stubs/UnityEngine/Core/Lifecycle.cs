@@ -356,6 +356,8 @@ namespace EngineHost
 			Assets.Clear();
 			Scenes.Clear();
 			Time.timeScale = 1f;
+			Host.OpenedUrls.Clear();
+			Host.QuitRequested = false;
 		}
 	}
 }
