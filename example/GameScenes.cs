@@ -181,6 +181,10 @@ public static class GameScenes
 		Transform side = Collider(Child(gc.transform, "sideDummy", "SphereCollider"), "GuideSide", 0, Vector3.zero, new Vector3(0.25f, 0, 0));
 		side.gameObject.SetActive(false);
 		Set(gc, "sideDummy", side.gameObject);
+		// the line a cycle-mode row must not cross, above the launcher
+		Transform line = Child(gc.transform, "underLine");
+		line.localPosition = new Vector3(0, -2.7f);
+		Set(gc, "underLine", line.gameObject);
 
 		// the launcher: a pivot that turns toward the finger, the shot template and the guide dots on it
 		Transform pivot = Child(gc.transform, "launcher");
