@@ -231,7 +231,9 @@ public static class GameScenes
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Component end = roots["CycleEndManager"];
 		Set(end, "scoreText", Child(end.transform, "scoreText", "RollText").GetComponent("RollText"));
-		Set(end, "diaPiaceText", Child(end.transform, "diaPiaceText", "RollText").GetComponent("RollText"));
+		Transform piece = Child(end.transform, "diamondPiaceObj");
+		Set(end, "diamondPiaceObj", piece.gameObject);
+		Set(end, "diaPiaceText", Child(piece, "diaPiaceText", "RollText").GetComponent("RollText"));
 		Set(gc, "cycleEndScoreText", Field(end, "scoreText"));
 		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
 		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));
