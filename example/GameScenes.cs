@@ -123,6 +123,9 @@ public static class GameScenes
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
 		Values("ProductChangeWorld", "{'speed':30}");
+		// the debug panel's parts sit on the debug panel, which shows only in debug mode
+		foreach (string f in new[] { "starCountText", "scoreCountText", "stargeNumInput", "debugText", "debugStageMax" })
+			((Component)Field(roots["StageSelectManager"], f)).transform.SetParent(((GameObject)Field(roots["StageSelectManager"], "debugObj")).transform, false);
 		// the present row template shows an icon
 		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
 		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
