@@ -94,6 +94,7 @@ public static class GameScenes
 			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
+		Block(roots["StageSelectManager"]);
 		Camera(4.7f);
 		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
@@ -134,6 +135,7 @@ public static class GameScenes
 	static void CreateWorldData()
 	{
 		Roots("CSVToStageData", "CreateWorldDataManager");
+		Block(roots["CreateWorldDataManager"]);
 		Camera(4.7f);
 		Component m = roots["CreateWorldDataManager"];
 		Values("CreateWorldDataManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
@@ -144,6 +146,22 @@ public static class GameScenes
 			Set(t.GetComponent("InputField"), "text", text);
 			Set(m, f, t.GetComponent("InputField"));
 		}
+	}
+
+	/// <summary>The map tile template: its three decoration templates, each with its animator on a child
+	/// (the decoration hides the animator's object while it waits to open).</summary>
+	static void Block(Component owner)
+	{
+		Component block = Inactive(Child(owner.transform, "blockOrigin", "StageBlock", "SpriteRenderer")).GetComponent("StageBlock");
+		Set(block, "blockRenderer", block.GetComponent("SpriteRenderer"));
+		var decos = new object[3];
+		for (int i = 0; i < decos.Length; i++)
+		{
+			Transform deco = Inactive(Child(block.transform, "decoration" + (i + 1), "DecoAnimManager"));
+			Set(decos[i] = deco.GetComponent("DecoAnimManager"), "animator", Child(deco, "animation", "Animator", "SpriteRenderer").GetComponent("Animator"));
+		}
+		Set(block, "decorations", decos);
+		Set(owner, "blockOrigin", block);
 	}
 
 	/// <summary>The scene's camera, orthographic, looking at the plane z = 0.</summary>
