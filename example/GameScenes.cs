@@ -254,7 +254,7 @@ public static class GameScenes
 		Set(end, "scoreText", Child(end.transform, "scoreText", "RollText").GetComponent("RollText"));
 		Transform piece = Child(end.transform, "diamondPiaceObj");
 		Set(end, "diamondPiaceObj", piece.gameObject);
-		Set(end, "diaPiaceText", Child(piece, "diaPiaceText", "RollText").GetComponent("RollText"));
+		Set(end, "diaPiaceText", Child(end.transform, "diaPiaceText", "RollText").GetComponent("RollText")); // rolls before the exchange shows
 		Set(gc, "cycleEndScoreText", Field(end, "scoreText"));
 		Component item = Inactive(Child(end.transform, "cycleResultItem", "CycleResultItem")).GetComponent("CycleResultItem");
 		Set(item, "diamondPiaceText", Field(end, "diaPiaceText"));

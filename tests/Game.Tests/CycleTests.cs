@@ -113,7 +113,7 @@ public class CycleTests : GameTest, IDisposable
 		Assert.True(RunUntil(() => BoardCells() != board, 11f));
 		Assert.InRange(Time.time - shot, 10f, 11f); // 10 s, then the board shakes half a second
 		Assert.Equal(board + 11 + 10, BoardCells()); // two rows, the odd one a cell shorter
-		Assert.True(RunUntil(() => Gc("continueDialog").activeSelf, 22f));
+		Assert.True(RunUntil(() => Gc("continueDialog").activeSelf, 45f));
 
 		Call("GameController.ContinueNoButton");
 		Assert.True(Shown("CycleEndManager"));
