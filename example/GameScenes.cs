@@ -183,6 +183,10 @@ public static class GameScenes
 		foreach (string f in new[] { "changeColorMyselfEffectNormal", "changeColorMyselfEffectChange" }) Template(gc, f, "ChangeColorMyselfEffect");
 		foreach (string f in new[] { "infectionApperSpecialEffectConnecter", "hitBreakDamageEffect" }) Template(gc, f, "SpecialEffectConnecter", "SpriteRenderer");
 		Own(gc);
+		// the first stage's touch area: shown by Stage1FirstChack only, and no stop for the aim ray
+		Transform touch = ((Component)Field(gc, "stage1FirstCollider")).transform;
+		touch.gameObject.layer = 2;
+		Inactive(touch);
 		Component laser = roots["LaserManager"];
 		Set(laser, "lasers", Enumerable.Range(0, 3).Select(i => (object)Inactive(Child(laser.transform, "laser" + i, "ParticleSystem")).gameObject).ToArray());
 		Set(gc, "laserManager", laser);
