@@ -17,7 +17,7 @@ public static class GameScenes
 	const string SizeTable = @"
 		SettingManager.configBGMList 2  SettingManager.configSEList 2  SettingManager.configNoticeList 2  SettingManager.configLanguageList 2
 		SettingManager.configLaserList 3  PauseDialog.configBGMList 2  PauseDialog.configSEList 2  PauseDialog.configLaserList 3
-		LaserManager.laserTypes 3  LaserManager.lasers 3  SaveDataIDDialog.inputField 2  SaveDataIDDialog.inputLimit 2
+		LaserManager.laserTypes 7  LaserManager.lasers 7  SaveDataIDDialog.inputField 2  SaveDataIDDialog.inputLimit 2
 		StageSelectNode.buttonSprites 3  StageSelectNode.starSprites 4  StageSelectKittenManager.outRanges 3
 		LoginBonusManager.giftSpriteList 2  NormalStageDialog.missionIconSprite 4  NormalStageDialog.starImage 3
 		NormalStageDialog.starImageSprite 2  NormalStageDialog.downObj 1  NormalStageItem.starSprite 4  NormalStageItem.backSprite 2
@@ -26,7 +26,7 @@ public static class GameScenes
 		WorldItem.worldItemSprite 4  WorldItem.backSprite 2  WorldMapDialog.playButtonSprite 2  StageSelectManager.worldIconSpreites 4
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
 		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
-		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 9
+		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 11
 		ProductChangeWorldManager.child 2";
 
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
@@ -165,7 +165,8 @@ public static class GameScenes
 		Transform shot = Sprite(Later(Child(null, "shootBubble", "ShootBubble", "SphereCollider", "Rigidbody", "Animator"), pivot), gc);
 		Collider(shot, "Untagged", 2, Vector3.zero, new Vector3(0.22f, 0, 0));
 		Set(shot.GetComponent("Rigidbody"), "useGravity", false);
-		Set(shot.GetComponent("ShootBubble"), "shootParticleList", Enumerable.Range(0, 9).Select(i => (object)Inactive(Child(shot, "particle" + i, "ParticleSystem")).GetComponent("ParticleSystem")).ToArray());
+		// the trail of a shot: index 0 for a colour, Special - 1 for the pierce (meteor) shot, Special for almighty
+		Set(shot.GetComponent("ShootBubble"), "shootParticleList", Enumerable.Range(0, 11).Select(i => (object)Inactive(Child(shot, "particle" + i, "ParticleSystem")).GetComponent("ParticleSystem")).ToArray());
 		Set(gc, "shootBubble", shot.GetComponent("ShootBubble"));
 		Transform dot = Sprite(Collider(Child(pivot, "shootLine", "SpriteRenderer", "ShootLine", "SphereCollider", "Rigidbody"), "Untagged", 2, new Vector3(0, 0.5f), new Vector3(0.05f, 0, 0)), null);
 		Set(dot.GetComponent("SphereCollider"), "isTrigger", true);
@@ -188,7 +189,8 @@ public static class GameScenes
 		touch.gameObject.layer = 2;
 		Inactive(touch);
 		Component laser = roots["LaserManager"];
-		Set(laser, "lasers", Enumerable.Range(0, 3).Select(i => (object)Inactive(Child(laser.transform, "laser" + i, "ParticleSystem")).gameObject).ToArray());
+		// one laser per aim colour: shot colour - 1, then almighty 5 and pierce 6
+		Set(laser, "lasers", Enumerable.Range(0, 7).Select(i => (object)Inactive(Child(laser.transform, "laser" + i, "ParticleSystem")).gameObject).ToArray());
 		Set(gc, "laserManager", laser);
 		Set(gc, "laserParent", Child(gc.transform, "laserParent").gameObject);
 		Set(laser, "laserParent", Field(gc, "laserParent"));
