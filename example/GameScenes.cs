@@ -29,6 +29,29 @@ public static class GameScenes
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 11
 		ProductChangeWorldManager.child 2";
 
+	/// <summary>In every scene of the game: screen analytics, local notices and progress on pause.</summary>
+	static readonly string[] Everywhere = { "GoogleAnalyticsManager", "LocalNotificationController", "OutProgressSend" };
+
+	/// <summary>Objects the code shows when their time comes ("Type: fields"): a scene starts with them hidden.</summary>
+	const string ShownLater = @"
+		BeginnerQuestItem: getButton notGetButton chackIcon  CycleEndManager: buttonParent highScoreObj diamondPiaceObj useIcon
+		CycleStageDialog: ticketNotHaveDialog nameInputDialog tutorialCycle_2_1  DiamondExchangeManager: changeCheckDialog resultDialog
+		ExitDialog: urlButton  GiftWinodw: newLabel newLabel2 newLabel3  IncentiveManager2: incentiveDialog  LifeSet: lifeBuyDialog
+		LockObject: lockObj  LoginBonusManager: loginBonusDialog rewardGetDialog  MarketInduction: dialogObject closeButton
+		NormalStageDialog: bottomBarButton lifeNotHaveDialog  PlantItem: timerTextParent  PotManager: efParent  PurchaseShop: saleParent
+		PurchaseShopManager: success failure  RankingManager: nameInputDialogNoName rankingDialog loadObj myDatatextParent rankingButton
+		SaveDataIDDialog: errerMessage buttonCover loadObj completeDialog  StageSelectCat: catParent  StageSelectCatMovePos: catParent
+		StageSelectCatText: balloomObj  StageSelectManager: normalStage clearSkipButton inputCover tutorialCycleDialog tutorialCycle_1_2
+		tutorialNewMapDialog tutorialNewMap_3_1 tutorialFirstDialog tutorialNormalArrow1_1 tutorialNormalArrow2_1
+		tutorialStageSelectExplanDialog  TicketChackDialog: openDialog  TicketSet: ticketBuyDialog  WorldMapDialog: tutorialNewMap_4_1
+		tutorialNewMap_5_1  GameController: laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList
+		itemEffectNormal itemEffectPenetration itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get
+		starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack
+		itemIconColorChange itemIconColorYesButtonGuard otherColorChange1 otherColorChange2 thisColorChange releaseAlParent
+		releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject upButton tutorialFirstList tutorialSecondList
+		adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost illustHeartAnimUsePause illustTicketAnimUse
+		illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj";
+
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
 	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
@@ -61,6 +84,7 @@ public static class GameScenes
 		}
 		Labels(R("TitleManager"), "TapToStart", "Setting", "BGM", "SE", "Notice", "Language", "Laser", "TakeOver", "Contact");
 		Labels(R("ExitDialog"), "Exit", "Yes", "No");
+		Wire();
 	}
 
 	static void StageSelect()
@@ -68,8 +92,7 @@ public static class GameScenes
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
 			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
-			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "LocalNotificationController",
-			"GoogleAnalyticsManager", "OutProgressSend");
+			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
 		Camera(4.7f);
 		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
@@ -100,6 +123,9 @@ public static class GameScenes
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
 		Values("ProductChangeWorld", "{'speed':30}");
+		// the debug panel's parts sit on the debug panel, which shows only in debug mode
+		foreach (string f in new[] { "starCountText", "scoreCountText", "stargeNumInput", "debugText", "debugStageMax" })
+			((Component)Field(roots["StageSelectManager"], f)).transform.SetParent(((GameObject)Field(roots["StageSelectManager"], "debugObj")).transform, false);
 		// the present row template shows an icon
 		Component gift = (Component)Field(R("GiftWinodw"), "indexOriginal");
 		if (gift != null) Set(Field(gift, "icon"), "sprite", Blank("Sprite", "present"));
@@ -202,6 +228,9 @@ public static class GameScenes
 
 		// dialogs that are roots of their own; two boost-retry offers
 		Set(gc, "pauseDialog", roots["PauseDialog"].gameObject);
+		GameObject rate = Holding("rateDialog", "GameController", "RateDialog", false);
+		Set(gc, "rateDialog", rate);
+		Set(Field(gc, "secondRateDialog") ?? Holding("secondRateDialog", "GameController", "SecondRateDialog", false).GetComponent("SecondRateDialog"), "rateDialog", rate);
 		Set(gc, "cycleEndManager", roots["CycleEndManager"]);
 		Set(gc, "boostRetryClear", Holding("boostRetryClear", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
 		Set(gc, "boostRetryGameOver", Holding("boostRetryGameOver", "GameController", "BoostRetry", true).GetComponent("BoostRetry"));
@@ -217,17 +246,11 @@ public static class GameScenes
 		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
 		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
-		Transform effects = Child(Child(gc.transform, "shootRay"), "effects");
+		Transform ray = Inactive(Child(gc.transform, "shootRay"));
+		Transform effects = Child(ray, "effects");
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
-		// what the code shows when its time comes starts hidden
-		Hide(gc, @"laserParent laserLine yosokuObj logoEffectList shootBubbleEffectList particleObjectList itemEffectNormal itemEffectPenetration
-			itemEffectAlmighty finishWallEffect rotateThunder comboObject starGaugeStar1Get starGaugeStar2Get starGaugeStar3Get starGaugeMaxEffect
-			itemColorChangeText1 itemColorChangeText2 itemColorChangeSelectBack itemIconColorChange itemIconColorYesButtonGuard otherColorChange1
-			otherColorChange2 thisColorChange releaseAlParent releasePeParent releaseCCParent plusBallIcon guardObject UIButtonCover headerObject
-			upButton tutorialFirstList tutorialSecondList adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost
-			illustHeartAnimUsePause illustTicketAnimUse illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj");
 
 		// the pots and plants of cycle mode: shown in cycle mode only
 		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
@@ -253,7 +276,7 @@ public static class GameScenes
 	static void Roots(params string[] names)
 	{
 		roots.Clear();
-		foreach (string n in names)
+		foreach (string n in names.Concat(Scenes.Current == "CreateWorldData" ? new string[0] : Everywhere))
 		{
 			string name = n.TrimStart('-');
 			Type t = GameType(name);
@@ -265,7 +288,24 @@ public static class GameScenes
 	}
 
 	/// <summary>Wires the scene now, so that the builder can set values on what the wiring made.</summary>
-	static void Wire() => Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+	static void Wire()
+	{
+		Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
+		// what the code shows when its time comes starts hidden
+		string[] w = ShownLater.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		string type = null;
+		foreach (string word in w)
+		{
+			if (word.EndsWith(":")) { type = word.TrimEnd(':'); continue; }
+			foreach (Component c in Registry.All<Component>().Where(c => c.GetType().Name == type && !Assets.IsAsset(c.gameObject)).ToList())
+				foreach (object o in Field(c, word) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(c, word) })
+					if (o is GameObject g && Under(g.transform, c.transform)) g.SetActive(false);
+		}
+		// a dialog that animates open and shut has its frame and back filter
+		foreach (Component d in Registry.All<Component>().Where(c => c.GetType().Name == "DialogOpenClose" && !Assets.IsAsset(c.gameObject)).ToList())
+			foreach (string part in new[] { "Frame", "Back Filter" })
+				if (d.transform.Find(part) == null) Child(d.transform, part, "Animator");
+	}
 
 	/// <summary>A child object carrying the named components.</summary>
 	static Transform Child(Transform parent, string name, params string[] types)
@@ -343,12 +383,10 @@ public static class GameScenes
 		}
 	}
 
-	/// <summary>Hides the objects that these GameObject fields (or lists) of the owner hold.</summary>
-	static void Hide(Component owner, string fields)
+	static bool Under(Transform t, Transform owner)
 	{
-		foreach (string f in fields.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
-			foreach (object o in Field(owner, f) is System.Collections.IEnumerable list ? list.Cast<object>() : new[] { Field(owner, f) })
-				(o as GameObject)?.SetActive(false);
+		for (t = t.parent; t != null; t = t.parent) if (t == owner) return true;
+		return false;
 	}
 
 	/// <summary>Puts each child of the owner in a group of its own: the code shows and hides a part's parent
