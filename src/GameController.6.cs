@@ -258,12 +258,12 @@ public partial class GameController : MonoBehaviour
             bubbleList[y][x - 1].PositionY = tPy;
 
             // The grid array itself is rotated last, using the references captured above.
-            bubbleList[y - 1][x] = t1;
-            bubbleList[y - 1][x + 1] = t2;
-            bubbleList[y][x + 1] = t3;
-            bubbleList[y + 1][x + 1] = t4;
-            bubbleList[y + 1][x] = t5;
-            bubbleList[y][x - 1] = t;
+            bubbleList[y - 1][x + 1] = t;
+            bubbleList[y][x + 1] = t1;
+            bubbleList[y + 1][x + 1] = t2;
+            bubbleList[y + 1][x] = t3;
+            bubbleList[y][x - 1] = t4;
+            bubbleList[y - 1][x] = t5;
         }
         else
         {
@@ -318,6 +318,13 @@ public partial class GameController : MonoBehaviour
             bubbleList[y + 1][x].PositionY = t5Py;
             bubbleList[y + 1][x - 1].PositionY = t6Py;
             bubbleList[y][x - 1].PositionY = tPy;
+
+            bubbleList[y - 1][x] = t;
+            bubbleList[y][x + 1] = t1;
+            bubbleList[y + 1][x] = t2;
+            bubbleList[y + 1][x - 1] = t4;
+            bubbleList[y][x - 1] = t5;
+            bubbleList[y - 1][x - 1] = t6;
         }
     }
 
@@ -360,12 +367,19 @@ public partial class GameController : MonoBehaviour
             bubbleList[y + 1][x].transform.position = posT3;
             bubbleList[y][x - 1].transform.position = posT4;
 
-            bubbleList[y - 1][x] = t5;
-            bubbleList[y - 1][x + 1] = t;
-            bubbleList[y][x + 1] = t1;
-            bubbleList[y + 1][x + 1] = t2;
-            bubbleList[y + 1][x] = t3;
-            bubbleList[y][x - 1] = t4;
+            bubbleList[y][x - 1] = t;
+            bubbleList[y - 1][x] = t1;
+            bubbleList[y - 1][x + 1] = t2;
+            bubbleList[y][x + 1] = t3;
+            bubbleList[y + 1][x + 1] = t4;
+            bubbleList[y + 1][x] = t5;
+
+            t.PositionX = x - 1; t.PositionY = y;
+            t1.PositionX = x; t1.PositionY = y - 1;
+            t2.PositionX = x + 1; t2.PositionY = y - 1;
+            t3.PositionX = x + 1; t3.PositionY = y;
+            t4.PositionX = x + 1; t4.PositionY = y + 1;
+            t5.PositionX = x; t5.PositionY = y + 1;
         }
         else
         {
@@ -394,12 +408,19 @@ public partial class GameController : MonoBehaviour
             bubbleList[y + 1][x - 1].transform.position = posT4;
             bubbleList[y][x - 1].transform.position = posT5;
 
-            bubbleList[y - 1][x - 1] = t6;
-            bubbleList[y - 1][x] = t;
-            bubbleList[y][x + 1] = t1;
-            bubbleList[y + 1][x] = t2;
-            bubbleList[y + 1][x - 1] = t4;
-            bubbleList[y][x - 1] = t5;
+            bubbleList[y][x - 1] = t;
+            bubbleList[y - 1][x - 1] = t1;
+            bubbleList[y - 1][x] = t2;
+            bubbleList[y][x + 1] = t4;
+            bubbleList[y + 1][x] = t5;
+            bubbleList[y + 1][x - 1] = t6;
+
+            t.PositionX = x - 1; t.PositionY = y;
+            t1.PositionX = x - 1; t1.PositionY = y - 1;
+            t2.PositionX = x; t2.PositionY = y - 1;
+            t4.PositionX = x + 1; t4.PositionY = y;
+            t5.PositionX = x; t5.PositionY = y + 1;
+            t6.PositionX = x - 1; t6.PositionY = y + 1;
         }
     }
 
