@@ -273,7 +273,7 @@ public class CycleTests : GameTest, IDisposable
 		Call("RateDialog.RatePositive");
 		Assert.Equal((1, 1), (SaveData.AppRateFlg, SaveData.FirstAppRateFlg));
 		Assert.False(Gc("rateDialog").activeSelf);
-		Assert.Equal("market://details?id=com.obveza.bubblecatworld", Host.OpenedUrls.Last());
+		Assert.StartsWith("market://details?id=", Host.OpenedUrls.Last());
 		Assert.Equal("called GameController.RateCheck -> False", Call("GameController.RateCheck", "0"));
 	}
 

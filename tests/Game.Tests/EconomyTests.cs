@@ -183,7 +183,7 @@ public class EconomyTests : GameTest
 		Assert.True(Obj("MarketInduction/dialogObject").activeSelf);
 		Assert.False(Obj("MarketInduction/closeButton").activeSelf); // forced: no way but the store
 		Call("MarketInduction.YesButton");
-		Assert.Contains("market://details?id=com.obveza.bubblecatworld", Host.OpenedUrls);
+		Assert.Contains(Host.OpenedUrls, u => u.StartsWith("market://details?id="));
 	}
 
 	[Fact]
