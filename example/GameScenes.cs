@@ -275,6 +275,10 @@ public static class GameScenes
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
+		// the satisfaction prompt's words stand on its first page
+		Component second = (Component)Field(gc, "secondRateDialog");
+		foreach (string f in new[] { "secondRateMeesageText", "secondRateButtonYText", "secondRateButtonNoText" })
+			((Component)Field(second, f)).transform.SetParent(((GameObject)Field(second, "dialog1")).transform, false);
 		// the result screen: the piece count (its text) rolls once the piece row shows it
 		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
 		((Behaviour)Field(end, "diaPiaceText")).enabled = false;
