@@ -40,5 +40,6 @@ public abstract class GameTest : IDisposable
 		Server.Dispose();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 		Loop.Reset();
+		if (Directory.Exists(Host.PersistentDataPath)) Directory.Delete(Host.PersistentDataPath, true);
 	}
 }

@@ -67,7 +67,6 @@ namespace EngineHost
 			List<GameObject> made;
 			try
 			{
-				int before = Registry.objects.Count;
 				e.build?.Invoke();
 				made = Registry.objects.Where(o => !o.dontDestroy && !Assets.IsAsset(o)).ToList();
 				Wiring.Wire(made);
