@@ -92,12 +92,19 @@ public static class GameScenes
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
 			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
 			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
-			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea");
+			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "TutorialScendOpenChack");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
 		Block(roots["StageSelectManager"]);
 		Camera(4.7f);
 		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
+		// the tutorial dialogs' parts: the first one closes itself and shows the arrow, the others name the next world and the plants' reset time
+		Component ssm = roots["StageSelectManager"];
+		Component first = Child(ssm.transform, "tutorialFirstDialog", "TutorialFirstDialog", "DialogOpenClose").GetComponent("TutorialFirstDialog");
+		Set(ssm, "tutorialFirstDialog", first.gameObject);
+		Set(first, "dialogOpenClose", first.GetComponent("DialogOpenClose"));
+		foreach (var (f, type) in new[] { ("tutorialNewMapDialog", "TutorialNewMapText"), ("tutorialCycleDialog", "TutorialTimeText") })
+			Set(ssm, f, Child(ssm.transform, f, type).gameObject);
 
 		// the scroll map: four page templates of 25 stage buttons each
 		Component kitten = roots["StageSelectKittenManager"];
@@ -120,6 +127,7 @@ public static class GameScenes
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
 		Wire();
+		Set(first, "arrow", Field(ssm, "tutorialNormalArrow1_1"));
 		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
@@ -275,6 +283,9 @@ public static class GameScenes
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
+		// each first-play panel is titled with its number
+		var panels = (List<GameObject>)Field(gc, "tutorialFirstList");
+		for (int i = 0; i < panels.Count; i++) Set(Child(panels[i].transform, "title", "RectTransform", "TutorialText").GetComponent("TutorialText"), "num", i + 1);
 		// the result screen: the piece count (its text) rolls once the piece row shows it
 		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
 		((Behaviour)Field(end, "diaPiaceText")).enabled = false;

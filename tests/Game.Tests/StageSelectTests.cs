@@ -294,4 +294,21 @@ public class StageSelectTests : GameTest
 			GameController.DebugAutoClearMode = false;
 		}
 	}
+
+	[Fact]
+	public void NewMapTutorialNamesTheNextWorldOnce()
+	{
+		SaveData.BestStageNum = 80;
+		Open("StageSelect");
+		Call("StageSelectManager.CloseStageSelectExplanDialog"); // the one way to the tutorial check in this build
+		Frames(2);
+		Assert.True(Find<TutorialNewMapText>().gameObject.activeSelf);
+		Assert.Equal(StageSelectData.stageData[1][0].Split(',')[2] + "が開放されました", Text("tutorialNewMapDialog/text"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TutorialNewMapSave"));
+		Open("StageSelect");
+		Call("StageSelectManager.CloseStageSelectExplanDialog");
+		Frames(2);
+		Assert.False(Find<TutorialNewMapText>().gameObject.activeSelf); // the second visit shows the short hint instead
+		Assert.True(Registry.Objects.First(o => o.name == "tutorialNewMap_3_1" && !Assets.IsAsset(o)).activeSelf);
+	}
 }
