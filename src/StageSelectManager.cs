@@ -329,6 +329,21 @@ public class StageSelectManager : MonoBehaviour
         scoreCountText.text = "Score\n" + SaveData.CycleBestScore;
 
         SoundManager.PlayBgm(SoundName.Bgm.BGM_StageSelect);
+
+        // ワールド切り替えと同じくマップを生成（演出なし）
+        StageSelectDataLode();
+        CreateBlock();
+        CreateCat();
+
+        // 初回はワールドタイトル＆ダイアログ、以降はクリア演出チェック
+        if (SaveData.TutorialStageSelect == 0)
+        {
+            ShowTutorialFirst();
+        }
+        else
+        {
+            ClearAnimChack();
+        }
     }
 
     void Update()

@@ -132,6 +132,32 @@ public class StageSelectTests : GameTest
 	}
 
 	[Fact]
+	public void ReturnFromAClearRaisesTheBlockAndOpensItsDecorationThenTheStageDialog()
+	{
+		SaveData.TutorialStageSelect = 1;
+		SaveData.TutorialStageSelectExplan = 1;
+		SaveData.BestStageNum = 2;
+		SaveData.StarRecord(1, 3);
+		SaveData.StarRecord(2, 3);
+		GameController.StageNumber = 2;
+		StageSelectManager.NextFlg = true;
+		Open("StageSelect");
+		Assert.True(Cover().activeSelf);
+		StageSelectCat cat = Registry.All<StageSelectCat>().First(c => c.gameObject.activeInHierarchy);
+		Assert.True(RunUntil(() => cat.openAnimEnd));
+		StageBlock block = Blocks()[1];
+		Assert.NotEqual(Color.white, block.GetComponent<SpriteRenderer>().color);
+		Assert.False(Part(block, "decorationParent").activeSelf);
+		cat.OpenBlock(); // the cat animation's event
+		Assert.Equal(Color.white, block.GetComponent<SpriteRenderer>().color);
+		Assert.True(Part(block, "decorationParent").activeSelf);
+		Assert.Equal(3, SaveData.OpenStarLoad(2));
+		Assert.True(RunUntil(() => Find<NormalStageDialog>().gameObject.activeSelf));
+		Assert.False(Cover().activeSelf);
+		Assert.Empty(Loop.Errors);
+	}
+
+	[Fact]
 	public void WorldMapListsUnlockedWorldsAndSwitchesToThePickedOne()
 	{
 		SaveData.BestStageNum = 6;
@@ -191,6 +217,7 @@ public class StageSelectTests : GameTest
 	[Fact]
 	public void BackKeyClosesTheOpenDialogFirstThenGoesToTitle()
 	{
+		SaveData.TutorialStageSelect = 1; // past the first visit's tutorial, which holds the key
 		Open("StageSelect");
 		Find<NormalStageDialog>().gameObject.SetActive(true);
 		Press(KeyCode.Escape);
