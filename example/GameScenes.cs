@@ -27,7 +27,7 @@ public static class GameScenes
 		StageSelectCat.catParent 2  StageSelectCatMovePos.catParent 2  CycleScore.numSprite 11  GiftIndex.presentSpriteList 8
 		PurchaseShopManager.spriteList 7  RankingManager.rankingButton 2  CycleEndManager.useIcon 2  BeginnerQuestRewardItem.iconSprites 8
 		HelpManager.helpHowToList 3  HelpManager.helpGimmickList 3  LocalizationImage.imageList 2  ShootBubble.shootParticleList 11
-		ProductChangeWorldManager.child 2";
+		ProductChangeWorldManager.child 2  AdLauncher._adViewList 1";
 
 	/// <summary>In every scene of the game: screen analytics, local notices and progress on pause.</summary>
 	static readonly string[] Everywhere = { "GoogleAnalyticsManager", "LocalNotificationController", "OutProgressSend" };
@@ -54,9 +54,11 @@ public static class GameScenes
 
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
-	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
+	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4, Sample 5;
+	/// and gives the store the shop's price list, as the store's console holds it.</summary>
 	public static void RegisterAll()
 	{
+		for (int i = 0; i < PurchaseShopManager.ProductName.Length; i++) Store.Prices[PurchaseShopManager.ProductName[i]] = PurchaseShopManager.PriceArray[i];
 		string[] w = SizeTable.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i + 1 < w.Length; i += 2) Wiring.Sizes[w[i]] = int.Parse(w[i + 1]);
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= PutLater;
@@ -66,6 +68,15 @@ public static class GameScenes
 		Scenes.Register("Game", 2, Game);
 		Scenes.Register("StageSelect", 3, StageSelect);
 		Scenes.Register("CreateWorldData", 4, CreateWorldData);
+		Scenes.Register("Sample", 5, Sample);
+	}
+
+	/// <summary>The test screens: the ad sample (Load, Show, its event log) with its launcher and ad view, and the login send test.</summary>
+	static void Sample()
+	{
+		Roots("AdMainSample", "AdLauncher", "AdfurikunMovieNativeAdView", "LoginSendTest");
+		new GameObject("AdfurikunMovieNativeAdViewUtility").AddComponent<AdfurikunMovieNativeAdViewUtility>(); // the ad plug-in's object
+		Wire();
 	}
 
 	static void Title()
@@ -294,8 +305,8 @@ public static class GameScenes
 		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
 		((Behaviour)Field(end, "diaPiaceText")).enabled = false;
 
-		// the pots and plants of cycle mode: shown in cycle mode only
-		Transform cycle = Child(null, "Cycle", "PlantManager", "PotSoundManager");
+		// the pots and plants of cycle mode: the game shows them in cycle mode
+		Transform cycle = Inactive(Child(null, "Cycle", "PlantManager", "PotSoundManager"));
 		var pots = new object[5];
 		var gifts = new object[5];
 		for (int i = 0; i < pots.Length; i++)
@@ -313,7 +324,6 @@ public static class GameScenes
 		Set(gc, "cycleFirstBubbleOriginals", gifts);
 		Set(gc, "cycleFirstBubbleParent", cycle.gameObject);
 		Set(cycle.GetComponent("PotSoundManager"), "pot", pots);
-		cycle.gameObject.SetActive((bool)GameType("GameController").GetField("CycleMode").GetValue(null));
 	}
 
 	// ---- helpers ----
@@ -324,7 +334,7 @@ public static class GameScenes
 	static void Roots(params string[] names)
 	{
 		roots.Clear();
-		foreach (string n in names.Concat(Scenes.Current == "CreateWorldData" ? new string[0] : Everywhere))
+		foreach (string n in names.Concat(Scenes.Current == "CreateWorldData" || Scenes.Current == "Sample" ? new string[0] : Everywhere))
 		{
 			string name = n.TrimStart('-');
 			Type t = GameType(name);

@@ -76,10 +76,10 @@ public static class Program
 		}
 	}
 
-	static MethodInfo Find(Type t, string name, int count) => t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+	static MethodInfo Find(Type t, string name, int count) => t.GetMethods(BindingFlags.Instance | BindingFlags.Public)
 		.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == count);
 
-	/// <summary>Presses a button: calls Type.Method on the scene's instance (an active one first).</summary>
+	/// <summary>Presses a button: calls the public Type.Method on the scene's instance (an active one first).</summary>
 	public static string Call(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
@@ -91,7 +91,7 @@ public static class Program
 		object on = mb;
 		MethodInfo m = Find(mb.GetType(), method, args.Length);
 		if (m == null && (m = Find(typeof(GameObject), method, args.Length)) != null) on = mb.gameObject;
-		if (m == null) throw new ArgumentException("no " + target + " with " + args.Length + " arguments");
+		if (m == null) throw new ArgumentException("no public method " + target + " with " + args.Length + " arguments");
 		object[] values = m.GetParameters().Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i])
 			: Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
 		object r = m.Invoke(on, values);

@@ -308,9 +308,10 @@ public partial class GameController : MonoBehaviour
 	#region 開始
 	void Start()
 	{
-		// ステージ情報（周回は通常幅の盤面）
+		// ステージ情報（周回は通常幅の盤面）。鉢と植物は周回のみ
 		StageData.StageSet(StageNumber);
 		StageType = CycleMode ? (int)StageName.Fall : StageData.StageType;
+		cycleFirstBubbleParent.SetActive(CycleMode);
 		Initialize();
 	}
 

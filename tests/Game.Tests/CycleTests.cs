@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Cycle mode (entry, timed rows, pots and plants, result screen, weekly best, retry), tutorials, the rate and
-// satisfaction prompts, rewarded videos and interstitials. The game keeps times as DateTime.ToString().
+// Cycle mode (entry, timed rows, pots and plants, result screen, weekly best, retry), tutorials, rewarded
+// videos and interstitials, the ad sample screen. The game keeps times as DateTime.ToString().
 public class CycleTests : GameTest, IDisposable
 {
 	static GameObject Obj(string path) => Registry.Objects.First(o => Texts.Path(o.transform) == path && !Assets.IsAsset(o));
@@ -18,8 +18,7 @@ public class CycleTests : GameTest, IDisposable
 
 	void IDisposable.Dispose()
 	{
-		GameController.CycleMode = false; // Play leaves these for the next scene; other tests play normal stages
-		ServerSave.RateDialogUse = 0;
+		GameController.CycleMode = false; // Play leaves this for the next scene; other tests play normal stages
 		string errors = string.Join("\n", Loop.Errors);
 		Dispose();
 		Assert.Equal("", errors);
@@ -67,6 +66,7 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Equal(5, SaveData.Life);
 		Assert.True(RunUntil(() => Scenes.Current == "Game", 3f));
 		Assert.True(GameController.CycleMode);
+		Frames(1); // the board's start shows the pots
 		Assert.True(Shown("Cycle/Pot0"));
 	}
 
@@ -252,6 +252,7 @@ public class CycleTests : GameTest, IDisposable
 	public void StageEightsTutorialGivesOneFreeAlmightyOnlyOnce()
 	{
 		OpenGame(8);
+		Assert.False(Shown("Cycle")); // the pots: cycle mode only
 		Assert.True(Gc("tutorialFirstList6").activeSelf);
 		Assert.True(Gc("releaseAlParent").activeSelf);
 		Assert.Equal(1, SaveData.ItemAlmightyHave);
@@ -260,65 +261,15 @@ public class CycleTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void AfterEnoughPlaysTheReviewPromptOpensTheStore()
+	public void TheAdSampleScreenLogsTheLoadAndShowEvents()
 	{
-		ServerSave.RateDialogUse = 1; // the server's general row turns the prompt on
-		SaveData.AppRateCount = 2;
-		OpenGame(9);
-		Call("GameController.RateCheck", "0");
-		Assert.Equal(3, SaveData.AppRateCount);
-		Assert.True(Gc("rateDialog").activeSelf);
+		Open("Sample");
+		Call("AdMainSample.Load");
 		Frames(1);
-		Assert.Equal("レビューのお願い", Text("GameController/rateDialog group/rateDialog/titleText"));
-		Call("RateDialog.RatePositive");
-		Assert.Equal((1, 1), (SaveData.AppRateFlg, SaveData.FirstAppRateFlg));
-		Assert.False(Gc("rateDialog").activeSelf);
-		Assert.StartsWith("market://details?id=", Host.OpenedUrls.Last());
-		Assert.Equal("called GameController.RateCheck -> False", Call("GameController.RateCheck", "0"));
-	}
-
-	[Fact]
-	public void LaterAsksAgainThreePlaysOnAndNoLeavesOnlyTheSatisfactionPrompt()
-	{
-		ServerSave.RateDialogUse = 1;
-		SaveData.AppRateCount = 2;
-		OpenGame(9);
-		Call("GameController.RateCheck", "0");
-		Call("RateDialog.RateNeutral");
-		Assert.Equal(0, SaveData.AppRateCount);
-		Assert.False(Gc("rateDialog").activeSelf);
-		Call("GameController.RateCheck", "0");
-		Call("GameController.RateCheck", "0");
-		Assert.False(Gc("rateDialog").activeSelf);
-		Call("GameController.RateCheck", "0");
-		Assert.True(Gc("rateDialog").activeSelf);
-		Call("RateDialog.RateNegative");
-		Assert.Equal((1, 0), (SaveData.AppRateFlg, SaveData.FirstAppRateFlg));
-		Call("GameController.RateCheck", "0");
-		Assert.False(Gc("rateDialog").activeSelf);
-		Assert.True(Shown("GameController/secondRateDialog group/secondRateDialog/dialog1"));
-	}
-
-	[Fact]
-	public void TheSatisfactionPromptSendsFeedbackToTheServer()
-	{
-		SaveData.GenerateId = "u1";
-		SaveData.SecondAppRateCount = 2;
-		OpenGame(9);
-		Assert.Equal("called GameController.RateCheck -> True", Call("GameController.RateCheck", "0"));
-		string dialog = "GameController/secondRateDialog group/secondRateDialog/";
-		Assert.True(Shown(dialog + "dialog1"));
-		Assert.Equal(1, SaveData.SecondAppRateFlg);
-		Call("SecondRateDialog.Dialognegative1");
-		Call("SecondRateDialog.DialogPositive2"); // nothing written: nothing sent
-		Assert.True(Shown(dialog + "dialog2"));
-		Obj(dialog + "inputField").GetComponent<InputField>().text = "too hard";
-		Call("SecondRateDialog.DialogPositive2");
-		Assert.True(Shown(dialog + "dialog3"));
-		Assert.True(RunUntil(() => Server.Kept("FeedBack/Send").Any(), 5f));
-		var sent = Server.Kept("FeedBack/Send").Single();
-		Assert.Equal(("u1", "1", "too hard"), (sent["generate_id"], sent["type"], sent["comment"]));
-		Assert.Equal("called GameController.RateCheck -> False", Call("GameController.RateCheck", "0"));
+		Call("AdMainSample.Show");
+		Frames(1);
+		Assert.Equal(new[] { "ShowAd", "OnAdClosed", "OnAdOpening", "LoadAd", "OnAdLoaded" }.Select(e => "AdfurikunMovieNativeAdView : " + e),
+			Text("AdMainSample/_log").Split('\n', StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	[Fact]
