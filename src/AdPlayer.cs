@@ -39,11 +39,6 @@ public abstract class AdPlayer<T> : AdEventBase where T : AdPlayer<T>
     protected void Play(Action callback)
     {
         _callback = callback;
-        if (AdStatus.FailedToLoad == AdManager.AdStatus || AdStatus.Loading == AdManager.AdStatus)
-        {
-            OnAdFailedToLoad();
-            return;
-        }
         _loading = true;
         _adView.LoadAd(this);
     }

@@ -5,8 +5,18 @@ using System;
 public class CycleStageDialog : MonoBehaviour
 {
     public const int cycleUseLife = 2;
-    public enum UseItemIcon { TICKET, LIFE }
-    public enum OpenDialogSelect { TICKET_SELECT, NOT_TICKET_SELECT }
+    public enum UseItemIcon
+    {
+        TICKET,
+        LIFE
+    }
+
+    public enum OpenDialogSelect
+    {
+        TICKET_SELECT,
+        NOT_TICKET_SELECT
+    }
+
     [SerializeField] Text bestScoreText;    //ベストスコア表示用
 
     [SerializeField] private PlantItem plantItemOrigin;

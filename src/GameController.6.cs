@@ -343,21 +343,33 @@ public partial class GameController : MonoBehaviour
         {
             Vector3 posT = bubbleList[y - 1][x].transform.position;
             Bubble t = bubbleList[y - 1][x];
+            int tPx = t.PositionX;
+            int tPy = t.PositionY;
 
             Vector3 posT1 = bubbleList[y - 1][x + 1].transform.position;
             Bubble t1 = bubbleList[y - 1][x + 1];
+            int t1Px = t1.PositionX;
+            int t1Py = t1.PositionY;
 
             Vector3 posT2 = bubbleList[y][x + 1].transform.position;
             Bubble t2 = bubbleList[y][x + 1];
+            int t2Px = t2.PositionX;
+            int t2Py = t2.PositionY;
 
             Vector3 posT3 = bubbleList[y + 1][x + 1].transform.position;
             Bubble t3 = bubbleList[y + 1][x + 1];
+            int t3Px = t3.PositionX;
+            int t3Py = t3.PositionY;
 
             Vector3 posT4 = bubbleList[y + 1][x].transform.position;
             Bubble t4 = bubbleList[y + 1][x];
+            int t4Px = t4.PositionX;
+            int t4Py = t4.PositionY;
 
             Vector3 posT5 = bubbleList[y][x - 1].transform.position;
             Bubble t5 = bubbleList[y][x - 1];
+            int t5Px = t5.PositionX;
+            int t5Py = t5.PositionY;
 
             // Each object moves to the previous slot's position, the reverse of RotateRightCheck.
             bubbleList[y - 1][x].transform.position = posT5;
@@ -367,39 +379,59 @@ public partial class GameController : MonoBehaviour
             bubbleList[y + 1][x].transform.position = posT3;
             bubbleList[y][x - 1].transform.position = posT4;
 
+            // The stored grid coordinates move the same step as the objects.
+            bubbleList[y - 1][x].PositionX = t5Px;
+            bubbleList[y - 1][x + 1].PositionX = tPx;
+            bubbleList[y][x + 1].PositionX = t1Px;
+            bubbleList[y + 1][x + 1].PositionX = t2Px;
+            bubbleList[y + 1][x].PositionX = t3Px;
+            bubbleList[y][x - 1].PositionX = t4Px;
+
+            bubbleList[y - 1][x].PositionY = t5Py;
+            bubbleList[y - 1][x + 1].PositionY = tPy;
+            bubbleList[y][x + 1].PositionY = t1Py;
+            bubbleList[y + 1][x + 1].PositionY = t2Py;
+            bubbleList[y + 1][x].PositionY = t3Py;
+            bubbleList[y][x - 1].PositionY = t4Py;
+
             bubbleList[y][x - 1] = t;
             bubbleList[y - 1][x] = t1;
             bubbleList[y - 1][x + 1] = t2;
             bubbleList[y][x + 1] = t3;
             bubbleList[y + 1][x + 1] = t4;
             bubbleList[y + 1][x] = t5;
-
-            t.PositionX = x - 1; t.PositionY = y;
-            t1.PositionX = x; t1.PositionY = y - 1;
-            t2.PositionX = x + 1; t2.PositionY = y - 1;
-            t3.PositionX = x + 1; t3.PositionY = y;
-            t4.PositionX = x + 1; t4.PositionY = y + 1;
-            t5.PositionX = x; t5.PositionY = y + 1;
         }
         else
         {
             Vector3 posT = bubbleList[y - 1][x - 1].transform.position;
             Bubble t = bubbleList[y - 1][x - 1];
+            int tPx = t.PositionX;
+            int tPy = t.PositionY;
 
             Vector3 posT1 = bubbleList[y - 1][x].transform.position;
             Bubble t1 = bubbleList[y - 1][x];
+            int t1Px = t1.PositionX;
+            int t1Py = t1.PositionY;
 
             Vector3 posT2 = bubbleList[y][x + 1].transform.position;
             Bubble t2 = bubbleList[y][x + 1];
+            int t2Px = t2.PositionX;
+            int t2Py = t2.PositionY;
 
             Vector3 posT4 = bubbleList[y + 1][x].transform.position;
             Bubble t4 = bubbleList[y + 1][x];
+            int t4Px = t4.PositionX;
+            int t4Py = t4.PositionY;
 
             Vector3 posT5 = bubbleList[y + 1][x - 1].transform.position;
             Bubble t5 = bubbleList[y + 1][x - 1];
+            int t5Px = t5.PositionX;
+            int t5Py = t5.PositionY;
 
             Vector3 posT6 = bubbleList[y][x - 1].transform.position;
             Bubble t6 = bubbleList[y][x - 1];
+            int t6Px = t6.PositionX;
+            int t6Py = t6.PositionY;
 
             bubbleList[y - 1][x - 1].transform.position = posT6;
             bubbleList[y - 1][x].transform.position = posT;
@@ -408,19 +440,26 @@ public partial class GameController : MonoBehaviour
             bubbleList[y + 1][x - 1].transform.position = posT4;
             bubbleList[y][x - 1].transform.position = posT5;
 
+            bubbleList[y - 1][x - 1].PositionX = t6Px;
+            bubbleList[y - 1][x].PositionX = tPx;
+            bubbleList[y][x + 1].PositionX = t1Px;
+            bubbleList[y + 1][x].PositionX = t2Px;
+            bubbleList[y + 1][x - 1].PositionX = t4Px;
+            bubbleList[y][x - 1].PositionX = t5Px;
+
+            bubbleList[y - 1][x - 1].PositionY = t6Py;
+            bubbleList[y - 1][x].PositionY = tPy;
+            bubbleList[y][x + 1].PositionY = t1Py;
+            bubbleList[y + 1][x].PositionY = t2Py;
+            bubbleList[y + 1][x - 1].PositionY = t4Py;
+            bubbleList[y][x - 1].PositionY = t5Py;
+
             bubbleList[y][x - 1] = t;
             bubbleList[y - 1][x - 1] = t1;
             bubbleList[y - 1][x] = t2;
             bubbleList[y][x + 1] = t4;
             bubbleList[y + 1][x] = t5;
             bubbleList[y + 1][x - 1] = t6;
-
-            t.PositionX = x - 1; t.PositionY = y;
-            t1.PositionX = x - 1; t1.PositionY = y - 1;
-            t2.PositionX = x; t2.PositionY = y - 1;
-            t4.PositionX = x + 1; t4.PositionY = y;
-            t5.PositionX = x; t5.PositionY = y + 1;
-            t6.PositionX = x - 1; t6.PositionY = y + 1;
         }
     }
 

@@ -79,12 +79,6 @@ namespace JALNEDOR.Ad
         {
             foreach (var iAdEvent in _iAdEventList.ToArray())
             {
-                // Destroyされたイベントは外す.
-                if (iAdEvent is UnityEngine.Object obj && obj == null)
-                {
-                    _iAdEventList.Remove(iAdEvent);
-                    continue;
-                }
                 action(iAdEvent);
             }
         }
