@@ -183,7 +183,7 @@ public static class GameScenes
 
 	static void Game()
 	{
-		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager");
+		Roots("GameController", "-CycleEndManager", "-PauseDialog", "FirstAlmighty", "LaserManager", "-PurchaseShopManager");
 		Component gc = roots["GameController"];
 		// the camera 7 in front of the board (the code maps the finger at depth 7), 5 high: the walls at +-2.75 in view
 		Transform cam = Camera(5f).transform;
@@ -239,6 +239,37 @@ public static class GameScenes
 		Template(gc, "starGetAnim", "StarGetAnimation");
 		foreach (string f in new[] { "changeColorMyselfEffectNormal", "changeColorMyselfEffectChange" }) Template(gc, f, "ChangeColorMyselfEffect");
 		foreach (string f in new[] { "infectionApperSpecialEffectConnecter", "hitBreakDamageEffect" }) Template(gc, f, "SpecialEffectConnecter", "SpriteRenderer");
+		// the goal counter's image; each goal effect (a colour goal, a drop goal, a growth goal) flies to it and counts one
+		Transform goal = Child(gc.transform, "clearImage", "RectTransform", "Image");
+		goal.localPosition = new Vector3(-2f, 4.8f);
+		Set(gc, "clearImage", goal.GetComponent("Image"));
+		object GoalEffect(string name)
+		{
+			Component e = Inactive(Child(gc.transform, name, "ClearGimmickEffect")).GetComponent("ClearGimmickEffect");
+			Set(e, "gameController", gc);
+			Set(e, "targetObject", goal.gameObject);
+			return e.gameObject;
+		}
+		Set(gc, "eraseEffectClearColorList", Enumerable.Range(0, 6).Select(i => GoalEffect("eraseEffectClearColor" + i)).ToArray());
+		Set(gc, "clearDropEraseList", Enumerable.Range(0, 3).Select(i => GoalEffect("clearDropErase" + i)).ToArray());
+		Set(gc, "clearGrowthEraseEffect", GoalEffect("clearGrowthEraseEffect"));
+		// the idle hint sweeps from the launcher, starting at the upper left; its mark is a template
+		Transform guide = Child(gc.transform, "guideObject1");
+		guide.localPosition = pivot.localPosition;
+		Transform aim = Child(guide, "guideObject2");
+		aim.localPosition = new Vector3(-0.92f, 0.39f);
+		Set(gc, "guideObject1", guide.gameObject);
+		Set(gc, "guideObject2", aim.gameObject);
+		Set(gc, "guideEffect", Inactive(Child(gc.transform, "guideEffect")).gameObject);
+		// the music of each mode plays on the object the game shows in that mode
+		foreach (var (f, bgm) in new[] { ("adInterstitialNormal", "BGM_GameNormal"), ("adInterstitialCycle", "BGM_GameCycle") })
+		{
+			Transform t = Child(gc.transform, f, "PlaySound");
+			JsonUtility.FromJsonOverwrite(("{'_onEnable':true,'_bgm':'" + bgm + "'}").Replace('\'', '"'), t.GetComponent("PlaySound"));
+			Set(gc, f, t.gameObject);
+		}
+		// the diamond shop opens when an item or a continue costs more than the player has
+		Set(gc, "shopDialog", roots["PurchaseShopManager"].gameObject);
 		Own(gc);
 		// the first stage's touch area: shown by Stage1FirstChack only, and no stop for the aim ray
 		Transform touch = ((Component)Field(gc, "stage1FirstCollider")).transform;
@@ -283,6 +314,7 @@ public static class GameScenes
 		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
 		Wire();
 		Wrap(gc);
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		// the satisfaction prompt's words stand on its first page
 		Component second = (Component)Field(gc, "secondRateDialog");
 		foreach (string f in new[] { "secondRateMeesageText", "secondRateButtonYText", "secondRateButtonNoText" })

@@ -68,6 +68,7 @@ public class CycleTests : GameTest, IDisposable
 		Assert.True(RunUntil(() => Scenes.Current == "Game", 3f));
 		Assert.True(GameController.CycleMode);
 		Assert.True(Shown("Cycle/Pot0"));
+		Assert.True(RunUntil(() => SoundManager.NowBgmName == "BGM_GameCycle", 1f));
 	}
 
 	[Fact]
