@@ -68,6 +68,7 @@ public class CycleTests : GameTest, IDisposable
 		Assert.True(GameController.CycleMode);
 		Frames(1); // the board's start shows the pots
 		Assert.True(Shown("Cycle/Pot0"));
+		Assert.True(RunUntil(() => SoundManager.NowBgmName == "BGM_GameCycle", 1f));
 	}
 
 	[Fact]
