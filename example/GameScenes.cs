@@ -319,24 +319,6 @@ public static class GameScenes
 		Labels(gc, "Score", "Moves");
 		Labels(R("PauseDialog"), "Pause", "BGM", "SE", "Laser", "Retry", "StageSelect");
 
-		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
-		Transform ray = Inactive(Child(gc.transform, "shootRay"));
-		Transform effects = Child(ray, "effects");
-		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
-		Wire();
-		Wrap(gc);
-		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
-		// the satisfaction prompt's words stand on its first page
-		Component second = (Component)Field(gc, "secondRateDialog");
-		foreach (string f in new[] { "secondRateMeesageText", "secondRateButtonYText", "secondRateButtonNoText" })
-			((Component)Field(second, f)).transform.SetParent(((GameObject)Field(second, "dialog1")).transform, false);
-		// each first-play panel is titled with its number
-		var panels = (List<GameObject>)Field(gc, "tutorialFirstList");
-		for (int i = 0; i < panels.Count; i++) Set(Child(panels[i].transform, "title", "RectTransform", "TutorialText").GetComponent("TutorialText"), "num", i + 1);
-		// the result screen: the piece count (its text) rolls once the piece row shows it
-		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
-		((Behaviour)Field(end, "diaPiaceText")).enabled = false;
-
 		// the pots and plants of cycle mode: the game shows them in cycle mode
 		Transform cycle = Inactive(Child(null, "Cycle", "PlantManager", "PotSoundManager"));
 		var pots = new object[5];
@@ -356,6 +338,24 @@ public static class GameScenes
 		Set(gc, "cycleFirstBubbleOriginals", gifts);
 		Set(gc, "cycleFirstBubbleParent", cycle.gameObject);
 		Set(cycle.GetComponent("PotSoundManager"), "pot", pots);
+
+		// the aim ray: its effects sit two levels under the ray object that the tutorial shows
+		Transform ray = Inactive(Child(gc.transform, "shootRay"));
+		Transform effects = Child(ray, "effects");
+		Set(gc, "shootBubbleEffectList", Enumerable.Range(0, 6).Select(i => (object)Child(effects, "shootBubbleEffect" + i).gameObject).ToArray());
+		Wire();
+		Wrap(gc);
+		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
+		// the satisfaction prompt's words stand on its first page
+		Component second = (Component)Field(gc, "secondRateDialog");
+		foreach (string f in new[] { "secondRateMeesageText", "secondRateButtonYText", "secondRateButtonNoText" })
+			((Component)Field(second, f)).transform.SetParent(((GameObject)Field(second, "dialog1")).transform, false);
+		// each first-play panel is titled with its number
+		var panels = (List<GameObject>)Field(gc, "tutorialFirstList");
+		for (int i = 0; i < panels.Count; i++) Set(Child(panels[i].transform, "title", "RectTransform", "TutorialText").GetComponent("TutorialText"), "num", i + 1);
+		// the result screen: the piece count (its text) rolls once the piece row shows it
+		Set(item, "diamondPiaceNumText", Field(Field(end, "diaPiaceText"), "text"));
+		((Behaviour)Field(end, "diaPiaceText")).enabled = false;
 	}
 
 	// ---- helpers ----
