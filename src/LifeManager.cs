@@ -95,13 +95,14 @@ public class LifeManager : MonoBehaviour
     /// <summary>ライフを使用</summary>
     public static void LifeUse(int use)
     {
+        bool wasMax = IsLifeMax();
         // The whole amount is taken or none of it is; with 2 lives, LifeUse(3) changes nothing.
         if (SaveData.Life - use >= 0)
         {
             SaveData.Life -= use;
         }
 
-        if (SaveData.Life == SaveData.LifeMax - 1)
+        if (wasMax && !IsLifeMax())
         {
             LifeTimeUseSet(DateTime.Now);
         }

@@ -50,6 +50,9 @@ public class EconomyTests : GameTest
 		Assert.Equal(running, SaveData.LifeUseTime);
 		LifeManager.LifeUse(3); // more than there is: nothing is taken
 		Assert.Equal(2, SaveData.Life);
+		SaveData.Life = 5; // two at a time from full, as a cycle entry without a ticket
+		LifeManager.LifeUse(2);
+		Assert.InRange((DateTime.Now - DateTime.Parse(SaveData.LifeUseTime)).TotalSeconds, 0, 2);
 	}
 
 	[Fact]
