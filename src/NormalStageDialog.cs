@@ -85,6 +85,7 @@ public class NormalStageDialog : MonoBehaviour
         if(StageSelectManager.NextFlg)
         {
             StageSelectManager.NextFlg = false;
+            nowStageNum++;
         }
         PrintDialog(nowStageNum);
         StartCoroutine(GenerateItem());
