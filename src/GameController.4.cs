@@ -358,13 +358,14 @@ public partial class GameController : MonoBehaviour
         }
         if (shootBubbleTemp.almightyFlg)
         {
-            // A ball that came from plus or continue does not use up almighty stock, and the flag
-            // is cleared after one use.
-            if (SaveData.ItemAlmightyHave > 0 && !plusOrContinueBallUsing)
+            // A ball that came from plus or continue, or the free one from the video, does not use
+            // up almighty stock, and the flags are cleared after one use.
+            if (SaveData.ItemAlmightyHave > 0 && !plusOrContinueBallUsing && !FirstAlmightyUseFlg)
             {
                 SaveData.ItemAlmightyHave--;
             }
             plusOrContinueBallUsing = false;
+            FirstAlmightyUseFlg = false;
             if (!itemIncentiveSendFlg)
             {
                 sendAlmighty++;

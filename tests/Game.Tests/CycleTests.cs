@@ -349,6 +349,7 @@ public class CycleTests : GameTest, IDisposable
 	{
 		SaveData.FirstAlmightyPercent = 100;
 		SaveData.FirstAlmightyRest = 1;
+		SaveData.ItemAlmightyHave = 2; // bought ones
 		OpenGame(9);
 		Assert.True(Gc("firstAlmightyDialog").activeSelf);
 		Call("GameController.FirstAlmightyButton");
@@ -358,5 +359,7 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Single(Registry.All<ShootBubble>(), s => s.isActiveAndEnabled && s.almightyFlg);
 		Assert.True(RunUntil(() => Server.Kept("GameHistory/InsertVideo").Any(), 5f));
 		Assert.Equal(("3", "9"), (Server.Kept("GameHistory/InsertVideo").Single()["type_id"], Server.Kept("GameHistory/InsertVideo").Single()["play_level"]));
+		Shoot();
+		Assert.Equal(2, SaveData.ItemAlmightyHave); // the free shot takes none of them
 	}
 }
