@@ -183,6 +183,8 @@ namespace EngineHost
 		/// <summary>Runs one frame.</summary>
 		public static void Frame()
 		{
+			foreach (AsyncOperation op in Waiting.ToArray())
+				if (op.doneWhen()) { Waiting.Remove(op); op.Finish(); }
 			Time.Advance(FrameStep);
 			fixedAccum += Time.deltaTime;
 			while (fixedAccum >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0)
@@ -211,8 +213,8 @@ namespace EngineHost
 			for (int n = Mathf.CeilToInt(seconds / FrameStep); n > 0; n--) Frame();
 		}
 
-		/// <summary>Work outside the frame (web requests): while any is open, frames keep pace with real time.</summary>
-		internal static readonly List<System.Threading.Tasks.Task> Waiting = new List<System.Threading.Tasks.Task>();
+		/// <summary>Work outside the frame (web requests): done only at a frame's start; while any is open, frames keep pace with real time.</summary>
+		internal static readonly List<AsyncOperation> Waiting = new List<AsyncOperation>();
 
 		/// <summary>Runs frames until the condition holds or the seconds run out; true if it held.</summary>
 		public static bool RunUntil(Func<bool> condition, float seconds)
@@ -221,7 +223,6 @@ namespace EngineHost
 			{
 				if (condition()) return true;
 				Frame();
-				Waiting.RemoveAll(t => t.IsCompleted);
 				if (Waiting.Count > 0) System.Threading.Thread.Sleep((int)(FrameStep * 1000));
 			}
 			return condition();

@@ -85,7 +85,7 @@ namespace UnityEngine
 	{
 		internal Func<bool> doneWhen;
 		internal bool finished;
-		public bool isDone => finished || (doneWhen != null && doneWhen());
+		public bool isDone => finished;
 		public virtual float progress => isDone ? 1f : 0f;
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;

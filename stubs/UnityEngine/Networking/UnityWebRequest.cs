@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityWebRequest: a real HTTP request over System.Net.Http, run on a task; the
-// operation SendWebRequest returns is done once the task has ended, as the frame loop sees it.
+// operation SendWebRequest returns is done at the first frame boundary after the task has ended.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -33,8 +33,9 @@ namespace UnityEngine.Networking
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
 			Task task = Task.Run(Send);
-			EngineHost.Loop.Waiting.Add(task);
-			return new UnityWebRequestAsyncOperation { doneWhen = () => task.IsCompleted };
+			var op = new UnityWebRequestAsyncOperation { doneWhen = () => task.IsCompleted };
+			EngineHost.Loop.Waiting.Add(op);
+			return op;
 		}
 
 		async Task Send()
