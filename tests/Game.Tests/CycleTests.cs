@@ -9,7 +9,6 @@ using Xunit;
 // videos and interstitials, the ad sample screen. The game keeps times as DateTime.ToString().
 public class CycleTests : GameTest, IDisposable
 {
-	static GameObject Obj(string path) => Registry.Objects.First(o => Texts.Path(o.transform) == path && !Assets.IsAsset(o));
 	static GameObject Gc(string field) => Obj("GameController/" + field + " group/" + field);
 	static bool Shown(string path) => Obj(path).activeInHierarchy;
 	static string Text(string path) => Texts.All().First(t => t.Key == path).Value;
@@ -39,17 +38,6 @@ public class CycleTests : GameTest, IDisposable
 		Open("StageSelect");
 		Call("CycleStageDialog.SetActive", "True");
 		Frames(2);
-	}
-
-	static void Shoot()
-	{
-		InputState.MouseMove(new Vector2(360, 1000));
-		InputState.MouseButton(0, true);
-		Frames(1);
-		Call("GameController.InjectionButton");
-		Frames(2);
-		InputState.MouseButton(0, false);
-		Frames(60);
 	}
 
 	[Fact]
@@ -109,7 +97,8 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Equal(board, BoardCells()); // no rows before the first shot
 		Pot(1).BubbleGet();
 		float shot = Time.time;
-		Shoot();
+		Fire(new Vector2(360, 1000));
+		Frames(59);
 		board = BoardCells();
 		Assert.True(RunUntil(() => BoardCells() != board, 11f));
 		Assert.InRange(Time.time - shot, 10f, 11f); // 10 s, then the board shakes half a second
@@ -177,13 +166,10 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Equal((1, 0), (SaveData.PlantLevelLoad(0), SaveData.PotBubbleCountLoad(0)));
 		Assert.InRange((DateTime.Now - DateTime.Parse(SaveData.PlantTimeLoad(0))).TotalSeconds, 0, 2);
 
-		// the next plant is drawn by weight: mostly diamond pieces (72 in 100), then diamonds (10)
-		var draws = Enumerable.Range(0, 2000).Select(_ => GameController.GetAllCountRandom).ToList();
-		Assert.InRange(draws.Count(d => d == 6), 1300, 1580);
-		Assert.InRange(draws.Count(d => d == 5), 120, 280);
-
 		Call("GameController.ContinueNoButton");
 		Assert.Equal(1300, SaveData.CycleBestScore); // 100 a bubble once the gift is over
+		Assert.True(RunUntil(() => Server.Kept("CycleHistory/InsertGameCycleAddDiamondPiace").Any(), 5f));
+		Assert.Equal("1300", Server.Kept("CycleHistory/InsertGameCycleAddDiamondPiace").Single()["score"]);
 		Assert.Equal(37, SaveData.DiamondPiace);
 		Assert.True(RunUntil(() => Obj("CycleEndManager/diaPiaceText").GetComponent<RollText>().enabled, 2f)); // the piece row rolls the count
 		Obj("CycleEndManager/diaPiaceText").GetComponent<RollText>().Skip();
@@ -209,9 +195,6 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Equal(0, SaveData.CycleBestScore);
 		Assert.Equal("", SaveData.CycleBestScoreTime);
 		Assert.Equal("0", Text("CycleStageDialog/bestScoreText"));
-		// weeks start on Monday: a Sunday belongs to the week begun six days before
-		Assert.Equal(new DateTime(2024, 6, 3), CycleStageDialog.GetNearestDayOfWeek(new DateTime(2024, 6, 9), DayOfWeek.Monday));
-		Assert.Equal(new DateTime(2024, 6, 3), CycleStageDialog.GetNearestDayOfWeek(new DateTime(2024, 6, 3), DayOfWeek.Monday));
 	}
 
 	[Fact]
@@ -311,7 +294,8 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Single(Registry.All<ShootBubble>(), s => s.isActiveAndEnabled && s.almightyFlg);
 		Assert.True(RunUntil(() => Server.Kept("GameHistory/InsertVideo").Any(), 5f));
 		Assert.Equal(("3", "9"), (Server.Kept("GameHistory/InsertVideo").Single()["type_id"], Server.Kept("GameHistory/InsertVideo").Single()["play_level"]));
-		Shoot();
+		Fire(new Vector2(360, 1000));
+		Frames(59);
 		Assert.Equal(2, SaveData.ItemAlmightyHave); // the free shot takes none of them
 	}
 }

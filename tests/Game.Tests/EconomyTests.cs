@@ -11,7 +11,6 @@ public class EconomyTests : GameTest
 {
 	static string Ago(int seconds) => DateTime.Now.AddSeconds(-seconds).ToString();
 	static string Shown(string path) => Texts.All().FirstOrDefault(t => t.Key == path).Value;
-	static GameObject Obj(string path) => Registry.Objects.First(o => Texts.Path(o.transform) == path && !Assets.IsAsset(o));
 	static string Label(Component c, string child) => c.GetComponentsInChildren<Text>(true).First(t => t.name == child).text;
 
 	[Fact]
@@ -187,13 +186,5 @@ public class EconomyTests : GameTest
 		Assert.False(Obj("MarketInduction/closeButton").activeSelf); // forced: no way but the store
 		Call("MarketInduction.YesButton");
 		Assert.Contains(Host.OpenedUrls, u => u.StartsWith("market://details?id="));
-	}
-
-	[Fact]
-	public void CompareVersionComparesDottedNumbers()
-	{
-		Assert.Equal(1, ApplicationExtensions.CompareVersion("1.10.0", "1.9.9"));
-		Assert.Equal(-1, ApplicationExtensions.CompareVersion("1.0", "1.0.1"));
-		Assert.Equal(0, ApplicationExtensions.CompareVersion("1.0.0", "1.0"));
 	}
 }

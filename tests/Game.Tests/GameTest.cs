@@ -34,6 +34,20 @@ public abstract class GameTest : IDisposable
 	protected static bool RunUntil(Func<bool> condition, float seconds = 10f) => Loop.RunUntil(condition, seconds);
 	protected static T Find<T>() where T : Component => Registry.All<T>().FirstOrDefault(c => !Assets.IsAsset(c.gameObject));
 	protected static string Call(string target, params string[] args) => Program.Call(target, args);
+	protected static GameObject Obj(string path) => Registry.Objects.First(o => Texts.Path(o.transform) == path && !Assets.IsAsset(o));
+
+	/// <summary>A shot as a finger makes it: down at that screen point on the shooting area, up once aimed.</summary>
+	protected static void Fire(Vector2 finger, Action aimed = null)
+	{
+		InputState.MouseMove(finger);
+		InputState.MouseButton(0, true);
+		Frames(1);
+		Call("GameController.InjectionButton");
+		Frames(2);
+		aimed?.Invoke();
+		InputState.MouseButton(0, false);
+		Frames(1);
+	}
 
 	public void Dispose()
 	{

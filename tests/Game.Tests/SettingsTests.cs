@@ -7,7 +7,6 @@ using Xunit;
 // Settings on the title screen and the pause dialog in a stage.
 public class SettingsTests : GameTest
 {
-	static GameObject Obj(string path) => Registry.Objects.First(o => Texts.Path(o.transform) == path && !Assets.IsAsset(o));
 	static bool BgmMuted => Registry.All<AudioSource>().First(a => a.name == "Bgm").mute;
 
 	[Fact]
