@@ -52,6 +52,9 @@ public static class GameScenes
 		adInterstitialNormal adInterstitialCycle illustHeartAnimUse illustHeartAnimUseBoost illustHeartAnimUsePause illustTicketAnimUse
 		illustTicketAnimUseBoost illustTicketAnimUsePause pinchObj";
 
+	/// <summary>Types whose animators the code shows and hides: those get objects of their own (the wiring would put them on the owner).</summary>
+	static readonly string[] OwnParts = { "StageSelectManager", "StageSelectCat", "CycleResultItem" };
+
 	static readonly Dictionary<string, Component> roots = new Dictionary<string, Component>();
 
 	/// <summary>Registers every scene of the build: Main 0, Title 1, Game 2, StageSelect 3, CreateWorldData 4.</summary>
@@ -90,13 +93,20 @@ public static class GameScenes
 	static void StageSelect()
 	{
 		Roots("CSVToStageData", "StageSelectManager", "StageSelectKittenManager", "-WorldMapDialog", "-NormalStageDialog", "-CycleStageDialog",
-			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "DiamondExchangeManager",
+			"LifeManager", "TicketManager", "LoginBonusManager", "-GiftWinodw", "-PurchaseShopManager", "-DiamondExchangeManager",
 			"-BeginnerQuestDialog", "BeginnerQuestTimer", "RankingManager", "HelpManager", "IncentiveManager2", "MarketInduction", "LifeSet", "TicketSet",
 			"DiamondSet", "-TicketChackDialog", "StageSelectControlArea", "ClearAnimSkipArea", "TutorialScendOpenChack");
 		Link("StageSelectManager.normalStage", "NormalStageDialog");
 		Block(roots["StageSelectManager"]);
-		Camera(4.7f);
-		Values("StageSelectManager", "{'offset':{'x':0.5,'y':0.25},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
+		// the camera stands at local zero (where the code puts it back) under a parent that places it
+		Transform cam = Camera(4.7f).transform, rig = Child(null, "Camera Parent");
+		rig.position = cam.position;
+		cam.SetParent(rig, true);
+		// a block steps 0.625 across, so that a standard 7x7 world spans the 7.5 units the zoom limit is figured from
+		Values("StageSelectManager", "{'offset':{'x':0.625,'y':0.3125},'flickMax':{'x':4,'y':4},'flickMin':{'x':-4,'y':-4}}");
+		// the control area takes presses anywhere on the map (the whole screen)
+		roots["StageSelectControlArea"].gameObject.AddComponent(GameType("RectTransform"));
+		Size(roots["StageSelectControlArea"].gameObject, 720, 1280);
 		Link("StageSelectManager.escapeTargetDialogList", "WorldMapDialog", "NormalStageDialog", "CycleStageDialog", "GiftWinodw", "PurchaseShopManager", "BeginnerQuestDialog");
 		// the tutorial dialogs' parts: the first one closes itself and shows the arrow, the others name the next world and the plants' reset time
 		Component ssm = roots["StageSelectManager"];
@@ -105,6 +115,23 @@ public static class GameScenes
 		Set(first, "dialogOpenClose", first.GetComponent("DialogOpenClose"));
 		foreach (var (f, type) in new[] { ("tutorialNewMapDialog", "TutorialNewMapText"), ("tutorialCycleDialog", "TutorialTimeText") })
 			Set(ssm, f, Child(ssm.transform, f, type).gameObject);
+		// the map's cat (the template the code clones)
+		Component cat = Child(ssm.transform, "cat", "StageSelectCat").GetComponent("StageSelectCat");
+		Set(ssm, "cat", cat);
+		// the diamond exchange: a buy dialog each for lives and tickets with its manager; one confirm and one result dialog for both
+		Component life = roots["DiamondExchangeManager"], ticket = Holding("ticketBuyDialog", "TicketSet", "DiamondExchangeManager", false).GetComponent("DiamondExchangeManager");
+		JsonUtility.FromJsonOverwrite("{\"exchangeType\":1}", ticket);
+		Transform exchange = Child(null, "DiamondExchange"), check = Inactive(Child(exchange, "changeCheckDialog"));
+		object[] shared = { check.gameObject, Child(check, "changeCheckButton", "RectTransform", "Button").GetComponent("Button"), Inactive(Child(exchange, "resultDialog")).gameObject };
+		foreach (Component m in new[] { life, ticket })
+		{
+			Set(m, "dialog", m.gameObject);
+			Set(m, "changeCheckDialog", shared[0]);
+			Set(m, "changeCheckButton", shared[1]);
+			Set(m, "resultDialog", shared[2]);
+		}
+		Set(R("LifeSet"), "lifeBuyDialog", life.gameObject);
+		Set(R("TicketSet"), "ticketBuyDialog", ticket.gameObject);
 
 		// the scroll map: four page templates of 25 stage buttons each
 		Component kitten = roots["StageSelectKittenManager"];
@@ -126,8 +153,19 @@ public static class GameScenes
 		Labels(R("CycleStageDialog"), "CycleMode", "Play", "Close");
 		Set(kitten, "outRanges", Enumerable.Range(0, 3).Select(i => (object)Child(kitten.transform, "outRange" + i, "RectTransform", "Image")).ToArray());
 		Set(kitten, "stagePagePerent", pageParent);
+		// the scroll map's cat: walks about the shown part of the map
+		Transform walk = Child(kitten.transform, "catMovePos", "RectTransform", "StageSelectCatMovePos");
+		Set(kitten, "catMovePos", walk);
+		Set(walk.GetComponent("StageSelectCatMovePos"), "m_rectTransform", walk);
+		Set(walk.GetComponent("StageSelectCatMovePos"), "scrollContent", pageParent);
+		Values("StageSelectCatMovePos", "{'moveSpeed':2,'randMinRange':{'x':-150,'y':0},'randMaxRange':{'x':150,'y':400}}");
 		Wire();
 		Set(first, "arrow", Field(ssm, "tutorialNormalArrow1_1"));
+		// the cat's test tube plays the open clip, whose end event the forwarder hands on to the cat
+		var tube = (Animator)Field(cat, "sikenkanAnim");
+		Inactive(tube.transform);
+		Set(tube.gameObject.AddComponent(GameType("CallCatStageMethod")), "cat", cat);
+		foreach (string clip in new[] { "Test tube Green", "Test tube Blue", "Test tube Rainbow" }) ClipEvents.Add(tube, clip, 1f, "OpenBlock");
 		Wrap((Component)Field(roots["PurchaseShopManager"], "purchaseShopButtonOriginal"));
 		Values("StageSelectBGColerChange", "{'mainBGColors':[" + Colors(4) + "],'gradationBGColors':[" + Colors(4) + "]}");
 		Values("WorldItem", "{'gaugeColor':[" + Colors(4) + "]}");
@@ -338,6 +376,7 @@ public static class GameScenes
 	/// <summary>Wires the scene now, so that the builder can set values on what the wiring made.</summary>
 	static void Wire()
 	{
+		foreach (Component c in Registry.All<Component>().Where(c => OwnParts.Contains(c.GetType().Name) && !Assets.IsAsset(c.gameObject)).ToList()) Own(c);
 		Wiring.Wire(Registry.Objects.Where(o => o.scene.name != "DontDestroyOnLoad" && !Assets.IsAsset(o)).ToList());
 		// what the code shows when its time comes starts hidden
 		string[] w = ShownLater.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);

@@ -44,6 +44,36 @@ public static class Program
 
 	static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
+	static readonly System.Collections.Generic.HashSet<int> fingers = new System.Collections.Generic.HashSet<int>();
+	static GameObject touched;
+
+	/// <summary>A finger down, moved or up, then a frame: the first finger down presses the pointer target under it,
+	/// the last one up releases it.</summary>
+	static void Touch(int id, Vector2 at, string what)
+	{
+		if (what == "down")
+		{
+			if (fingers.Count == 0 && (touched = Under(at)) != null) EngineHost.Pointer.Down(touched, at);
+			fingers.Add(id);
+			InputState.TouchDown(id, at);
+		}
+		else if (what == "move") InputState.TouchMove(id, at);
+		else
+		{
+			InputState.TouchUp(id);
+			if (fingers.Remove(id) && fingers.Count == 0 && touched != null) EngineHost.Pointer.Up(touched, at);
+		}
+		Loop.Frame();
+		Console.WriteLine("host: finger " + id + " " + what + " at " + at.x + "," + at.y + (touched != null ? " on " + Texts.Path(touched.transform) : ""));
+	}
+
+	/// <summary>The pointer target under a screen point: the last active object with a press handler whose rect
+	/// (centred on the screen, moved by its position) holds the point.</summary>
+	static GameObject Under(Vector2 at) => Registry.All<MonoBehaviour>()
+		.Where(b => b is UnityEngine.EventSystems.IPointerDownHandler && b.isActiveAndEnabled && b.transform is RectTransform && !Assets.IsAsset(b.gameObject))
+		.Select(b => (RectTransform)b.transform).LastOrDefault(r => Mathf.Abs(at.x - Screen.width / 2f - r.position.x) <= r.sizeDelta.x / 2f
+			&& Mathf.Abs(at.y - Screen.height / 2f - r.position.y) <= r.sizeDelta.y / 2f)?.gameObject;
+
 	/// <summary>Carries out one command and prints what it did.</summary>
 	public static void Run(string[] w)
 	{
@@ -55,6 +85,11 @@ public static class Program
 				if (w.Length > 3) InputState.MouseButton(0, w[3] == "down");
 				Loop.Frame();
 				Console.WriteLine("host: mouse at " + w[1] + "," + w[2] + (w.Length > 3 ? " " + w[3] : ""));
+				break;
+			case "touch": Touch(int.Parse(w[1]), new Vector2(F(w[2]), F(w[3])), w[4]); break;
+			case "camera":
+				foreach (Camera c in Registry.All<Camera>().Where(c => c.isActiveAndEnabled && !Assets.IsAsset(c.gameObject)))
+					Console.WriteLine("host: camera at " + c.transform.position + " (local " + c.transform.localPosition + "), size " + c.orthographicSize);
 				break;
 			case "key":
 				var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1]);

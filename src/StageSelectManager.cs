@@ -1373,7 +1373,7 @@ public class StageSelectManager : MonoBehaviour
         float timer = 0.0f;
 
         // 現在のカメラ座標
-        Vector3 startPos = mainCamera.transform.position;
+        Vector3 startPos = mainCamera.transform.localPosition;
         // 目標カメラ座標
         Vector3 targetPos = cameraStartPos;  // カメラポジション規定
 
@@ -1397,7 +1397,7 @@ public class StageSelectManager : MonoBehaviour
             #region 座標移動
             Vector3 subPos = targetPos - startPos;
 
-            mainCamera.transform.position = startPos + (subPos * rate * rate);
+            mainCamera.transform.localPosition = startPos + (subPos * rate * rate);
             #endregion
 
             #region カメラサイズ変更

@@ -1,6 +1,7 @@
 // Stands in for Unity's Animator, AnimatorStateInfo, RuntimeAnimatorController and AnimationCurve.
 // No clips exist: a state is its name hash, and every state plays a one-second stand-in clip, so
 // normalizedTime grows by one per second (times speed) while the Animator is active and enabled.
+// Clip events (what a clip's event list holds) are added by the host through EngineHost.ClipEvents.
 using System;
 using System.Collections.Generic;
 
@@ -33,6 +34,7 @@ namespace UnityEngine
 		int stateHash;
 		float time;
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		internal List<(int state, float time, string function)> events = new List<(int, float, string)>();
 
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
@@ -87,7 +89,12 @@ namespace UnityEngine
 		{
 			if (isActiveAndEnabled)
 			{
+				float before = time;
 				time += dt * speed;
+				// an event fires once, in the step that passes its time in the playing state
+				foreach (var e in events.ToArray())
+					if (e.state == stateHash && before < e.time * ClipLength && time >= e.time * ClipLength)
+						gameObject.SendMessage(e.function, null, SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{
@@ -154,6 +161,16 @@ namespace UnityEngine
 namespace EngineHost
 {
 	using UnityEngine;
+
+	/// <summary>Events of a state's clip: at that normalized time the named message goes to the Animator's object
+	/// (its clones carry them too, as they play the same clips).</summary>
+	public static class ClipEvents
+	{
+		public static void Add(Animator animator, string state, float time, string function)
+		{
+			animator.events.Add((Animator.StringToHash(state), time, function));
+		}
+	}
 
 	public static partial class Loop
 	{

@@ -53,26 +53,42 @@ public class EconomyTests : GameTest
 	}
 
 	[Fact]
-	public void DiamondsBuyAFullRefillOrOpenTheShopWhenShort()
+	public void DiamondsBuyAFullRefillOfLivesOrTicketsOrOpenTheShopWhenShort()
 	{
-		PlayerPrefs.SetInt("DiamondSave", 15);
+		PlayerPrefs.SetInt("DiamondSave", 25);
 		PlayerPrefs.SetInt("LifeSave", 1);
 		PlayerPrefs.SetString("LifeUseTimeSave", Ago(10));
+		PlayerPrefs.SetInt("TicketSave", 1);
+		PlayerPrefs.SetString("TicketUseTimeSave", Ago(10));
 		Open("StageSelect");
+		Call("LifeSet.LifeUseDialogOpenButton");
 		Call("DiamondExchangeManager.ChageCheckOpenButton");
-		Assert.True(Obj("DiamondExchangeManager/changeCheckDialog").activeSelf);
-		Pointer.Click(Obj("DiamondExchangeManager/changeCheckButton"));
+		Assert.True(Obj("DiamondExchange/changeCheckDialog").activeSelf);
+		Pointer.Click(Obj("DiamondExchange/changeCheckDialog/changeCheckButton"));
 		Frames(1);
 		Assert.Equal(6, SaveData.Life);
-		Assert.Equal(5, SaveData.Diamond);
-		Assert.False(Obj("DiamondExchangeManager/changeCheckDialog").activeSelf);
-		Assert.True(Obj("DiamondExchangeManager/resultDialog").activeSelf);
+		Assert.Equal(15, SaveData.Diamond);
+		Assert.False(Obj("DiamondExchangeManager").activeSelf);
+		Assert.False(Obj("DiamondExchange/changeCheckDialog").activeSelf);
+		Assert.True(Obj("DiamondExchange/resultDialog").activeSelf);
 
-		Call("DiamondExchangeManager.ChageCheckOpenButton");
-		Pointer.Click(Obj("DiamondExchangeManager/changeCheckButton"));
+		// the ticket buy dialog has an exchange of its own, at its own price
+		Call("TicketSet.ticketUseDialogOpenButton");
 		Frames(1);
-		Assert.Equal(6, SaveData.Life);
-		Assert.Equal(5, SaveData.Diamond);
+		Assert.Equal("x12", Shown("TicketSet/ticketBuyDialog/priceText"));
+		Call("DiamondExchangeManager.ChageCheckOpenButton");
+		Pointer.Click(Obj("DiamondExchange/changeCheckDialog/changeCheckButton"));
+		Frames(1);
+		Assert.Equal(6, SaveData.Ticket);
+		Assert.Equal(3, SaveData.Diamond);
+		Assert.False(Obj("TicketSet/ticketBuyDialog").activeSelf);
+
+		Call("TicketSet.ticketUseDialogOpenButton");
+		Call("DiamondExchangeManager.ChageCheckOpenButton");
+		Pointer.Click(Obj("DiamondExchange/changeCheckDialog/changeCheckButton"));
+		Frames(1);
+		Assert.Equal(6, SaveData.Ticket);
+		Assert.Equal(3, SaveData.Diamond);
 		Assert.True(Obj("PurchaseShopManager").activeSelf);
 	}
 

@@ -104,13 +104,13 @@ public class StageSelectTests : GameTest
 	static List<StageBlock> Blocks() => Part(Find<StageSelectManager>(), "blockParent").transform.Cast<Transform>().Select(t => t.GetComponent<StageBlock>()).ToList();
 
 	[Fact]
-	public void WorldChangeBuildsTheWorldsBlocksWithDecorationsFromStars()
+	public void WorldChangeBuildsTheWorldsBlocksWithDecorationsFromStarsAndKeepsTheMapWorking()
 	{
+		SaveData.TutorialStageSelect = 1;
 		SaveData.BestStageNum = 10;
 		SaveData.StarRecord(7, 3);
 		SaveData.StarRecord(9, 3);
 		SaveData.StarRecord(10, 2);
-		SaveData.WorldTitleShowRecord(1, 1);
 		Open("StageSelect");
 		Color before = Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color;
 		SaveData.SelectWorld = 1;
@@ -118,21 +118,31 @@ public class StageSelectTests : GameTest
 		Frames(2);
 		Assert.True(RunUntil(() => !Cover().activeSelf));
 		Frames(1);
+		GameObject title = Part(Find<StageSelectManager>(), "worldTitle");
+		Assert.True(title.activeSelf);
 		List<StageBlock> blocks = Blocks();
-		Assert.Equal(4 * 4, blocks.Count);
-		Assert.Equal(11, blocks.Count(b => b.gameObject.activeSelf));
+		Assert.Equal(7 * 7, blocks.Count);
+		Assert.Equal(44, blocks.Count(b => b.gameObject.activeSelf));
 		Assert.True(Part(blocks[1], "decorationParent").activeSelf);
-		Assert.False(Part(blocks[5], "decorationParent").activeSelf);
-		Assert.False(Part(blocks[9], "decorationParent").activeSelf);
+		Assert.False(Part(blocks[8], "decorationParent").activeSelf);
+		Assert.False(Part(blocks[15], "decorationParent").activeSelf);
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
 		Assert.NotEqual(before, Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color);
 		Assert.Single(Registry.All<StageSelectCat>().Where(c => c.gameObject.activeInHierarchy));
 		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Where(d => d.worldnum == 1).Select(d => d.text).Contains(Text("(Clone)/stageSelectCatText/balloomText"))));
+		// the world title has come and gone, the map still shows; a standard world zooms out to 4.7 from the camera's place
+		Assert.True(RunUntil(() => !title.activeSelf));
+		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
+		Camera cam = Find<Camera>();
+		Assert.Equal(4.7f, cam.orthographicSize, 3);
+		Assert.Equal(new Vector3(0, 0, -10), cam.transform.position);
+		Press(KeyCode.Escape);
+		Assert.True(RunUntil(() => Scenes.Current == "Title"));
 		Assert.Empty(Loop.Errors);
 	}
 
 	[Fact]
-	public void ReturnFromAClearRaisesTheBlockAndOpensItsDecorationThenTheStageDialog()
+	public void ReturnFromAThreeStarClearRaisesTheBlockAndOpensItsDecorationOnce()
 	{
 		SaveData.TutorialStageSelect = 1;
 		SaveData.TutorialStageSelectExplan = 1;
@@ -143,17 +153,21 @@ public class StageSelectTests : GameTest
 		StageSelectManager.NextFlg = true;
 		Open("StageSelect");
 		Assert.True(Cover().activeSelf);
-		StageSelectCat cat = Registry.All<StageSelectCat>().First(c => c.gameObject.activeInHierarchy);
-		Assert.True(RunUntil(() => cat.openAnimEnd));
 		StageBlock block = Blocks()[1];
 		Assert.NotEqual(Color.white, block.GetComponent<SpriteRenderer>().color);
 		Assert.False(Part(block, "decorationParent").activeSelf);
-		cat.OpenBlock(); // the cat animation's event
+		// the end of the cat's open clip
+		Assert.True(RunUntil(() => SaveData.OpenStarLoad(2) == 3));
 		Assert.Equal(Color.white, block.GetComponent<SpriteRenderer>().color);
 		Assert.True(Part(block, "decorationParent").activeSelf);
-		Assert.Equal(3, SaveData.OpenStarLoad(2));
+		Assert.Equal(1, SaveData.DecoFirstLoad(2));
 		Assert.True(RunUntil(() => Find<NormalStageDialog>().gameObject.activeSelf));
 		Assert.False(Cover().activeSelf);
+
+		Open("StageSelect"); // the next visit: no presentation again
+		Assert.False(Cover().activeSelf);
+		Assert.True(Part(Blocks()[1], "decorationParent").activeSelf);
+		Assert.False(Registry.All<StageSelectCat>().First(c => c.gameObject.activeInHierarchy).openAnimEnd);
 		Assert.Empty(Loop.Errors);
 	}
 
@@ -174,7 +188,7 @@ public class StageSelectTests : GameTest
 		Frames(2);
 		Assert.True(RunUntil(() => !Cover().activeSelf));
 		Assert.Equal(1, PlayerPrefs.GetInt("SelectWorldSave"));
-		Assert.Equal(16, Blocks().Count);
+		Assert.Equal(7 * 7, Blocks().Count);
 		Assert.Equal("きのこの森", Text("StageSelectManager/worldTitleText"));
 	}
 
@@ -255,7 +269,7 @@ public class StageSelectTests : GameTest
 		Part(editor, "worldNum").GetComponent<InputField>().text = "2";
 		Call("CreateWorldDataManager.Import");
 		Frames(1);
-		Assert.Equal(4 * 4, parent.childCount);
+		Assert.Equal(7 * 7, parent.childCount);
 		Part(editor, "AddLineNum").GetComponent<InputField>().text = "1";
 		Call("CreateWorldDataManager.AddLine");
 		Call("CreateWorldDataManager.Export");
@@ -264,15 +278,15 @@ public class StageSelectTests : GameTest
 		string[] world = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "WorldData2.csv"));
 		string[] deco = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "DecoData2.csv"));
 		string[] source = StageSelectData.stageData[1], sourceDeco = StageSelectData.openStageData[1];
-		Assert.StartsWith("5,5,", world[0]);
-		Assert.Equal(5 * 5, deco.Length);
-		for (int i = 0; i < 16; i++)
+		Assert.StartsWith("8,8,", world[0]);
+		Assert.Equal(8 * 8, deco.Length);
+		for (int i = 0; i < 49; i++)
 		{
-			int moved = (i / 4 + 1) * 5 + i % 4 + 1;
+			int moved = (i / 7 + 1) * 8 + i % 7 + 1;
 			Assert.Equal(source[i + 1], world[moved + 1]);
 			Assert.Equal(sourceDeco[i], deco[moved]);
 		}
-		Assert.All(world.Skip(1).Take(5).Concat(deco.Take(5)), line => Assert.StartsWith("0", line));
+		Assert.All(world.Skip(1).Take(8).Concat(deco.Take(8)), line => Assert.StartsWith("0", line));
 
 		try
 		{
@@ -280,8 +294,8 @@ public class StageSelectTests : GameTest
 			StageSelectData.openStageData[1] = deco;
 			Call("CreateWorldDataManager.Import");
 			Frames(1);
-			Assert.Equal(5 * 5, parent.childCount);
-			Assert.Equal(11, parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+			Assert.Equal(8 * 8, parent.childCount);
+			Assert.Equal(44, parent.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 		}
 		finally
 		{
