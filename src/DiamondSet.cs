@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the diamond count once at Start; later changes are not shown until reloaded.
+/// Shows the diamond count, redrawn every frame.
 /// </summary>
 public class DiamondSet : MonoBehaviour
 {
@@ -15,6 +15,6 @@ public class DiamondSet : MonoBehaviour
 
     private void Update()
     {
-
+        diamondNumText.text = SaveData.Diamond.ToString();
     }
 }

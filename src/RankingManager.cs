@@ -98,14 +98,14 @@ public class RankingManager : MonoBehaviour
 				int myScore = SaveData.CycleBestScore;
                 int myRank = 1;
 
-                // Assumes the list is sorted by descending score. Equal scores keep the last
-                // matching row; each higher score pushes the rank one past it. With no data the
-                // rank is 1.
+                // Assumes the list is sorted by descending score. The first equal score gives the
+                // rank; each higher score pushes the rank one past it. With no data the rank is 1.
                 for (int i = 0; i < rankCount; i++)
                 {
                     if (rankingDataList[i].score == myScore)
                     {
                         myRank = i + 1;
+                        break;
                     }
                     else if(rankingDataList[i].score > myScore)
                     {

@@ -247,10 +247,10 @@ public class StageSelectCat : MonoBehaviour
 
     private void Update()
     {
-        // Only the timer advances here; Move is not called from Update.
         if(!openMode)
         {
             timer += Time.deltaTime;
+            Move();
         }
         else
         {

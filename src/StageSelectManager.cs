@@ -334,6 +334,8 @@ public class StageSelectManager : MonoBehaviour
         StageSelectDataLode();
         CreateBlock();
         CreateCat();
+        EspandSizeMaxSet();
+        mainCamera.orthographicSize = espandSizeMax;
 
         // 初回はワールドタイトル＆ダイアログ、以降はクリア演出チェック
         if (SaveData.TutorialStageSelect == 0)

@@ -83,6 +83,7 @@ public class EconomyTests : GameTest
 		Frames(1);
 		Assert.Equal(6, SaveData.Ticket);
 		Assert.Equal(3, SaveData.Diamond);
+		Assert.Equal("3", Shown("DiamondSet/diamondNumText"));
 		Assert.False(Obj("TicketSet/ticketBuyDialog").activeSelf);
 
 		Call("TicketSet.ticketUseDialogOpenButton");

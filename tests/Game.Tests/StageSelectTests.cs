@@ -128,7 +128,9 @@ public class StageSelectTests : GameTest
 		Assert.False(Part(blocks[15], "decorationParent").activeSelf);
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
 		Assert.NotEqual(before, Part(Find<StageSelectBGColerChange>(), "mainBG").GetComponent<Image>().color);
-		Assert.Single(Registry.All<StageSelectCat>().Where(c => c.gameObject.activeInHierarchy));
+		StageSelectCat cat = Registry.All<StageSelectCat>().Single(c => c.gameObject.activeInHierarchy);
+		Vector3 catAt = cat.transform.position;
+		Assert.True(RunUntil(() => cat.transform.position != catAt), "the cat walks the map");
 		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Where(d => d.worldnum == 1).Select(d => d.text).Contains(Text("(Clone)/stageSelectCatText/balloomText"))));
 		// the world title has come and gone, the map still shows; a standard world zooms out to 4.7 from the camera's place
 		Assert.True(RunUntil(() => !title.activeSelf));
@@ -216,7 +218,7 @@ public class StageSelectTests : GameTest
 		Frames(1);
 		InputState.TouchMove(1, new Vector2(110, 110));
 		Frames(2);
-		Assert.Equal(5.5f, cam.orthographicSize);
+		Assert.Equal(4.7f, cam.orthographicSize, 3); // the world's limit from the start, as after a world change
 		Assert.Equal(new Vector3(0, 0, cam.transform.localPosition.z), cam.transform.localPosition);
 	}
 
