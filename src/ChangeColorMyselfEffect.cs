@@ -159,9 +159,13 @@ public class ChangeColorMyselfEffect : MonoBehaviour
             nowVec = new Vector3(myImage.color.r, myImage.color.g, myImage.color.b);
 
             float nowDist = Vector3.Distance(nowVec, endVec);
-            // If the current and next colours are equal, maxDist is zero and this divides by zero.
-            float alpha = nowDist / maxDist;
-            ballImage.color = new Color(1, 1, 1, alpha);
+            // If the current and next colours are equal, maxDist is zero and the ball sprite stays
+            // hidden.
+            float alpha = maxDist > 0 ? nowDist / maxDist : 0;
+            if (ballImage != null)
+            {
+                ballImage.color = new Color(1, 1, 1, alpha);
+            }
 
             time += Time.deltaTime;
 
@@ -222,8 +226,11 @@ public class ChangeColorMyselfEffect : MonoBehaviour
         nowVec = new Vector3(myImage.color.r, myImage.color.g, myImage.color.b);
 
         float nowDist = Vector3.Distance(nowVec, endVec);
-        float alpha = nowDist / maxDist;
-        ballImage.color = new Color(1, 1, 1, alpha);
+        float alpha = maxDist > 0 ? nowDist / maxDist : 0;
+        if (ballImage != null)
+        {
+            ballImage.color = new Color(1, 1, 1, alpha);
+        }
 
         time += Time.deltaTime;
 
