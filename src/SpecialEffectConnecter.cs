@@ -20,11 +20,12 @@ public class SpecialEffectConnecter : MonoBehaviour
     private void Update()
     {
         // Unscaled time keeps the countdown running while timeScale is zero. With the default of
-        // -1, the action fires on the first Update and then on every frame after that.
+        // -1, the action fires once, on the first Update.
         timer -= Time.unscaledDeltaTime;
         if (timer < 0f && endAction != null)
         {
             endAction();
+            endAction = null;
         }
     }
 }
