@@ -126,7 +126,7 @@ public class ShootBubble : MonoBehaviour
         }
 
         //貫通タイマーをきって貫通したとき消滅
-        if (penetrateTimer < 0f && charaType == CharacterType.None || RangeCheck())
+        if (penetrateTimer < 0f && charaType != CharacterType.Red || RangeCheck())
         {
             gameController.HitBubble(1, 1, true);
         }
