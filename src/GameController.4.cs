@@ -805,9 +805,7 @@ public partial class GameController : MonoBehaviour
                 {
                     bubbleList[i][j].sphereCollider.enabled = false;
                     bubbleList[i][j].noneFlg = true;
-                    // This passes the hit cell (x, y), not the cell being cleared (j, i), so the
-                    // gimmick check runs on the hit cell each time.
-                    GimmickCheckHitNew(x, y);
+                    GimmickCheckHitNew(j, i);
                     sameEraseCount++;
                     if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearColor)
                     {
