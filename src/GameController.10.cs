@@ -142,7 +142,7 @@ public partial class GameController : MonoBehaviour
 		GuideReset();
 
 		//フィールドの一番下から見て選択解除するボタンのinterctableをオンにする
-		for (int i = bubbleList.Count - 1; i > 0; i--)
+		for (int i = bubbleList.Count - 1; i >= 0; i--)
 		{
 			bool lineBreakFlag = false;
 			for (int j = 0; j < mapSizeX; j++)
@@ -1197,9 +1197,9 @@ public partial class GameController : MonoBehaviour
 				//空のバブルだった場合はここで終了
 				if (bubble.noneFlg)
 				{
-					// An empty bubble ends the whole pass, not just this entry. Later entries stay
-					// hidden until a later frame, and the list is never cleared here.
-					return;
+					// An empty bubble skips only this entry, which stays hidden; the list is never
+					// cleared here.
+					continue;
 				}
 			}
 
