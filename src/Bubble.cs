@@ -184,14 +184,15 @@ public class Bubble : MonoBehaviour {
 
 	/// <summary>
 	/// Ignored for none bubbles; saves the current position so the nudge returns to where it
-	/// started.
+	/// started, unless an earlier nudge is still under way and keeps its own.
 	/// </summary>
 	public void HitMoveSet(Vector3 moveVec, float spd){
 		if (noneFlg)
 			return;
+		if (!hitMoveStartFlg && !hitMoveReturnFlg)
+			firstLocalPositon = transform.localPosition;
 		hitMoveStartFlg = true;
 		targetLocalPositon = moveVec;
-		firstLocalPositon = transform.localPosition;
 		// Larger spd values slow the move, since the step is divided by this.
 		hitMoveSpeedCorrect = spd;
 	}

@@ -683,7 +683,8 @@ public partial class GameController : MonoBehaviour
             // The lists are traced from the farthest bounce back to the visible one. Each call is
             // passed the list that follows it, and this order matches the one used in
             // ShootLineGenerate.
-            ShootLineCheckSub(shootLineDummy4List, null, false);
+            ShootLineCheckSub(shootLineDummy5List, null, false);
+            ShootLineCheckSub(shootLineDummy4List, shootLineDummy5List, false);
             ShootLineCheckSub(shootLineDummy3List, shootLineDummy4List, false);
             ShootLineCheckSub(shootLineDummy2List, shootLineDummy3List, false);
             ShootLineCheckSub(shootLineDummy1List, shootLineDummy2List, false);

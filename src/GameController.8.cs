@@ -529,10 +529,10 @@ public partial class GameController : MonoBehaviour
 
                 // A second trigger for the ceiling segment. When list2 heights start to fall, the
                 // path has turned downward even if no dot went past 4.4.
-                if (i > 0)
+                if (i > 1)
                 {
                     // Same construction as the ceiling block above, but the non-rebuilt case aims
-                    // at dot i - 2, which needs i of at least 2.
+                    // at dot i - 2, so this starts at dot 2.
                     if (list2[i - 1].transform.position.y > list2[i].transform.position.y && !refFlgRot && refFlg) //! refFlgが立った直後にrotがなったタイミング
                     {
                         Vector3 from = refOldPoint;
