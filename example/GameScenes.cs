@@ -286,7 +286,11 @@ public static class GameScenes
 		Template(gc, "eraseOriginal", "EraseBubble");
 		foreach (string f in new[] { "finishBubble", "finishEffect" }) Template(gc, f, "FinishBubble", "SpriteRenderer", "Rigidbody");
 		Template(gc, "starGetAnim", "StarGetAnimation");
-		foreach (string f in new[] { "changeColorMyselfEffectNormal", "changeColorMyselfEffectChange" }) Template(gc, f, "ChangeColorMyselfEffect");
+		// each colour effect has its colour sprite and its ball sprite; the change effect fades one colour into the next
+		Own(Template(gc, "changeColorMyselfEffectNormal", "ChangeColorMyselfEffect"));
+		Component change = Template(gc, "changeColorMyselfEffectChange", "ChangeColorMyselfEffect");
+		Own(change);
+		JsonUtility.FromJsonOverwrite("{\"effectType\":1}", change);
 		foreach (string f in new[] { "infectionApperSpecialEffectConnecter", "hitBreakDamageEffect" }) Template(gc, f, "SpecialEffectConnecter", "SpriteRenderer");
 		// the goal counter's image; each goal effect (a colour goal, a drop goal, a growth goal) flies to it and counts one
 		Transform goal = Child(gc.transform, "clearImage", "RectTransform", "Image");
