@@ -86,7 +86,7 @@ namespace UnityEngine
 		internal Func<bool> doneWhen;
 		internal bool finished;
 		public bool isDone => finished;
-		public virtual float progress => isDone ? 1f : 0f;
+		public virtual float progress => isDone ? 1f : allowSceneActivation ? 0f : 0.9f; // a scene held from activation is loaded: 0.9
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 		internal void Finish() { finished = true; completed?.Invoke(this); }
