@@ -44,7 +44,7 @@ public class SceneChange {
 	/// </summary>
 	public static void FadeInOut(int sceneBuildIndex)
 	{
-		SceneLoader.ChangeScene(sceneBuildIndex, CreateSceneChangeFadeCanvasGroup());
+		SceneLoader.ChangeScene(sceneBuildIndex, CreateSceneChangeFadeInOut());
 	}
 
 	/// <summary>
@@ -57,7 +57,7 @@ public class SceneChange {
 	/// </summary>
 	public static void FadeInOut(string sceneName)
 	{
-		SceneLoader.ChangeScene(sceneName, CreateSceneChangeFadeCanvasGroup());
+		SceneLoader.ChangeScene(sceneName, CreateSceneChangeFadeInOut());
 	}
 
 	/// <summary>
@@ -122,7 +122,7 @@ public class SceneChange {
 	/// </summary>
 	public static void FadeCanvasGroupAsync(int sceneBuildIndex)
 	{
-		SceneLoader.ChangeSceneAsync(sceneBuildIndex, CreateSceneChangeFadeInOut());
+		SceneLoader.ChangeSceneAsync(sceneBuildIndex, CreateSceneChangeFadeCanvasGroup());
 	}
 
 	/// <summary>
@@ -131,7 +131,7 @@ public class SceneChange {
 	/// </summary>
 	public static void FadeCanvasGroupAsync(string sceneName)
 	{
-		SceneLoader.ChangeSceneAsync(sceneName, CreateSceneChangeFadeInOut());
+		SceneLoader.ChangeSceneAsync(sceneName, CreateSceneChangeFadeCanvasGroup());
 	}
 
 	/// <summary>

@@ -60,21 +60,34 @@ public class BootTests : OnlineTest
 		Open("Title");
 		SceneChange.FadeInOut(3);
 		SceneChange.FadeInOut("Game"); // a second request during a change is ignored
-		var fade = Registry.All<SceneChangeEffect.FadeCanvasGroup>().Single(f => f.gameObject.activeSelf && !Assets.IsAsset(f.gameObject));
-		CanvasGroup cover = fade.GetComponent<CanvasGroup>();
+		var fade = Shown<SceneChangeEffect.FadeInOut>();
+		Image cover = Field<Image>(fade, "image");
 		float alphaAtChange = -1;
 		for (int i = 0; i < 200 && fade != null; i++)
 		{
 			string before = Scenes.Current;
 			Frames(1);
-			if (before == "Title" && Scenes.Current != "Title") alphaAtChange = cover.alpha;
+			if (before == "Title" && Scenes.Current != "Title") alphaAtChange = cover.color.a;
 		}
 		Assert.Equal("StageSelect", Scenes.Current);
 		Assert.Equal(1f, alphaAtChange);
 		Assert.True(fade == null, "the fade effect is still there");
-		Assert.Equal(0f, cover.alpha);
+		Assert.Equal(0f, cover.color.a);
 		Assert.False(SceneLoader.IsActive);
+
+		// each transition fades with the effect it is named for, by name or build index
+		SceneChange.FadeInOut("Title");
+		Shown<SceneChangeEffect.FadeInOut>();
+		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "Title"));
+		SceneChange.FadeCanvasGroupAsync(3);
+		Shown<SceneChangeEffect.FadeCanvasGroup>();
+		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "StageSelect"));
+		SceneChange.FadeCanvasGroupAsync("Title");
+		Shown<SceneChangeEffect.FadeCanvasGroup>();
+		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "Title"));
 	}
+
+	static T Shown<T>() where T : Component => Registry.All<T>().Single(f => f.gameObject.activeSelf && !Assets.IsAsset(f.gameObject));
 
 	[Fact]
 	public void TitleBackKeyTogglesExitDialogWithServerLinkAndGoesToStageSelect()
