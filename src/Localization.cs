@@ -289,7 +289,11 @@ public class Localization : ScriptableObject
 	private string _GetText(string key)
 	{
 		var keyValue = GetKeyValue(key, Instance._data);
-		// Unlike the per-Text path, this does not check for a missing key or translation.
+		// As on the per-Text path, a missing key or translation gives an empty text.
+		if (keyValue == null || keyValue.values == null || keyValue.values.Count <= this.GetLanguageIndex())
+		{
+			return string.Empty;
+		}
 		return keyValue.values[this.GetLanguageIndex()];
 	}
 

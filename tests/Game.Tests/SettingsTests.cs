@@ -36,6 +36,8 @@ public class SettingsTests : GameTest
 		Assert.False(Obj("SettingManager/configLaserList0").activeSelf);
 		Assert.True(Obj("SettingManager/configNoticeList0").activeSelf);
 		Assert.Equal("Play", text.text);
+		Assert.Equal("Play", Localization.GetText("Play"));
+		Assert.Equal("", Localization.GetText("NoSuchKey"));
 
 		Call("SettingManager.SwitchBGM", "1");
 		Call("SettingManager.SwitchLanguage", "0");
