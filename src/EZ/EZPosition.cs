@@ -3,7 +3,7 @@ using UnityEngine;
 namespace EZ
 {
     /// <summary>
-    /// Ping-pongs this object's local position between startVec and endVec, optionally pausing at
+    /// Ping-pongs the target's local position between startVec and endVec, optionally pausing at
     /// each end.
     /// </summary>
     public class EZPosition : MonoBehaviour
@@ -88,7 +88,7 @@ namespace EZ
 
             // A 0.1 tolerance flips direction before the exact endpoint, so MoveTowards never has
             // to land exactly on it.
-            if ( Vector3.Distance( transform.localPosition, targetVec ) <= 0.1f )
+            if ( Vector3.Distance( target.transform.localPosition, targetVec ) <= 0.1f )
             {
                 reverse = !reverse;
 
@@ -98,8 +98,7 @@ namespace EZ
             // Example: speed 1, 60 fps gives 1 * 100 / 60 ≈ 1.67 per second-frame, and half of
             // that, about 0.83, is applied per frame.
             var nowSpeed = speed * SpeedCorrect * Time.deltaTime;
-            // This moves this transform, not the target field, which is only checked for null.
-            transform.localPosition = Vector3.MoveTowards(transform.localPosition, targetVec, 0.5f * nowSpeed);
+            target.transform.localPosition = Vector3.MoveTowards(target.transform.localPosition, targetVec, 0.5f * nowSpeed);
         }
     }
 }

@@ -87,6 +87,19 @@ public class BootTests : OnlineTest
 		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "Title"));
 	}
 
+	[Fact]
+	public void PositionEffectMovesItsTargetNotItsHolder()
+	{
+		Open("Title");
+		var holder = new GameObject("holder");
+		var target = new GameObject("target");
+		var ez = holder.AddComponent<EZ.EZPosition>();
+		typeof(EZ.EZPosition).GetField("target", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(ez, target);
+		Frames(6);
+		Assert.Equal(Vector3.zero, holder.transform.localPosition);
+		Assert.True(target.transform.localPosition.y > 4f, "target at " + target.transform.localPosition);
+	}
+
 	static T Shown<T>() where T : Component => Registry.All<T>().Single(f => f.gameObject.activeSelf && !Assets.IsAsset(f.gameObject));
 
 	[Fact]
