@@ -46,7 +46,8 @@ public class DelaySeCall : MonoBehaviour
 		}
 
 		// Each enable starts a new coroutine. Deactivating the GameObject stops it, but disabling
-		// only this component does not.
+		// only this component does not, so the one left from an earlier enable is stopped here.
+		StopAllCoroutines();
 		StartCoroutine(DelaySEPlay());
 
 		called = true;

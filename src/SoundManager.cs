@@ -342,7 +342,7 @@ public class SoundManager : MonoBehaviour
     private System.Collections.IEnumerator meCheckRoutine;
     public void MeBgmVolumeContorol(float seSeconds, float volume = 0.2f)
     {
-        SoundManager.Volume.Bgm = volume;
+        BgmSource.volume = volume;
         if (meCheckRoutine != null) StopCoroutine(meCheckRoutine);
         meCheckRoutine = MeCheckRoutine(seSeconds);
         StartCoroutine(meCheckRoutine);
@@ -351,18 +351,18 @@ public class SoundManager : MonoBehaviour
     private System.Collections.IEnumerator MeCheckRoutine(float waitTime)
     {
         yield return new WaitForSeconds(waitTime - 0.5f);
-        while (SoundManager.Volume.Bgm < 1f)
+        while (BgmSource.volume < SoundManager.Volume.Bgm)
         {
-            SoundManager.Volume.Bgm += 0.02f;
+            BgmSource.volume += 0.02f;
             yield return null;
         }
-        SoundManager.Volume.Bgm = 1f;
+        BgmSource.volume = SoundManager.Volume.Bgm;
     }
 
     void OnLevelWasLoaded(int level)
     {
         if (meCheckRoutine != null) StopCoroutine(meCheckRoutine);
-        SoundManager.Volume.Bgm = 1f;
+        BgmSource.volume = SoundManager.Volume.Bgm;
     }
     #endregion
 }
