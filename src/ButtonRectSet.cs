@@ -43,11 +43,12 @@ public class ButtonRectSet : Button
     }
 
     /// <summary>
-    /// Empty overrides stop Button's own release and click handling, so a click comes only from
-    /// Update.
+    /// The empty click override stops Button's own click handling, so a click comes only from
+    /// Update; the release still ends the pressed state.
     /// </summary>
     public override void OnPointerUp(PointerEventData eventData)
     {
+        base.OnPointerUp(eventData);
     }
 
     public override void OnPointerClick(PointerEventData eventData)

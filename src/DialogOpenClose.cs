@@ -85,6 +85,11 @@ public class DialogOpenClose : MonoBehaviour
     // ダイアログを閉じる
     public void Close()
     {
+        // Repeat calls while closing play no second close sound.
+        if (tapedFlg == true)
+        {
+            return;
+        }
         End();
         // Seを鳴らす
         SoundManager.PlaySe(SoundName.Se.SE_DialogClose);
