@@ -221,8 +221,14 @@ public class Localization : ScriptableObject
 	public static void SetLocalizationImage(LocalizationImage localizationImage)
 	{
 		// Each image is registered only once, so repeated OnEnable calls do not add duplicates.
-		for (int i = 0; i < Instance._lcalizationImageList.Count; i++)
+		// Destroyed images compare equal to null; their entries are removed while the search runs.
+		for (int i = Instance._lcalizationImageList.Count - 1; i >= 0; i--)
 		{
+			if (Instance._lcalizationImageList[i] == null)
+			{
+				Instance._lcalizationImageList.RemoveAt(i);
+				continue;
+			}
 			if (Instance._lcalizationImageList[i] == localizationImage)
 			{
 				return;

@@ -54,7 +54,7 @@ public class LocalizationImage : MonoBehaviour
         {
             image = GetComponent<Image>();
         }
-        if (image != null)
+        if (image != null && index < imageList.Count)
         {
             image.sprite = imageList[index];
         }
