@@ -221,8 +221,14 @@ public class Localization : ScriptableObject
 	public static void SetLocalizationImage(LocalizationImage localizationImage)
 	{
 		// Each image is registered only once, so repeated OnEnable calls do not add duplicates.
-		for (int i = 0; i < Instance._lcalizationImageList.Count; i++)
+		// Destroyed images compare equal to null; their entries are removed while the search runs.
+		for (int i = Instance._lcalizationImageList.Count - 1; i >= 0; i--)
 		{
+			if (Instance._lcalizationImageList[i] == null)
+			{
+				Instance._lcalizationImageList.RemoveAt(i);
+				continue;
+			}
 			if (Instance._lcalizationImageList[i] == localizationImage)
 			{
 				return;
@@ -289,7 +295,11 @@ public class Localization : ScriptableObject
 	private string _GetText(string key)
 	{
 		var keyValue = GetKeyValue(key, Instance._data);
-		// Unlike the per-Text path, this does not check for a missing key or translation.
+		// As on the per-Text path, a missing key or translation gives an empty text.
+		if (keyValue == null || keyValue.values == null || keyValue.values.Count <= this.GetLanguageIndex())
+		{
+			return string.Empty;
+		}
 		return keyValue.values[this.GetLanguageIndex()];
 	}
 
