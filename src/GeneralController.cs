@@ -82,10 +82,10 @@ public class GeneralController : MonoBehaviour
                             break;
                         case 8:
                             // When the server changes the maximum, the remaining count is reset to
-                            // the old maximum before the new one is stored.
+                            // the new maximum.
                             if( SaveData.BoostRetryMax != generalDto.int1 )
                             {
-                                SaveData.BoostRetryRest = SaveData.BoostRetryMax;
+                                SaveData.BoostRetryRest = generalDto.int1;
                             }
                             SaveData.BoostRetryMax = generalDto.int1;
                             SaveData.BoostRetryPercent = generalDto.int2;
@@ -94,7 +94,7 @@ public class GeneralController : MonoBehaviour
                             // Same reset rule as row 8, applied to the first-almighty counters.
                             if( SaveData.FirstAlmightyMax != generalDto.int1 )
                             {
-                                SaveData.FirstAlmightyRest = SaveData.FirstAlmightyMax;
+                                SaveData.FirstAlmightyRest = generalDto.int1;
                             }
                             SaveData.FirstAlmightyMax = generalDto.int1;
                             SaveData.FirstAlmightyPercent = generalDto.int2;

@@ -13,6 +13,8 @@ public class BootTests : OnlineTest
 		GeneralController.GeneralChecked = false;
 		PlayerPrefs.SetInt("LifeRepairTimeSave", 1);
 		PlayerPrefs.SetInt("PlantMaxPointSave", 1);
+		PlayerPrefs.SetInt("BoostRetryMaxSave", 3);
+		PlayerPrefs.SetInt("FirstAlmightyMaxSave", 3);
 		bool title = false;
 		string printed = Printed(() => { Open("Main"); title = RunUntil(() => Scenes.Current == "Title"); });
 		Assert.True(title, "scene " + Scenes.Current + " errors: " + Errors());
@@ -27,9 +29,10 @@ public class BootTests : OnlineTest
 		Assert.Contains(Server.Kept("Referrer/SendReferrerTypeUser"), f => f["generate_id"] == id);
 		Assert.Contains("FirebaseAnalytics: user id " + id, printed);
 		Assert.Contains("FirebaseAnalytics: event login", printed);
-		// rows 6 and 5 of stubs/GameServer/GeneralList.json replaced what was stored
+		// rows 6, 5, 8 and 9 of stubs/GameServer/GeneralList.json replaced what was stored; a new maximum fills its count
 		Assert.Equal(300, LifeManager.LifeRepairTime);
 		Assert.Equal(12, SaveData.PlantMaxPoint);
+		Assert.Equal((5, 5), (SaveData.BoostRetryRest, SaveData.FirstAlmightyRest));
 		Assert.Empty(Loop.Errors);
 	}
 
