@@ -58,8 +58,6 @@ public class GiftIndex : MonoBehaviour
 
 	private void GetGift()
 	{
-		giftWindow.GetItem(presentType, elementId, elementVolume);
-
 		string id = MainManager.GenerateId;
 		present.GetPresent(id, new int[] { this.id }, GetEnd);
 
@@ -90,6 +88,7 @@ public class GiftIndex : MonoBehaviour
 			return;
 		}
 
+		giftWindow.GetItem(presentType, elementId, elementVolume);
 		Destroy(this.gameObject);
 		giftWindow.GetList();
 	}
