@@ -176,11 +176,11 @@ namespace JALNEDOR
             var device_name = SystemInfo.deviceModel;
 
             string inputContent = string.Empty;
-            // Matches by caption text, so captions must be unique; with no match the body template
-            // stays empty.
+            // Matches by caption text, so captions must be unique; with no match or no dropdown the
+            // body template stays empty.
             for (int i = 0, length = this.Category.Length; i < length; i++)
             {
-                if (this.Category[i].Key == _dropdown.captionText.text )
+                if (_dropdown != null && this.Category[i].Key == _dropdown.captionText.text )
                 {
                     inputContent = this.Category[i].Value;
                     break;
