@@ -152,11 +152,11 @@ public class RankingManager : MonoBehaviour
                 break;
 			} while (false);
 		}, () => {
-            SetUserText(1);
+            SetUserText(rankMax + 1);
             finish = true;
         });
 
-        // Waits until either callback sets finish; the error path shows the player as rank 1.
+        // Waits until either callback sets finish; the error path shows the player's rank as dashes.
         yield return new WaitWhile(()=>!finish);
         loadObj.SetActive(false);
 	}
@@ -222,12 +222,10 @@ public class RankingManager : MonoBehaviour
 
     public void UpdataNameButton()
     {
-        // The name is saved before it is checked, so an empty entry overwrites the stored name and
-        // the dialog stays open.
-        SaveData.UserName = nameInputTextUpdata.text;
-
-        if(!string.IsNullOrEmpty(SaveData.UserName))
+        // An empty entry keeps the stored name, and the dialog stays open.
+        if(!string.IsNullOrEmpty(nameInputTextUpdata.text))
         {
+            SaveData.UserName = nameInputTextUpdata.text;
             nameInputDialog.SetActive(false);
             rankingDialog.SetActive(true);
 
@@ -236,12 +234,11 @@ public class RankingManager : MonoBehaviour
             loadObj.SetActive(true);
             myDatatextParent.SetActive(false);
 
-            // The error callback is null here, so on failure nothing restarts the list and the
-            // loading indicator stays on.
+            // On failure the list is fetched again as it stands.
             JALNEDOR.Ranking.UpDateRankingNameList((json) =>
             {
                 StartCoroutine(GenerateItem());
-            }, null);
+            }, () => StartCoroutine(GenerateItem()));
         }
     }
 
@@ -263,24 +260,25 @@ public class RankingManager : MonoBehaviour
             JALNEDOR.Ranking.InsertRankingList((json) =>
             {
                 StartCoroutine(GenerateItem());
-            }, null);
+            }, () => StartCoroutine(GenerateItem()));
         }
     }
 
     public void InputNameButtonSetting()
     {
-        SaveData.UserName = nameInputTextSetting.text;
-
-        if (!string.IsNullOrEmpty(SaveData.UserName))
+        if (!string.IsNullOrEmpty(nameInputTextSetting.text))
         {
+            SaveData.UserName = nameInputTextSetting.text;
             nameInputDialogSetting.SetActive(false);
+
+            ListClear();
 
             // The list is rebuilt although the ranking dialog is not opened, so it is already
             // filled when next shown.
             JALNEDOR.Ranking.InsertRankingList((json) =>
             {
                 StartCoroutine(GenerateItem());
-            }, null);
+            }, () => StartCoroutine(GenerateItem()));
         }
     }
 
@@ -295,7 +293,7 @@ public class RankingManager : MonoBehaviour
         JALNEDOR.Ranking.InsertRankingList((json) =>
         {
             StartCoroutine(GenerateItem());
-        }, null);
+        }, () => StartCoroutine(GenerateItem()));
     }
 
 }
