@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// インタースティシャル広告. Showで広告を読み込んで出し、閉じたら(出せなかったときも)コールバックを呼ぶ.
+/// インタースティシャル広告. Showで広告を読み込んで出し、最後まで再生するか閉じたら(出せなかったときも)コールバックを呼ぶ.
 /// </summary>
 public class AdInterstitial : AdPlayer<AdInterstitial>
 {
@@ -21,6 +21,12 @@ public class AdInterstitial : AdPlayer<AdInterstitial>
 
     public override void OnAdClosed(params System.Object[] args)
     {
+        End();
+    }
+
+    public override void OnAdRewarded(params System.Object[] args)
+    {
+        // 最後まで再生した.
         End();
     }
 }

@@ -59,7 +59,7 @@ public abstract class AdPlayer<T> : AdEventBase where T : AdPlayer<T>
     #region IAdEvent
     public override void OnAdLoaded(params System.Object[] args)
     {
-        // 読み込み完了はビューとSDKの両方から届くので一度だけ再生する.
+        // 読み込み完了はSDKのコールバックを受けるスレッドごとに届くので一度だけ再生する.
         if (!_loading)
         {
             return;

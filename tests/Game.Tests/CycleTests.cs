@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.UI;
@@ -252,7 +254,19 @@ public class CycleTests : GameTest, IDisposable
 		Frames(1);
 		Call("AdMainSample.Show");
 		Frames(1);
-		Assert.Equal(new[] { "ShowAd", "OnAdClosed", "OnAdOpening", "LoadAd", "OnAdLoaded" }.Select(e => "AdfurikunMovieNativeAdView : " + e),
+		// the load is reported when the SDK answers; the movie is not closed while it plays, and its end is the reward
+		Assert.Equal(new[] { "ShowAd", "OnAdOpening", "OnAdRewarded", "LoadAd", "OnAdLoaded" }.Select(e => "AdfurikunMovieNativeAdView : " + e),
+			Text("AdMainSample/_log").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+
+		// a launcher that opens on enable, with the sample among its inspector listeners: each event reaches it once
+		Open("Sample");
+		var launcher = Find<JALNEDOR.Ad.AdLauncher>();
+		typeof(JALNEDOR.Ad.AdLauncher).GetField("_onEnableOpen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(launcher, true);
+		((List<JALNEDOR.Ad.AdEventBase>)typeof(JALNEDOR.Ad.AdLauncher).GetField("_adEventList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(launcher)).Add(Find<AdMainSample>());
+		launcher.gameObject.SetActive(false);
+		launcher.gameObject.SetActive(true);
+		Frames(1);
+		Assert.Equal(new[] { "OnAdLoaded", "OnAdOpening", "OnAdRewarded" }.Select(e => "AdfurikunMovieNativeAdView : " + e),
 			Text("AdMainSample/_log").Split('\n', StringSplitOptions.RemoveEmptyEntries));
 	}
 

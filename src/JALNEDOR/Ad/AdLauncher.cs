@@ -72,17 +72,17 @@ namespace JALNEDOR.Ad
             // Enable時に開始.
             if (_onEnableOpen)
             {
-                // Throws when CurrenrtAdView is null, which can happen while AdManager is loading
-                // or has failed.
-                switch (CurrenrtAdView.AdStatus)
+                // With no view chosen (AdManager loading or failed) it loads, which reports the
+                // failure. The inspector listeners hear each event once, through this launcher.
+                switch (null == CurrenrtAdView ? AdStatus.None : CurrenrtAdView.AdStatus)
                 {
                     case AdStatus.None:
                     case AdStatus.FailedToLoad:
-                        LoadAd(_adEventList.ToArray());
+                        LoadAd();
                         break;
 
                     case AdStatus.Loaded:
-                        ShowAd(_adEventList.ToArray());
+                        ShowAd(this);
                         break;
 
                     default: break;

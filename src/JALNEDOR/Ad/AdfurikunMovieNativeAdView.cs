@@ -46,9 +46,13 @@ namespace JALNEDOR.Ad
 
             base.LoadAd(iAdEventArray);
 
-            // This field is never assigned here, so this block runs on every load call.
+            // The first load sets up the view and the thread that passes the SDK's callbacks to
+            // the registered events.
             if (null == _adfurikunMovieNativeAdViewThread)
             {
+                _adfurikunMovieNativeAdViewThread = gameObject.AddComponent<AdfurikunMovieNativeAdViewThread>();
+                _adfurikunMovieNativeAdViewThread.Initialize(_iAdEventList);
+
                 Vector2 videoPos = new Vector2(0, Screen.height * 0.85f);
                 Vector2 adPos = new Vector2(Screen.width, Screen.height * 0.15f);
 
@@ -58,12 +62,8 @@ namespace JALNEDOR.Ad
                 // The native ad view covers the full screen; the two computed positions above are
                 // only logged.
                 AdfurikunMovieNativeAdViewUtility.setMovieNativeAdView(0, 0, Screen.width, Screen.height);
-                AdfurikunMovieNativeAdViewUtility.loadMovieNativeAdView();
             }
-
-            // Reports success immediately after the load request is issued, without waiting for
-            // the SDK callback.
-            OnAdLoaded();
+            AdfurikunMovieNativeAdViewUtility.loadMovieNativeAdView();
         }
 
         // Override
@@ -75,10 +75,8 @@ namespace JALNEDOR.Ad
 
 			AdfurikunMovieNativeAdViewUtility.playMovieNativeAdView();
 
-            // Opening and closed are both raised immediately after play starts, so listeners see
-            // the close before the ad has actually ended.
+            // Closed is raised by CloseAd; the end of the movie comes from the SDK as the reward.
             OnAdOpening();
-            OnAdClosed();
         }
 
         // Override
