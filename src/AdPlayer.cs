@@ -27,7 +27,7 @@ public abstract class AdPlayer<T> : AdEventBase where T : AdPlayer<T>
     protected Action _callback = null;
     private bool _loading = false;
 
-    protected virtual void Awake()
+    private void Awake()
     {
         if (null == FindObjectOfType<AdfurikunMovieNativeAdViewUtility>())
         {

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using JALNEDOR.Ad;
 using UnityEngine;
 
@@ -8,13 +7,6 @@ using UnityEngine;
 /// </summary>
 public class AdReward : AdPlayer<AdReward>
 {
-    protected override void Awake()
-    {
-        base.Awake();
-        // SDKのコールバック(再生終了=報酬)を受ける.
-        gameObject.AddComponent<AdfurikunMovieNativeAdViewThread>().Initialize(new List<IAdEvent> { this });
-    }
-
     public void RewardStart(Action onRewarded)
     {
         Play(onRewarded);
