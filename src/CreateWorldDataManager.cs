@@ -752,10 +752,9 @@ public class CreateWorldDataManager : MonoBehaviour
                         newBlock.deco_release = decoDataList[cntOld];
                         blocks.Add(newBlock);
                     }
-                    // In rows shared by both sizes, the index advances over onBig.x columns even
-                    // when a column is destroyed. That keeps it in step with new-grid indices only
-                    // when the width did not shrink.
-                    cntOld++;
+                    // In rows shared by both sizes, the index advances over the new width's columns
+                    // only, so it stays in step with new-grid indices when the width shrinks.
+                    if (x < this.mapSize.x) cntOld++;
                 }
             }
             else
@@ -890,6 +889,8 @@ public class CreateWorldDataManager : MonoBehaviour
                 cnt++;
             }
         }
+        // The grown size becomes the baseline for the next resize.
+        this.oldMapSize = new Vector2Int(mapSize.x, mapSize.y);
 
     }
 

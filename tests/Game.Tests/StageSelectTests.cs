@@ -274,6 +274,9 @@ public class StageSelectTests : GameTest
 		Assert.Equal(7 * 7, parent.childCount);
 		Part(editor, "AddLineNum").GetComponent<InputField>().text = "1";
 		Call("CreateWorldDataManager.AddLine");
+		Call("CreateWorldDataManager.DebugResize"); // at the size AddLine left: nothing moves
+		Frames(1);
+		Assert.Equal(8 * 8, parent.childCount);
 		Call("CreateWorldDataManager.Export");
 
 		string folder = System.IO.Path.Combine(Application.dataPath, "Resources", "CSV");
@@ -304,6 +307,11 @@ public class StageSelectTests : GameTest
 			StageSelectData.stageData[1] = source;
 			StageSelectData.openStageData[1] = sourceDeco;
 		}
+		// the size set in the editor's inspector, narrower and taller: the cut column goes, a new row comes
+		JsonUtility.FromJsonOverwrite("{\"mapSize\":{\"x\":7,\"y\":9}}", editor);
+		Call("CreateWorldDataManager.DebugResize");
+		Frames(1);
+		Assert.Equal(7 * 9, parent.childCount);
 	}
 
 	[Fact]
