@@ -4,8 +4,8 @@ using System.Collections.Generic;
 public class StageSelectCatSerifData
 {
     /// <summary>
-    /// Each entry is "id,world,minOpen,maxOpen,Japanese,English". Fields are split on every comma,
-    /// so neither text may contain a comma or later fields shift. The id in field 0 is never read.
+    /// Each entry is "id,world,minOpen,maxOpen,Japanese,English". The English text, last, keeps
+    /// its commas; the Japanese one may hold none. The id in field 0 is never read.
     /// </summary>
     public static string[] serifText = new string[]
     {
@@ -110,7 +110,7 @@ public class StageSelectCatSerifData
             {
                 foreach (string item in serifText)
                 {
-                    string[] buf = item.Split(',');
+                    string[] buf = item.Split(new char[] { ',' }, 6);
                     // The world and open range fields are read here. Every entry uses the range
                     // 0..100, which covers any clear rate from 0 to 100.
                     SerifData build = new SerifData();

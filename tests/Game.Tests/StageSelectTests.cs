@@ -132,6 +132,7 @@ public class StageSelectTests : GameTest
 		Vector3 catAt = cat.transform.position;
 		Assert.True(RunUntil(() => cat.transform.position != catAt), "the cat walks the map");
 		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Where(d => d.worldnum == 1).Select(d => d.text).Contains(Text("(Clone)/stageSelectCatText/balloomText"))));
+		Assert.Contains("When you are watching the clouds, time is too fast.", StageSelectCatSerifData.Data.Select(d => d.textEn)); // an English line, commas and all
 		// the world title has come and gone, the map still shows; a standard world zooms out to 4.7 from the camera's place
 		Assert.True(RunUntil(() => !title.activeSelf));
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
