@@ -86,9 +86,9 @@ public class StageSelectKittenManager : MonoBehaviour
         {
             for (int i = 0; i < stagePages.Length; i++)
             {
-                // Stops cloning once load pages exist, but only in the final round, so earlier
-                // rounds always clone every template.
-                if (pageCount >= load && loadPage == maxpage) break;
+                // Stops cloning once load pages exist, but only when the rounds reach the final
+                // one, so earlier rounds always clone every template.
+                if (pageCount >= load && loadPage >= maxpage) break;
 
                 GameObject stage = Instantiate(stagePages[i]);
                 stage.transform.SetParent(stagePagePerent);

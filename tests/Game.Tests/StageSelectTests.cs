@@ -44,6 +44,10 @@ public class StageSelectTests : GameTest
 		Frames(2);
 		Assert.True(Find<NormalStageDialog>().gameObject.activeSelf);
 		Assert.Equal("STAGE4", Text("NormalStageDialog/titleText"));
+
+		SaveData.BestStageNum = 100; // past the released stages: still only the released stages' buttons
+		Open("StageSelect");
+		Assert.Equal(StageData.ReleaseStageMax, Registry.All<StageSelectNode>().Count(n => n.gameObject.activeInHierarchy));
 	}
 
 	[Fact]
