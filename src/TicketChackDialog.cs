@@ -79,6 +79,8 @@ public class TicketChackDialog : MonoBehaviour
     /// </summary>
     public void HasTicketSelectDialog()
     {
+        UseTicketSet();
+
         //チケットを使用するなら
         if (CycleStageDialog.useTicket)
         {
@@ -89,7 +91,5 @@ public class TicketChackDialog : MonoBehaviour
         {
             openDialog[(int)CycleStageDialog.OpenDialogSelect.NOT_TICKET_SELECT].SetActive(true);
         }
-
-        UseTicketSet();
     }
 }

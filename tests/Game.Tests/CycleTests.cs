@@ -78,6 +78,12 @@ public class CycleTests : GameTest, IDisposable
 		Assert.Equal(1, SaveData.Life);
 		Frames(60);
 		Assert.Equal("StageSelect", Scenes.Current);
+
+		SaveData.Ticket = 5; // tickets come back: the ticket check's play asks about a ticket
+		Call("TicketChackDialog.SetActive", "True");
+		Call("TicketChackDialog.HasTicketSelectDialog");
+		Assert.True(Shown("TicketChackDialog/openDialog0"));
+		Assert.False(Shown("TicketChackDialog/openDialog1"));
 	}
 
 	[Fact]
