@@ -99,13 +99,13 @@ public class StageSelectCatMovePos : MonoBehaviour
         Vector2 centerPosOffset = centerPos - (moveTargetRange - new Vector2(0, 400f));
         Vector2 nowPos = m_rectTransform.anchoredPosition;
         Vector2 move = centerPosOffset - nowPos;
-        // Normalised so the cat moves a fixed moveSpeed per frame whatever the distance.
+        // Normalised so the cat moves moveSpeed per frame whatever the distance; the last step
+        // ends on the target.
         move = move.normalized;
-        nowPos += move * moveSpeed;
+        nowPos += move * Mathf.Min(moveSpeed, Vector2.Distance(centerPosOffset, nowPos));
         m_rectTransform.anchoredPosition = nowPos;
 
-        // Moving a fixed step can overshoot, so a new target is picked only once the cat lands
-        // within 0.5.
+        // A new target is picked once the cat lands within 0.5.
         if (Vector2.Distance(centerPosOffset, nowPos) < 0.5f)
         {
             moveTargetRange = RandomRange();

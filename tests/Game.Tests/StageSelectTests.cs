@@ -28,6 +28,7 @@ public class StageSelectTests : GameTest
 		SaveData.StarRecord(1, 3);
 		SaveData.StarRecord(2, 1);
 		SaveData.StarRecord(3, 2);
+		Random.InitState(26); // the map cat's spots, the same each run
 		Open("StageSelect");
 		List<StageSelectNode> nodes = Nodes();
 		Assert.Equal(StageData.ReleaseStageMax, nodes.Count);
@@ -39,6 +40,11 @@ public class StageSelectTests : GameTest
 		Assert.Equal("buttonSprites0", SpriteOf(nodes[4], "buttonImage"));
 		Assert.False(Part(nodes[4], "button").activeSelf);
 		Assert.Equal(1, SaveData.StageSelectButtonFirstLoad(4));
+		// the map's cat walks from spot to spot, never bouncing back and forth about one
+		RectTransform walker = Find<StageSelectCatMovePos>().GetComponent<RectTransform>();
+		List<Vector2> at = new List<Vector2>();
+		for (int i = 0; i < 1200; i++) { at.Add(walker.anchoredPosition); Frames(1); }
+		Assert.DoesNotContain(Enumerable.Range(0, at.Count - 4), i => Vector2.Distance(at[i], at[i + 2]) < 0.01f && Vector2.Distance(at[i + 2], at[i + 4]) < 0.01f && at[i] != at[i + 1]);
 
 		nodes[3].Open();
 		Frames(2);
