@@ -383,7 +383,7 @@ public class StageSelectManager : MonoBehaviour
         string[] header = strings[0].Split(',');
         widthMax = int.Parse(header[0]);
         heightMax = int.Parse(header[1]);
-        worldName = header[2];
+        if (header.Length > 2) worldName = header[2];
 
         for (int i = 1; i < strings.Length; i++)
         {
@@ -1592,7 +1592,7 @@ public class StageSelectManager : MonoBehaviour
         }
 
         // These rows have no order_id list of their own, so each tile gets id 1. The header has no
-        // name field, so header[2] throws here.
+        // name field, so the world's name stays.
         List<string> str = new List<string>(); ;
         str.Add("3,3");
         str.Add("1,2,2,0");
