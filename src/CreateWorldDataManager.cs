@@ -499,12 +499,11 @@ public class CreateWorldDataManager : MonoBehaviour
         int cn = 0;
         fileNum = cn.ToString();
         string[] path = Directory.GetFiles(folder);
-        // Counts existing files whose path contains the name. With WorldData1.csv present, the new
-        // file is WorldData1_1. The test is a substring match, so world "1" also counts files of
-        // world "10".
+        // Counts this world's existing files (WorldData1.csv, WorldData1_N.csv; not world 10's, not
+        // meta files). With WorldData1.csv present, the new file is WorldData1_1.
         foreach (string p in path)
         {
-            if (0 <= p.IndexOf(fileName + worldNum.text))
+            if (Path.GetExtension(p) == ".csv" && (Path.GetFileNameWithoutExtension(p) + "_").StartsWith(fileName + worldNum.text + "_"))
             {
                 cn++;
                 fileNum = "_" + cn.ToString();
@@ -571,7 +570,7 @@ public class CreateWorldDataManager : MonoBehaviour
         path = Directory.GetFiles(folder);
         foreach (string p in path)
         {
-            if (0 <= p.IndexOf(fileName + worldNum.text))
+            if (Path.GetExtension(p) == ".csv" && (Path.GetFileNameWithoutExtension(p) + "_").StartsWith(fileName + worldNum.text + "_"))
             {
                 cn++;
                 fileNum = "_" + cn.ToString();
@@ -594,6 +593,11 @@ public class CreateWorldDataManager : MonoBehaviour
 
     public void Import()
     {
+        // The world number typed by the user is 1-based. Non-numeric or out-of-range input throws
+        // here, before the shown blocks are destroyed.
+        int stageNo = int.Parse(worldNum.text) - 1;
+        string[] stageStrings = StageSelectData.stageData[stageNo];
+
         if (this.blockList.Count > 0)
         {
             foreach (StageBlock block in this.blockList)
@@ -607,13 +611,10 @@ public class CreateWorldDataManager : MonoBehaviour
         this.decoDataList.Clear();
 
         StageSelectData selectData = new StageSelectData();
-        // The world number typed by the user is 1-based. Non-numeric or out-of-range input throws
-        // before any new blocks exist.
-        int stageNo = int.Parse(worldNum.text) - 1;
 
     
 
-        StringToStageData(StageSelectData.stageData[stageNo]);
+        StringToStageData(stageStrings);
         StringToDecoOpenData(StageSelectData.openStageData[stageNo]);
         // Resets the baseline that DebugResize compares against to the imported size.
         this.oldMapSize = new Vector2Int(mapSize.x, mapSize.y);
