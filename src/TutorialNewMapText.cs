@@ -33,7 +33,7 @@ public class TutorialNewMapText : MonoBehaviour
         }
         else
         {
-            text.text = en + "has been released";
+            text.text = en + " has been released";
         }
     }
 }
