@@ -28,6 +28,7 @@ public class StageSelectTests : GameTest
 		SaveData.StarRecord(1, 3);
 		SaveData.StarRecord(2, 1);
 		SaveData.StarRecord(3, 2);
+		Random.InitState(26); // the map cat's spots, the same each run
 		Open("StageSelect");
 		List<StageSelectNode> nodes = Nodes();
 		Assert.Equal(StageData.ReleaseStageMax, nodes.Count);
@@ -39,11 +40,20 @@ public class StageSelectTests : GameTest
 		Assert.Equal("buttonSprites0", SpriteOf(nodes[4], "buttonImage"));
 		Assert.False(Part(nodes[4], "button").activeSelf);
 		Assert.Equal(1, SaveData.StageSelectButtonFirstLoad(4));
+		// the map's cat walks from spot to spot, never bouncing back and forth about one
+		RectTransform walker = Find<StageSelectCatMovePos>().GetComponent<RectTransform>();
+		List<Vector2> at = new List<Vector2>();
+		for (int i = 0; i < 1200; i++) { at.Add(walker.anchoredPosition); Frames(1); }
+		Assert.DoesNotContain(Enumerable.Range(0, at.Count - 4), i => Vector2.Distance(at[i], at[i + 2]) < 0.01f && Vector2.Distance(at[i + 2], at[i + 4]) < 0.01f && at[i] != at[i + 1]);
 
 		nodes[3].Open();
 		Frames(2);
 		Assert.True(Find<NormalStageDialog>().gameObject.activeSelf);
 		Assert.Equal("STAGE4", Text("NormalStageDialog/titleText"));
+
+		SaveData.BestStageNum = 100; // past the released stages: still only the released stages' buttons
+		Open("StageSelect");
+		Assert.Equal(StageData.ReleaseStageMax, Registry.All<StageSelectNode>().Count(n => n.gameObject.activeInHierarchy));
 	}
 
 	[Fact]
@@ -132,6 +142,7 @@ public class StageSelectTests : GameTest
 		Vector3 catAt = cat.transform.position;
 		Assert.True(RunUntil(() => cat.transform.position != catAt), "the cat walks the map");
 		Assert.True(RunUntil(() => StageSelectCatSerifData.Data.Where(d => d.worldnum == 1).Select(d => d.text).Contains(Text("(Clone)/stageSelectCatText/balloomText"))));
+		Assert.Contains("When you are watching the clouds, time is too fast.", StageSelectCatSerifData.Data.Select(d => d.textEn)); // an English line, commas and all
 		// the world title has come and gone, the map still shows; a standard world zooms out to 4.7 from the camera's place
 		Assert.True(RunUntil(() => !title.activeSelf));
 		Assert.Equal("53%", Text("StageSelectManager/releseRateText"));
@@ -274,6 +285,9 @@ public class StageSelectTests : GameTest
 		Assert.Equal(7 * 7, parent.childCount);
 		Part(editor, "AddLineNum").GetComponent<InputField>().text = "1";
 		Call("CreateWorldDataManager.AddLine");
+		Call("CreateWorldDataManager.DebugResize"); // at the size AddLine left: nothing moves
+		Frames(1);
+		Assert.Equal(8 * 8, parent.childCount);
 		Call("CreateWorldDataManager.Export");
 
 		string folder = System.IO.Path.Combine(Application.dataPath, "Resources", "CSV");
@@ -304,6 +318,11 @@ public class StageSelectTests : GameTest
 			StageSelectData.stageData[1] = source;
 			StageSelectData.openStageData[1] = sourceDeco;
 		}
+		// the size set in the editor's inspector, narrower and taller: the cut column goes, a new row comes
+		JsonUtility.FromJsonOverwrite("{\"mapSize\":{\"x\":7,\"y\":9}}", editor);
+		Call("CreateWorldDataManager.DebugResize");
+		Frames(1);
+		Assert.Equal(7 * 9, parent.childCount);
 	}
 
 	[Fact]
