@@ -63,7 +63,7 @@ public class BootTests : OnlineTest
 		Open("Title");
 		SceneChange.FadeInOut(3);
 		SceneChange.FadeInOut("Game"); // a second request during a change is ignored
-		var fade = Shown<SceneChangeEffect.FadeInOut>();
+		var fade = Shown<SceneChangeEffect.FadeInOut>().Single();
 		Image cover = Field<Image>(fade, "image");
 		float alphaAtChange = -1;
 		for (int i = 0; i < 200 && fade != null; i++)
@@ -80,13 +80,13 @@ public class BootTests : OnlineTest
 
 		// each transition fades with the effect it is named for, by name or build index
 		SceneChange.FadeInOut("Title");
-		Shown<SceneChangeEffect.FadeInOut>();
+		Shown<SceneChangeEffect.FadeInOut>().Single();
 		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "Title"));
 		SceneChange.FadeCanvasGroupAsync(3);
-		Shown<SceneChangeEffect.FadeCanvasGroup>();
+		Shown<SceneChangeEffect.FadeCanvasGroup>().Single();
 		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "StageSelect"));
 		SceneChange.FadeCanvasGroupAsync("Title");
-		Shown<SceneChangeEffect.FadeCanvasGroup>();
+		Shown<SceneChangeEffect.FadeCanvasGroup>().Single();
 		Assert.True(RunUntil(() => !SceneLoader.IsActive && Scenes.Current == "Title"));
 	}
 
@@ -102,8 +102,6 @@ public class BootTests : OnlineTest
 		Assert.Equal(Vector3.zero, holder.transform.localPosition);
 		Assert.True(target.transform.localPosition.y > 4f, "target at " + target.transform.localPosition);
 	}
-
-	static T Shown<T>() where T : Component => Registry.All<T>().Single(f => f.gameObject.activeSelf && !Assets.IsAsset(f.gameObject));
 
 	[Fact]
 	public void TitleBackKeyTogglesExitDialogWithServerLinkAndGoesToStageSelect()
