@@ -65,11 +65,11 @@ public partial class GameController : MonoBehaviour
                 addLineBreakScore += lineBreakScore;
                 nBreakFlg = true;
 
-                // Odd rows hold ReflectMax bubbles and even rows hold CycleNotRayLayer, so the
+                // Odd rows hold 10 bubbles and even rows hold 11, so the
                 // column range depends on which of the two new rows was picked.
                 nBreakIndex = UnityEngine.Random.Range(0, nAddMax);
-                int nReflectMax = (nBreakIndex % 2 == 1) ? ReflectMax : CycleNotRayLayer;
-                nBreakColumn = UnityEngine.Random.Range(0, nReflectMax);
+                int nRowWidth = (nBreakIndex % 2 == 1) ? 10 : 11;
+                nBreakColumn = UnityEngine.Random.Range(0, nRowWidth);
             }
 
             var nAroundBreakFlg = false;
@@ -96,28 +96,28 @@ public partial class GameController : MonoBehaviour
             }
             var nAroundBreakIndex = 0;
             var nAroundBreakColumn = 0;
-            var nAroundReflectMax = 0;
+            var nAroundRowWidth = 0;
             switch (nAroundBreakType)
             {
                 case 1:
                     nAroundBreakIndex = UnityEngine.Random.Range(0, nAddMax);
-                    nAroundReflectMax = (nAroundBreakIndex % 2 == 1) ? ReflectMax : CycleNotRayLayer;
-                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundReflectMax);
+                    nAroundRowWidth = (nAroundBreakIndex % 2 == 1) ? 10 : 11;
+                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundRowWidth);
                     break;
                 case 2:
                     nAroundBreakIndex = UnityEngine.Random.Range(0, nAddMax);
-                    nAroundReflectMax = (nAroundBreakIndex % 2 == 1) ? ReflectMax : CycleNotRayLayer;
+                    nAroundRowWidth = (nAroundBreakIndex % 2 == 1) ? 10 : 11;
                     // Type 2 marks the picked column and the next one, so the column is drawn from
                     // one fewer slot to keep column + 1 inside the row.
-                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundReflectMax-1);
+                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundRowWidth-1);
                     break;
                 case 3:
                     // Type 3 is fixed to row 1 so that row index - 1 (row 0) exists for its third
                     // bubble.
                     nAroundBreakIndex = 1;
-                    nAroundReflectMax = (nAroundBreakIndex % 2 == 1) ? ReflectMax : CycleNotRayLayer;
+                    nAroundRowWidth = (nAroundBreakIndex % 2 == 1) ? 10 : 11;
                     // Same one-short range as type 2, because column + 1 is used in both rows.
-                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundReflectMax-1);
+                    nAroundBreakColumn = UnityEngine.Random.Range(0, nAroundRowWidth-1);
                     break;
                 default:
                     break;
@@ -132,21 +132,21 @@ public partial class GameController : MonoBehaviour
                 nColorChangeFlg = true;
 
                 nColorChangeIndex = UnityEngine.Random.Range(0, nAddMax);
-                int nReflectMax = (nColorChangeIndex % 2 == 1) ? ReflectMax : CycleNotRayLayer;
-                nColorChangeColumn = UnityEngine.Random.Range(0, nReflectMax);
+                int nRowWidth = (nColorChangeIndex % 2 == 1) ? 10 : 11;
+                nColorChangeColumn = UnityEngine.Random.Range(0, nRowWidth);
             }
 
             for (int i = 0, iMax = nAddMax; i < iMax; i++)
             {
 
-            int nReflectMax = (i % 2 == 1) ? ReflectMax : CycleNotRayLayer;
+            int nRowWidth = (i % 2 == 1) ? 10 : 11;
 
             // Odd rows are shifted right by half a slot to form the hex-style stagger.
-            float nReflectNearRayStartPos = (i % 2 == 1) ? 0.255f : 0;
+            float nRowShiftX = (i % 2 == 1) ? 0.255f : 0;
 
                 var nLine = new List<Bubble>();
 
-                for (int j = 0, jMax = nReflectMax; j < jMax; j++)
+                for (int j = 0, jMax = nRowWidth; j < jMax; j++)
                 {
                     Bubble nBubble = Instantiate(bubble) as Bubble;
                     nBubble.transform.SetParent(bubble.transform.parent);
@@ -155,7 +155,7 @@ public partial class GameController : MonoBehaviour
                     // rows higher, so with iMax = 2 row 0 is two rows up and row 1 is one row up.
                     // This assumes bubbleList[0][0] exists.
                     nBubble.transform.localPosition
-                        = new Vector3(nExistingLine[0][0].transform.localPosition.x + j * RangeX + nReflectNearRayStartPos,
+                        = new Vector3(nExistingLine[0][0].transform.localPosition.x + j * RangeX + nRowShiftX,
                         nExistingLine[0][0].transform.localPosition.y + ((iMax - i) * RangeY),
                         nExistingLine[0][0].transform.localPosition.z);
 
@@ -570,8 +570,8 @@ public partial class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Random.Range(0, cycleAddScore) is compared with BoostRetryPercent, so the chance is percent
-    /// / cycleAddScore. The offer is also never shown in cycle mode.
+    /// Random.Range(0, 100) is compared with BoostRetryPercent, so the chance is percent / 100.
+    /// The offer is also never shown in cycle mode.
     /// </summary>
     void BoostRetryResultJudge(bool isGameOver, bool isStarRest)
     {
@@ -579,7 +579,7 @@ public partial class GameController : MonoBehaviour
         boostGameOver = isGameOver;
 
         var nWinPercent = SaveData.BoostRetryPercent;
-        var nRand = UnityEngine.Random.Range(0, cycleAddScore);
+        var nRand = UnityEngine.Random.Range(0, 100);
         bool nWinFlg = false;
         if(nRand < nWinPercent)
         {
@@ -814,7 +814,7 @@ public partial class GameController : MonoBehaviour
             return;
         }
         var nWinPercent = SaveData.FirstAlmightyPercent;
-        var nRand = UnityEngine.Random.Range(0, cycleAddScore);
+        var nRand = UnityEngine.Random.Range(0, 100);
         if (nRand < nWinPercent && SaveData.FirstAlmightyRest > 0 && 
             !almightyLockObject.activeSelf && !tutorialDialog.gameObject.activeSelf && firstAlmightyDialog != null)
         {   
@@ -863,7 +863,7 @@ public partial class GameController : MonoBehaviour
         shootBubbleTemp.almightyFlg = true;
         // The almighty bubble must collide rather than pass through, so isTrigger is turned off.
         shootBubbleTemp.sphereCollider.isTrigger = false;
-        shootBubbleTemp.Initilize(itemAlmightySprite, CycleNotRayLayer);
+        shootBubbleTemp.Initilize(itemAlmightySprite, 11);
         itemAlmightyNumBtAnim.enabled = true;
         itemPenetrationBtAnim.enabled = false;
         itemPenetrationBtAnim.transform.localScale = new Vector3(1, 1, 1);
@@ -909,7 +909,7 @@ public partial class GameController : MonoBehaviour
 
     public void DebugDiamondPlus()
     {
-        SaveData.Diamond += cycleAddScore;
+        SaveData.Diamond += 100;
     }
 
     public void PlantReset()
@@ -1102,9 +1102,9 @@ public partial class GameController : MonoBehaviour
         }
         else if (StageNumber == 2)
         {
-            if (SaveData.OutProgress < ReflectMax)
+            if (SaveData.OutProgress < 10)
             {
-                SaveData.OutProgress = ReflectMax;
+                SaveData.OutProgress = 10;
             }
         }
     }

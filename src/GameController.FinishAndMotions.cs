@@ -275,9 +275,9 @@ public partial class GameController : MonoBehaviour
 				}
 				if (bubbleList[i][j].dropFlg)
 				{
-					// Each dropped bubble adds cycleAddScore points, including ClearDrop bubbles
+					// Each dropped bubble adds 100 points, including ClearDrop bubbles
 					// that get no falling copy.
-					sameDropScore = cycleAddScore;
+					sameDropScore = 100;
 					score+= sameDropScore;
 					//ドロップバブルにさせるバブルがクリアカラーなら
 					if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearColor)

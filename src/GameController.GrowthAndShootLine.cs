@@ -33,8 +33,8 @@ public partial class GameController : MonoBehaviour
                     if (!nowBubble.noneFlg)
                     {
                         int bubbleType = (int)nowBubble.bubbleType;
-                        nowBubble.Initilize(bubbleSpriteList[CycleNotRayLayer], CycleNotRayLayer, nowBubble.PositionX, nowBubble.PositionY);
-                        nowBubble.InitializeGimmick(bubbleSpriteList[CycleNotRayLayer], (int)GimmickType.None, bubbleType);
+                        nowBubble.Initilize(bubbleSpriteList[11], 11, nowBubble.PositionX, nowBubble.PositionY);
+                        nowBubble.InitializeGimmick(bubbleSpriteList[11], (int)GimmickType.None, bubbleType);
                     }
                     else
                     {
@@ -47,15 +47,15 @@ public partial class GameController : MonoBehaviour
                         iceTemp.transform.localScale = bubble.transform.localScale;
                         iceTemp.transform.localPosition = bubbleList[y][x].transform.localPosition;
                         iceTemp.transform.eulerAngles = bubbleList[y][x].transform.eulerAngles;
-                        iceTemp.Initilize(bubbleSpriteList[CycleNotRayLayer], CycleNotRayLayer, x, y);
+                        iceTemp.Initilize(bubbleSpriteList[11], 11, x, y);
                         int bubbleType = shootBubbleTemp.intShootType;
                         // If the shot type is one of these three special values, the new bubble
                         // gets sub type 1 in place of the shot's own type.
-                        if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                        if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                         {
                             bubbleType = 1;
                         }
-                        iceTemp.InitializeGimmick(bubbleSpriteList[CycleNotRayLayer], (int)GimmickType.None, bubbleType);
+                        iceTemp.InitializeGimmick(bubbleSpriteList[11], (int)GimmickType.None, bubbleType);
                         iceTemp.gameObject.SetActive(true);
                         bubbleList[y][x] = iceTemp;
                         clearGrowthNextBubbleList[i].originalGrowth.gameObject.SetActive(false);

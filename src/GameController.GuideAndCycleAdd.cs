@@ -709,10 +709,9 @@ public partial class GameController : MonoBehaviour
                 addLineBreakScore += lineBreakScore;
                 infiniteLineBreakFlag = true;
                 // Random.Range with ints excludes the maximum, so the row is 0 or 1. The column
-                // range depends on that row's width: odd rows use ReflectMax and even rows use
-                // CycleNotRayLayer.
+                // range depends on that row's width: odd rows hold 10 and even rows hold 11.
                 comboInfiniteLineBreak = UnityEngine.Random.Range(0, addLine);
-                int maxCIS = comboInfiniteLineBreak % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                int maxCIS = comboInfiniteLineBreak % 2 == 1 ? 10 : 11;
                 reflectInfiniteLineBreakInt = UnityEngine.Random.Range(0, maxCIS);
             }
             //アラウンドブレイク設定
@@ -749,13 +748,13 @@ public partial class GameController : MonoBehaviour
                 case 1:
                     //3段階あるか
                     ComboS1 = UnityEngine.Random.Range(0, addLine);
-                    maxC = ComboS1 % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                    maxC = ComboS1 % 2 == 1 ? 10 : 11;
                     ComboS2 = UnityEngine.Random.Range(0, maxC);
                     break;
                 case 2:
                     //他1段階
                     ComboS1 = UnityEngine.Random.Range(0, addLine);
-                    maxC = ComboS1 % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                    maxC = ComboS1 % 2 == 1 ? 10 : 11;
                     // The column is drawn from maxC - 1 so that the second cell at ComboS2 + 1
                     // stays inside the row.
                     ComboS2 = UnityEngine.Random.Range(0, maxC - 1);
@@ -763,7 +762,7 @@ public partial class GameController : MonoBehaviour
                 case 3:
                     //一つも上がらない
                     ComboS1 = 1;
-                    maxC = ComboS1 % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                    maxC = ComboS1 % 2 == 1 ? 10 : 11;
                     ComboS2 = UnityEngine.Random.Range(0, maxC - 1);
                     break;
             }
@@ -777,7 +776,7 @@ public partial class GameController : MonoBehaviour
                 addColorChangeScore += colorChangeScore;
                 infiniteColorChangeFlag = true;
                 comboInfiniteColorChange = UnityEngine.Random.Range(0, addLine);
-                int maxCIS = comboInfiniteColorChange % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                int maxCIS = comboInfiniteColorChange % 2 == 1 ? 10 : 11;
                 reflectInfiniteColorChange = UnityEngine.Random.Range(0, maxCIS);
             }
 
@@ -785,7 +784,7 @@ public partial class GameController : MonoBehaviour
             for (int i = 0, iMax = addLine; i < iMax; i++)
             {
                 //マップサイズ
-                int xMax = i % 2 == 1 ? ReflectMax : CycleNotRayLayer;
+                int xMax = i % 2 == 1 ? 10 : 11;
                 //奇数の場合は右にずらす
                 float shiftX = i % 2 == 1 ? 0.255f : 0;
                 //新規リスト

@@ -134,7 +134,7 @@ public partial class GameController : MonoBehaviour {
 
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -207,7 +207,7 @@ public partial class GameController : MonoBehaviour {
                     
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -302,7 +302,7 @@ public partial class GameController : MonoBehaviour {
 
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -378,7 +378,7 @@ public partial class GameController : MonoBehaviour {
                     bub.transform.eulerAngles = bubbleList[generateY][generateX].transform.eulerAngles;
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }

@@ -307,9 +307,9 @@ public partial class GameController : MonoBehaviour
         //消したバブルがあるか
         if (sameEraseCount > 0)
         {
-            // Every erased and every dropped bubble scores a flat cycleAddScore each. For example,
-            // 4 erased plus 3 dropped with cycleAddScore 10 gives 70.
-            sameEraseScore = cycleAddScore;
+            // Every erased and every dropped bubble scores a flat 100 each. For example, 4 erased
+            // plus 3 dropped gives 700.
+            sameEraseScore = 100;
         }
         //消したバブル分スコアを加算
         for (int i = 0, size1 = sameEraseCount; i < size1; i++)
@@ -323,7 +323,7 @@ public partial class GameController : MonoBehaviour
         //消したバブルがあるか
         if (sameDropCount > 0)
         {
-            sameDropScore = cycleAddScore;
+            sameDropScore = 100;
         }
         //消したバブル分スコアを加算
         for (int i = 0, size1 = sameDropCount; i < size1; i++)
@@ -640,19 +640,19 @@ public partial class GameController : MonoBehaviour
 
         //ステルスバブルかどうか
         int subData = shootBubbleTemp.intShootType;
-        // Shot types equal to ReflectMax, CycleNotRayLayer or cycleAddScore are placed as type 1.
-        if (shootBubbleTemp.intShootType == ReflectMax || 
-            shootBubbleTemp.intShootType == CycleNotRayLayer || 
-            shootBubbleTemp.intShootType == cycleAddScore)
+        // Shot types 10, 11 and 100 are placed as type 1.
+        if (shootBubbleTemp.intShootType == 10 || 
+            shootBubbleTemp.intShootType == 11 || 
+            shootBubbleTemp.intShootType == 100)
         {
             subData = 1;
         }
         
         if (bubbleList[0][n].noneFlg)//新規バブルが配置可能場所であれば
         {
-            // When the shot type equals cycleAddScore, nothing is placed in row 0, but generateX
+            // When the shot type equals 100, nothing is placed in row 0, but generateX
             // and generateY still point there.
-            if (shootBubbleTemp.intShootType != cycleAddScore)
+            if (shootBubbleTemp.intShootType != 100)
             {
                 temp.Initilize(bubbleSpriteList[subData], subData, n, 0);
                 temp.gameObject.SetActive(true);
@@ -777,7 +777,7 @@ public partial class GameController : MonoBehaviour
             bubbleList[y][x].sphereCollider.enabled = false;
             bubbleList[y][x].noneFlg = true;
             sameEraseCount++;
-            sameEraseScore = cycleAddScore;
+            sameEraseScore = 100;
 
             NewDropBubbleSet();
         }

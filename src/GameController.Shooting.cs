@@ -630,7 +630,7 @@ public partial class GameController : MonoBehaviour
 				// A trigger collider lets the penetrating shot pass through bubbles instead of
 				// stopping on them.
 				shootBubbleTemp.sphereCollider.isTrigger = true;
-				shootBubbleTemp.Initilize( itemPenetrationSprite, ReflectMax );
+				shootBubbleTemp.Initilize( itemPenetrationSprite, 10 );
 				itemPenetrationBtAnim.enabled = true;
 				itemAlmightyNumBtAnim.enabled = false;
 				itemAlmightyNumBtAnim.transform.localScale = new Vector3( 1, 1, 1 );
@@ -668,7 +668,7 @@ public partial class GameController : MonoBehaviour
 				}
 				shootBubbleTemp.almightyFlg = true;
 				shootBubbleTemp.sphereCollider.isTrigger = false;
-				shootBubbleTemp.Initilize( itemAlmightySprite, CycleNotRayLayer );
+				shootBubbleTemp.Initilize( itemAlmightySprite, 11 );
 				itemAlmightyNumBtAnim.enabled = true;
 				itemPenetrationBtAnim.enabled = false;
 				itemPenetrationBtAnim.transform.localScale = new Vector3( 1, 1, 1 );

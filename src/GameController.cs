@@ -300,9 +300,9 @@ public partial class GameController : MonoBehaviour
 					break;
 				//起動楽曲MAX	返し遊び方
 				case 20:
-					// Stage 20 also needs the flag stored under the key ReflectMax to be unseen,
+					// Stage 20 also needs the flag stored under the key 10 to be unseen,
 					// on top of the stage 20 flag.
-					if (SaveData.TutorialSecondLoad(ReflectMax) == 0 || DebugTutorialFlg)
+					if (SaveData.TutorialSecondLoad(10) == 0 || DebugTutorialFlg)
 					{
 						name = GameController.TutorialSecondName.Stage20;
 						set = true;
@@ -781,9 +781,9 @@ public partial class GameController : MonoBehaviour
 		}
 
 		mapSizeY = mapData.Count;
-		// With StageType 0 the width comes from CycleNotRayLayer; any other stage type uses 21
+		// With StageType 0 the board is 11 columns wide; any other stage type uses 21
 		// columns.
-		mapSizeX = StageType == 0 ? CycleNotRayLayer : 21;
+		mapSizeX = StageType == 0 ? 11 : 21;
 		int nullRow = 0;
 
 		for (int i = 0, j = mapData.Count; i < j; i++)
@@ -1043,11 +1043,11 @@ public partial class GameController : MonoBehaviour
 				break;
 			//強化ブロック
 			case "9":
-				type = ReflectMax;
+				type = 10;
 				break;
 			//C変化リング
 			case "f":
-				type = CycleNotRayLayer;
+				type = 11;
 				break;
 			//エクストラボール
 			case "z":
