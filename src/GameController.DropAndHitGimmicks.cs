@@ -107,9 +107,9 @@ public partial class GameController : MonoBehaviour
                                 // the first time.
                                 clearColorCount++;
                                 // クリア予告
-                                if (!logoEffectList[4].gameObject.activeSelf)
+                                if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)
                                 {
-                                    logoEffectList[4].gameObject.SetActive(true);
+                                    logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                                 }
                                 achieveClearColorCount++;
                             }
@@ -129,9 +129,9 @@ public partial class GameController : MonoBehaviour
                                 testObject.gameObject.SetActive(true);
                                 clearDropCount++;
                                 // クリア予告
-                                if (!logoEffectList[5].gameObject.activeSelf)
+                                if (!logoEffectList[(int)LogoEffectName.ClearDrop].gameObject.activeSelf)
                                 {
-                                    logoEffectList[5].gameObject.SetActive(true);
+                                    logoEffectList[(int)LogoEffectName.ClearDrop].gameObject.SetActive(true);
                                 }
                             }
                             // ClearDrop bubbles and their sub cells do not get a falling copy.
@@ -810,7 +810,7 @@ public partial class GameController : MonoBehaviour
                         {
                             // Bubble types below 7 are treated as ordinary colours throughout this
                             // file.
-                            if ((int)bubbleList[i][j].bubbleType < 7)
+                            if (bubbleList[i][j].bubbleType < Bubble.BubbleType.Non)
                             {
                                 int type = (int)bubbleList[i][j].bubbleType;
                                 bool errorFlg = false;
@@ -939,8 +939,7 @@ public partial class GameController : MonoBehaviour
         {
             if (bubbleList[y][x].noneFlg == false)
             {
-                int typeInt = (int)bubbleList[y][x].bubbleType;
-                if (typeInt < 7)
+                if (bubbleList[y][x].bubbleType < Bubble.BubbleType.Non)
                 {
                     bubbleList[y][x].Initilize(bubbleSpriteList[color], color, x, y);
                     return true;

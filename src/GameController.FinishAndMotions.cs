@@ -144,9 +144,9 @@ public partial class GameController : MonoBehaviour
 		shootBubbleTemp.gameObject.SetActive(false);
 		shootBubbleSubSpriteRenderer.gameObject.SetActive(false);
 		shootBubbleSub2SpriteRenderer.gameObject.SetActive(false);
-		if (!logoEffectList[3].gameObject.activeSelf)
+		if (!logoEffectList[(int)LogoEffectName.FinishEffect].gameObject.activeSelf)
 		{
-			logoEffectList[3].gameObject.SetActive(true);
+			logoEffectList[(int)LogoEffectName.FinishEffect].gameObject.SetActive(true);
 		}
 		finishWallEffect.SetActive(true);
 		SoundManager.PlaySe(SoundName.Se.SE_FinishBubble);
@@ -283,9 +283,9 @@ public partial class GameController : MonoBehaviour
 					if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearColor)
 					{
 						clearColorCount++;
-						if (!logoEffectList[4].gameObject.activeSelf)
+						if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)
 						{
-							logoEffectList[4].gameObject.SetActive(true);
+							logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
 						}
 						achieveClearColorCount++;
 					}
@@ -301,9 +301,9 @@ public partial class GameController : MonoBehaviour
 						clearDropObject.transform.localEulerAngles = clearDropEraseList[bubbleList[i][j].clearDropType - 1].transform.localEulerAngles;
 						clearDropObject.gameObject.SetActive(true);
 						clearDropCount++;
-						if (!logoEffectList[5].gameObject.activeSelf)
+						if (!logoEffectList[(int)LogoEffectName.ClearDrop].gameObject.activeSelf)
 						{
-							logoEffectList[5].gameObject.SetActive(true);
+							logoEffectList[(int)LogoEffectName.ClearDrop].gameObject.SetActive(true);
 						}
 					}
 					//ドロップバブル生成

@@ -491,7 +491,7 @@ public partial class GameController : MonoBehaviour
                     continue;
                 }
 
-                if ((int)bubbleList[y][x].bubbleType < 7)
+                if (bubbleList[y][x].bubbleType < Bubble.BubbleType.Non)
                 {
                     int b = (int)bubbleList[y][x].bubbleType;
                     bool flg = false;
@@ -681,7 +681,7 @@ public partial class GameController : MonoBehaviour
     /// </summary>
     void InfectionCheckSub(Bubble b)
     {
-        if ((int)b.bubbleType < 7)
+        if (b.bubbleType < Bubble.BubbleType.Non)
         {
             b.oldBubbleType = b.bubbleType;
             b.Initilize(bubbleSpriteList[19], 19, b.PositionX, b.PositionY);
@@ -884,9 +884,9 @@ public partial class GameController : MonoBehaviour
         // score is lowered by 600 for each triggered growth, and clearGrowthCount is raised.
         score -= 600;
 
-        if (logoEffectList[7].gameObject.activeSelf == false)
+        if (logoEffectList[(int)LogoEffectName.ClearGrowth].gameObject.activeSelf == false)
         {
-            logoEffectList[7].gameObject.SetActive(true);
+            logoEffectList[(int)LogoEffectName.ClearGrowth].gameObject.SetActive(true);
         }
 
         nonGimmickCt++;

@@ -850,7 +850,7 @@ public partial class GameController : MonoBehaviour
                 GameObject laserObj = refLaserList[i];
                 // The mask leaves out layers 2, 8 and 11. Layer 2 is Unity's built-in Ignore
                 // Raycast layer.
-                int bubbleLayer = ~(1 << 2 | 1 << 8 | 1 << 11);
+                int bubbleLayer = ~(1 << 2 | 1 << 8 | 1 << CycleNotRayLayer);
                 if (Physics.SphereCast(rayP, 0.06f, ray, out hit, Mathf.Infinity, bubbleLayer))
                 {
                     hitObj = hit.transform.gameObject;

@@ -88,9 +88,9 @@ public partial class GameController : MonoBehaviour
                             clearColorCount++;
                             
                             // クリアカラー×3の卵
-                            if(!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                            if(!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                             {
-                                logoEffectList[4].gameObject.SetActive(true);
+                                logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                             }
                             achieveClearColorCount++;
                         }
@@ -171,9 +171,9 @@ public partial class GameController : MonoBehaviour
                     {
                         clearColorCount++;
 
-                        if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                        if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                         {
-                            logoEffectList[4].gameObject.SetActive(true);
+                            logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                         }
                         achieveClearColorCount++;
 
@@ -427,9 +427,9 @@ public partial class GameController : MonoBehaviour
                 {
                     clearRotateCount++;
                     
-                    if (!logoEffectList[6].gameObject.activeSelf)//achieveClearRotateCount
+                    if (!logoEffectList[(int)LogoEffectName.ClearRotate].gameObject.activeSelf)//achieveClearRotateCount
                     {
-                        logoEffectList[6].gameObject.SetActive(true);
+                        logoEffectList[(int)LogoEffectName.ClearRotate].gameObject.SetActive(true);
                     }
                     achieveClearRotateCount++;
                     
@@ -760,9 +760,9 @@ public partial class GameController : MonoBehaviour
             if (bubbleList[y][x].bubbleType == Bubble.BubbleType.ClearColor)
             {
                 clearColorCount++;
-                if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                 {
-                    logoEffectList[4].gameObject.SetActive(true);
+                    logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                 }
                 achieveClearColorCount++;
             }
@@ -810,9 +810,9 @@ public partial class GameController : MonoBehaviour
                     if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearColor)
                     {
                         clearColorCount++;
-                        if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                        if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                         {
-                            logoEffectList[4].gameObject.SetActive(true);
+                            logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                         }
                         achieveClearColorCount++;
 

@@ -72,7 +72,7 @@ public partial class GameController : MonoBehaviour
 				bubbleList[i][j].itemColorChangeClickFlg = true;
 
 				//通常バブルで弾と色が違うものはグレー化しない
-				if ((int)bubbleList[i][j].bubbleType < 7 && (int)bubbleList[i][j].bubbleType != shootBubbleTemp.intShootType)
+				if (bubbleList[i][j].bubbleType < Bubble.BubbleType.Non && (int)bubbleList[i][j].bubbleType != shootBubbleTemp.intShootType)
 				{
 					continue;
 				}
@@ -327,7 +327,7 @@ public partial class GameController : MonoBehaviour
 				}
 
 				//バブルイニシャライズ呼んで色変更
-				if (shootBubbleTemp.intShootType < 7)
+				if (shootBubbleTemp.intShootType < (int)Bubble.BubbleType.Non)
 				{
 					bubbleList[i][j].Initilize(bubbleSpriteList[shootBubbleTemp.intShootType], shootBubbleTemp.intShootType, j, i);
 				}
@@ -713,7 +713,7 @@ public partial class GameController : MonoBehaviour
 					}
 
 					//通常エフェクトの場合
-					if (getEraseBubble.bubbleType < 7)
+					if (getEraseBubble.bubbleType < (int)Bubble.BubbleType.Non)
 					{
 						//種類が０だった場合は１に変更
 						if (getEraseBubble.bubbleType == 0)
@@ -739,7 +739,7 @@ public partial class GameController : MonoBehaviour
 						//条件.1　バブル破壊バブル特殊処理
 						case Bubble.BubbleType.BreakRound:
 							//エフェクト置き換え
-							effectObject = eraseEffectList[6];
+							effectObject = eraseEffectList[(int)EraseEffectName.BreakRound];
 							//画面を揺らす
 							shakeCamera.SetShakeType(1);
 							shakeCamera.Shake();
@@ -748,7 +748,7 @@ public partial class GameController : MonoBehaviour
 						//条件.2　盤面破壊バブル特殊処理
 						case Bubble.BubbleType.BreakSideAll:
 							//エフェクト置き換え
-							effectObject = eraseEffectList[7];
+							effectObject = eraseEffectList[(int)EraseEffectName.BreakSideAll];
 							//画面を揺らす
 							shakeCamera.SetShakeType(1);
 							shakeCamera.Shake();
@@ -757,13 +757,13 @@ public partial class GameController : MonoBehaviour
 						//条件.3　当たったら破壊バブル特殊処理
 						case Bubble.BubbleType.HitBreak:
 							//エフェクト置き換え
-							effectObject = eraseEffectList[8];
+							effectObject = eraseEffectList[(int)EraseEffectName.HitBreak];
 							break;
 
 						//条件.4　弾く回数全数変更処理
 						case Bubble.BubbleType.EnduranceAll:
 							//エフェクト置き換え
-							effectObject = eraseEffectList[9];
+							effectObject = eraseEffectList[(int)EraseEffectName.EnduranceAll];
 							break;
 
 						//条件.5　弾く回数色変更処理
@@ -775,7 +775,7 @@ public partial class GameController : MonoBehaviour
 						//条件.6　感染バブル
 						case Bubble.BubbleType.Infection:
 							//エフェクト置き換え
-							effectObject = eraseEffectList[ReflectMax];
+							effectObject = eraseEffectList[(int)EraseEffectName.Infection];
 							break;
 
 						//条件.7　特定色破壊バブル
@@ -784,14 +784,14 @@ public partial class GameController : MonoBehaviour
 							break;
 						//条件.8　周囲色変更バブル
 						case Bubble.BubbleType.ChangeColorRound:
-							effectObject = eraseEffectList[CycleNotRayLayer];
+							effectObject = eraseEffectList[(int)EraseEffectName.ChangeColorRound];
 							shakeCamera.SetShakeType(1);
 							shakeCamera.Shake();
 							break;
 
 						//条件.9　無敵バブル
 						case Bubble.BubbleType.Unrivaled:
-							effectObject = eraseEffectList[12];
+							effectObject = eraseEffectList[(int)EraseEffectName.Unrivaled];
 							break;
 
 						//条件.10　透明バブル
@@ -810,7 +810,7 @@ public partial class GameController : MonoBehaviour
 
 						//針バブル
 						case Bubble.BubbleType.Needle:
-							effectObject = eraseEffectList[15];
+							effectObject = eraseEffectList[(int)EraseEffectName.Needle];
 							break;
 					}
 
@@ -1056,31 +1056,31 @@ public partial class GameController : MonoBehaviour
 			switch (bubble.bubbleType)
 			{
 				case Bubble.BubbleType.BreakRound:
-					effectObject = normalEffectList[0];
+					effectObject = normalEffectList[(int)NormalEffectName.BreakRound];
 					break;
 
 				case Bubble.BubbleType.BreakSideAll:
-					effectObject = normalEffectList[1];
+					effectObject = normalEffectList[(int)NormalEffectName.BreakSideAll];
 					break;
 
 				case Bubble.BubbleType.RotateRight:
-					effectObject = normalEffectList[2];
+					effectObject = normalEffectList[(int)NormalEffectName.RotateRight];
 					break;
 
 				case Bubble.BubbleType.RotateLeft:
-					effectObject = normalEffectList[3];
+					effectObject = normalEffectList[(int)NormalEffectName.RotateLeft];
 					break;
 
 				case Bubble.BubbleType.Infection:
-					effectObject = normalEffectList[4];
+					effectObject = normalEffectList[(int)NormalEffectName.Infection];
 					break;
 
 				case Bubble.BubbleType.Invisible:
-					effectObject = normalEffectList[5];
+					effectObject = normalEffectList[(int)NormalEffectName.Invisible];
 					break;
 
 				case Bubble.BubbleType.Unrivaled:
-					effectObject = normalEffectList[6];
+					effectObject = normalEffectList[(int)NormalEffectName.Unrivaled];
 					break;
 
 				case Bubble.BubbleType.HitBreak:
@@ -1089,15 +1089,15 @@ public partial class GameController : MonoBehaviour
 					//残り弾く回数で変更
 					if (bubble.hitPoint == 1)
 					{
-						effectObject = normalEffectList[7];
+						effectObject = normalEffectList[(int)NormalEffectName.HitBreak1];
 						//2回弾けるまでのエフェクトは、どろぉんというエフェクトとセットで生成しておく
-						effectObject2 = normalEffectList[8];
+						effectObject2 = normalEffectList[(int)NormalEffectName.HitBreak2];
 					}
 					else
 					{
-						effectObject = normalEffectList[8];
+						effectObject = normalEffectList[(int)NormalEffectName.HitBreak2];
 						//2回弾けるまでのエフェクトは、どろぉんというエフェクトとセットで生成しておく
-						effectObject2 = normalEffectList[7];
+						effectObject2 = normalEffectList[(int)NormalEffectName.HitBreak1];
 					}
 					GameObject go2 = Instantiate(effectObject2) as GameObject;
 					go2.transform.SetParent(bubble.transform);
@@ -1109,15 +1109,14 @@ public partial class GameController : MonoBehaviour
 					break;
 
 				case Bubble.BubbleType.ChangeColorRound:
-					effectObject = normalEffectList[9];
+					effectObject = normalEffectList[(int)NormalEffectName.ChangeColorRound];
 					break;
 
 				case Bubble.BubbleType.Needle:
-					// Needle gets an effect only if the list is long enough to contain index
-					// ReflectMax.
-					if (normalEffectList.Count - 1 >= ReflectMax)
+					// Needle gets an effect only if the list is long enough to contain its index.
+					if (normalEffectList.Count - 1 >= (int)NormalEffectName.Needle)
 					{
-						effectObject = normalEffectList[ReflectMax];
+						effectObject = normalEffectList[(int)NormalEffectName.Needle];
 					}
 					break;
 			}

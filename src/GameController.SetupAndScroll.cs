@@ -640,7 +640,7 @@ public partial class GameController : MonoBehaviour
                     continue;
                 }
 
-                if ((int)bubbleList[i][k].bubbleType < 7 && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
+                if (bubbleList[i][k].bubbleType < Bubble.BubbleType.Non && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
                 {
                     var count = (int)bubbleList[i][k].bubbleType;
                     var countFlg = false;
@@ -919,7 +919,7 @@ public partial class GameController : MonoBehaviour
                     continue;
                 }
 
-                if ((int)bubbleList[i][k].bubbleType < 7&& !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
+                if (bubbleList[i][k].bubbleType < Bubble.BubbleType.Non && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
                 {
                     var count = (int)bubbleList[i][k].bubbleType;
                     var countFlg = false;
@@ -983,7 +983,7 @@ public partial class GameController : MonoBehaviour
                     continue;
                 }
 
-                if ((int)bubbleList[i][k].bubbleType < 7&& !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
+                if (bubbleList[i][k].bubbleType < Bubble.BubbleType.Non && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
                 {
                     if (shootBubbleTempNext.intShootType == (int)bubbleList[i][k].bubbleType)
                     {

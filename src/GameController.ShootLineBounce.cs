@@ -804,7 +804,7 @@ public partial class GameController : MonoBehaviour
 
             // The cast ignores layers 8 and 11 on top of Unity's default ignore mask. RayCastSet
             // puts every board bubble on layer 8.
-            int layerMask = Physics.DefaultRaycastLayers & ~((1 << 8) | (1 << 11));
+            int layerMask = Physics.DefaultRaycastLayers & ~((1 << 8) | (1 << CycleNotRayLayer));
             // Sphere of radius 0.06 with no distance limit, so the first collider along the aim
             // line is found however far away it is.
             if (Physics.SphereCast(from, 0.06f, range, out hit, Mathf.Infinity, layerMask))

@@ -67,7 +67,7 @@ public partial class GameController : MonoBehaviour
 			}
 			if (set)
 			{
-				int id = (int)19;
+				int id = (int)TutorialFirstName.StageCycle;
 				if (id < tutorialFirstList.Count)
 				{
 					if (tutorialFirstList[id] != null)
@@ -261,7 +261,7 @@ public partial class GameController : MonoBehaviour
 			if (SaveData.TutorialSecondLoad(CycleStageNum) == 0 || DebugTutorialFlg)
 			{
 				// In cycle mode the second panel is always index 6, with no bounds or null check.
-				tutorialSecondList[6].SetActive(true);
+				tutorialSecondList[(int)TutorialSecondName.StageCycle].SetActive(true);
 				SaveData.TutorialSecondRecord(CycleStageNum, 1);
 				PlayerPrefs.Save();
 			}
@@ -428,47 +428,47 @@ public partial class GameController : MonoBehaviour
 					GameObject particle = null;
 					// Plain colors 1 to 6 map to effect slots 0 to 5; special types then override
 					// this, and anything left unset falls back to slot 13.
-					if ((int)bubble.bubbleType < 7)
+					if (bubble.bubbleType < Bubble.BubbleType.Non)
 					{
 						particle = eraseEffectList[(int)bubble.bubbleType - 1];
 					}
 					switch (bubble.bubbleType)
 					{
 						case Bubble.BubbleType.BreakRound:
-							particle = eraseEffectList[6];
+							particle = eraseEffectList[(int)EraseEffectName.BreakRound];
 							break;
 						case Bubble.BubbleType.BreakSideAll:
-							particle = eraseEffectList[7];
+							particle = eraseEffectList[(int)EraseEffectName.BreakSideAll];
 							break;
 						case Bubble.BubbleType.HitBreak:
-							particle = eraseEffectList[8];
+							particle = eraseEffectList[(int)EraseEffectName.HitBreak];
 							break;
 						case Bubble.BubbleType.EnduranceAll:
-							particle = eraseEffectList[9];
+							particle = eraseEffectList[(int)EraseEffectName.EnduranceAll];
 							break;
 						case Bubble.BubbleType.EnduranceColor:
 							particle = eraseEffectEnduranceColorList[(int)bubble.colorSubType - 1];
 							break;
 						case Bubble.BubbleType.Infection:
-							particle = eraseEffectList[ReflectMax];
+							particle = eraseEffectList[(int)EraseEffectName.Infection];
 							break;
 						case Bubble.BubbleType.ClearColor:
 							particle = eraseEffectClearColorList[(int)bubble.colorSubType - 1];
 							break;
 						case Bubble.BubbleType.ChangeColorRound:
-							particle = eraseEffectList[CycleNotRayLayer];
+							particle = eraseEffectList[(int)EraseEffectName.ChangeColorRound];
 							break;
 						case Bubble.BubbleType.Unrivaled:
-							particle = eraseEffectList[12];
+							particle = eraseEffectList[(int)EraseEffectName.Unrivaled];
 							break;
 						case Bubble.BubbleType.Invisible:
 							particle = invisibleEffect;
 							break;
 						case Bubble.BubbleType.Adhesion:
-							particle = eraseEffectList[14];
+							particle = eraseEffectList[(int)EraseEffectName.Adhention];
 							break;
 						case Bubble.BubbleType.Needle:
-							particle = eraseEffectList[15];
+							particle = eraseEffectList[(int)EraseEffectName.Needle];
 							break;
 						default:
 							break;
@@ -764,10 +764,10 @@ public partial class GameController : MonoBehaviour
 	{
 		// The map string splits on ';' into rows and each row on '.' into cells; cycle mode
 		// ignores the stage map and always reads CycleResource.
-		string[] stages = StageData.MapResource[StageNumber].Split(';');
+		string[] stages = StageData.MapResource[StageNumber].Split(SplitChar.Stage);
 		if (CycleMode)
 		{
-			stages = StageData.CycleResource.Split(';');
+			stages = StageData.CycleResource.Split(SplitChar.Stage);
 		}
 
 		mapData = new List<string>();
@@ -790,7 +790,7 @@ public partial class GameController : MonoBehaviour
 		{
 			List<Bubble> data = new List<Bubble>();
 			int notNone = 0;
-			string[] line = mapData[i].Split('.');
+			string[] line = mapData[i].Split(SplitChar.Mass);
 			for (int a = 0, b = line.Length; a < b; a++)
 			{
 				float addX = 0.255f;
