@@ -148,7 +148,7 @@ public partial class GameController : MonoBehaviour
 
                 for (int j = 0, jMax = nRowWidth; j < jMax; j++)
                 {
-                    Bubble nBubble = Instantiate(bubble) as Bubble;
+                    Bubble nBubble = Instantiate(bubble);
                     nBubble.transform.SetParent(bubble.transform.parent);
                     nBubble.transform.localScale = bubble.transform.localScale;
                     // New rows are placed above the current top-left bubble. Row i sits (iMax - i)
@@ -395,7 +395,7 @@ public partial class GameController : MonoBehaviour
             // The template is hidden and a copy is shown, so the bonus image can play again on the
             // next clear.
             allDeleteImage.SetActive(false);
-            GameObject _obj = Instantiate(allDeleteImage) as GameObject;
+            GameObject _obj = Instantiate(allDeleteImage);
             _obj.transform.SetParent(allDeleteImage.transform.parent);
             _obj.transform.localPosition = allDeleteImage.transform.localPosition;
             _obj.transform.localScale = allDeleteImage.transform.localScale;
@@ -500,7 +500,7 @@ public partial class GameController : MonoBehaviour
         {
             for (int j = 0, jMax = cycleFirstBubbleOriginals.Length; j < jMax; j++)
             {
-                Bubble nBubble = Instantiate(cycleFirstBubbleOriginals[j]) as Bubble;
+                Bubble nBubble = Instantiate(cycleFirstBubbleOriginals[j]);
                 nBubble.gameObject.transform.SetParent(cycleFirstBubbleParent.transform);
                 nBubble.gameObject.transform.localPosition = cycleFirstBubbleOriginals[j].transform.localPosition;
                 nBubble.gameObject.transform.localScale = cycleFirstBubbleOriginals[j].transform.localScale;

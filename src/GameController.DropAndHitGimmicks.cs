@@ -117,7 +117,7 @@ public partial class GameController : MonoBehaviour
                             if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearDrop)
                             {
                                 // クリアドロップ削除用
-                                GameObject testObject = (GameObject)Instantiate
+                                GameObject testObject = Instantiate
                                     (clearDropEraseList[bubbleList[i][j].clearDropType - 1]);
                                 testObject.transform.SetParent(clearDropEraseList
                                     [bubbleList[i][j].clearDropType - 1].transform.parent);
@@ -139,7 +139,7 @@ public partial class GameController : MonoBehaviour
                             if (bubbleList[i][j].bubbleType != Bubble.BubbleType.ClearDrop && !bubbleList[i][j].clearDropSub)
                             {
                                 // クリアドロップでもサブでもなかったら通常
-                                Bubble newBubble = (Bubble)Instantiate(bubbleList[i][j]);
+                                Bubble newBubble = Instantiate(bubbleList[i][j]);
                                 newBubble.transform.SetParent(bubble.transform.parent);
                                 newBubble.transform.localScale = bubble.transform.localScale;
                                 newBubble.transform.position = bubbleList[i][j].transform.position;
@@ -227,7 +227,7 @@ public partial class GameController : MonoBehaviour
                             else if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearDrop)
                             {
                                 // クリアドロップだったら
-                                GameObject test3 = (GameObject)Instantiate
+                                GameObject test3 = Instantiate
                                     (pointObject100);
                                 test3.transform.SetParent(pointObject100.transform.parent);
                                 test3.transform.localScale = pointObject100.transform.localScale;
@@ -244,7 +244,7 @@ public partial class GameController : MonoBehaviour
                                 // was saved active.
                                 test3.gameObject.SetActive(false);
                                 test3.gameObject.SetActive(true);
-                                GameObject test2 = (GameObject)Instantiate
+                                GameObject test2 = Instantiate
                                      (clearDropEffectList[bubbleList[i][j].clearDropType - 1]);
                                 test2.transform.SetParent(moveParent.transform);
                                 test2.transform.localScale = clearDropEffectList
@@ -661,7 +661,7 @@ public partial class GameController : MonoBehaviour
                 {
                 }
             }
-            EraseBubble meraseBubble = (EraseBubble)Instantiate(eraseOriginal);
+            EraseBubble meraseBubble = Instantiate(eraseOriginal);
             meraseBubble.transform.SetParent(eraseOriginal.transform.parent);
             meraseBubble.transform.localScale = eraseOriginal.transform.localScale;
             meraseBubble.transform.position = eraseOriginal.transform.position;
@@ -700,7 +700,7 @@ public partial class GameController : MonoBehaviour
                 }
             }
 
-            EraseBubble meraseBubble = (EraseBubble)Instantiate(eraseOriginal);
+            EraseBubble meraseBubble = Instantiate(eraseOriginal);
             meraseBubble.transform.SetParent(eraseOriginal.transform.parent);
             meraseBubble.transform.localScale = eraseOriginal.transform.localScale;
             meraseBubble.transform.position = eraseOriginal.transform.position;
@@ -765,7 +765,7 @@ public partial class GameController : MonoBehaviour
                 }
             }
             bubbleList[y][x].gimmickDeleteCheckFlg = true;
-            EraseBubble meraseBubble = (EraseBubble)Instantiate(eraseOriginal);
+            EraseBubble meraseBubble = Instantiate(eraseOriginal);
             meraseBubble.transform.SetParent(eraseOriginal.transform.parent);
             meraseBubble.transform.localScale = eraseOriginal.transform.localScale;
             meraseBubble.transform.position = eraseOriginal.transform.position;
@@ -842,7 +842,7 @@ public partial class GameController : MonoBehaviour
             bubbleList[yT][xT].colorSubType = 0;
             bubbleList[yT][xT].invisibleDeleted = true;
 
-            GameObject test2 = (GameObject)Instantiate
+            GameObject test2 = Instantiate
                  (invisibleEffect);
             test2.transform.SetParent(bubbleList[yT][xT].transform.parent);
             test2.transform.localScale = invisibleEffect.transform.localScale;
@@ -875,7 +875,7 @@ public partial class GameController : MonoBehaviour
                 bubbleList[y][x].hitPoint--;
                 bubbleList[y][x].gimmickDeleteCheckFlg = true;
 
-                EraseBubble meraseBubble = (EraseBubble)Instantiate(eraseOriginal);
+                EraseBubble meraseBubble = Instantiate(eraseOriginal);
                 meraseBubble.transform.SetParent(eraseOriginal.transform.parent);
                 meraseBubble.transform.localScale = eraseOriginal.transform.localScale;
                 meraseBubble.transform.position = eraseOriginal.transform.position;
@@ -963,7 +963,7 @@ public partial class GameController : MonoBehaviour
                 bubbleList[generateY][generateX].gimmickDeleteCheckFlg = true;
 
                 //　削除要素がバグらないように
-                EraseBubble meraseBubble = (EraseBubble)Instantiate(eraseOriginal);
+                EraseBubble meraseBubble = Instantiate(eraseOriginal);
                 meraseBubble.transform.SetParent(eraseOriginal.transform.parent);
                 meraseBubble.transform.localScale = eraseOriginal.transform.localScale;
                 meraseBubble.transform.position = eraseOriginal.transform.position;

@@ -62,7 +62,7 @@ public partial class GameController : MonoBehaviour
                     }
                     // The erase effect is placed on the cell's previous occupant. For an empty
                     // cell that is the old none bubble, which still holds the cell's transform.
-                    GameObject effect = GameObject.Instantiate(growthEraseObject) as GameObject;
+                    GameObject effect = GameObject.Instantiate(growthEraseObject);
                     effect.transform.SetParent(nowBubble.transform.parent);
                     effect.transform.localScale = bubble.transform.localScale;
                     effect.transform.localPosition = nowBubble.transform.localPosition;
@@ -303,7 +303,7 @@ public partial class GameController : MonoBehaviour
         // its next call.
         clearGrowthNextBubbleList.Add(templist);
 
-        GameObject effect = GameObject.Instantiate(growthObject) as GameObject;
+        GameObject effect = GameObject.Instantiate(growthObject);
         // The marker is parented to moveParent so that it scrolls along with the board.
         effect.transform.SetParent(moveParent.transform);
         effect.transform.localScale = growthObject.transform.localScale;

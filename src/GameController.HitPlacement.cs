@@ -409,8 +409,6 @@ public partial class GameController : MonoBehaviour {
 
     private Vector2Int GetNearXY(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
-       
         generateX = 0;
         generateY = 0;
 
@@ -552,14 +550,12 @@ public partial class GameController : MonoBehaviour {
 
             if (generateY >= bubbleList.Count)
             {
-                a = new Vector2Int(generateX,generateY);
-                return a;
+                return new Vector2Int(generateX,generateY);
             }
 
             if (bubbleList[generateY][generateX] != null&& bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             generateY = yT;
@@ -581,8 +577,7 @@ public partial class GameController : MonoBehaviour {
 
             if (bubbleList[generateY][generateX] != null && bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
         }
         else
@@ -616,35 +611,29 @@ public partial class GameController : MonoBehaviour {
 
             if (generateY >= bubbleList.Count)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             if (bubbleList[generateY][generateX] != null && bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             if (xT - 1 >= 0 && bubbleList[yT][xT - 1] != null && bubbleList[yT][xT - 1].noneFlg)
             {
                 generateY = yT;
                 generateX = xT - 1;
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
         }
 
 
 
-        a = new Vector2Int(generateX, generateY);
-        return a;
+        return new Vector2Int(generateX, generateY);
     }
 
     Vector2Int GetNearXYNotEmpty(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
-
         int NearX = xT;
         int NearY = yT;
 
@@ -684,13 +673,10 @@ public partial class GameController : MonoBehaviour {
             NearY = y;
         }
 
-        a = new Vector2Int(NearX, NearY);
-
-        return a;
+        return new Vector2Int(NearX, NearY);
     }
     Vector2Int GetVecNearXY(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
         generateX = 0;
         generateY = 0;
 
@@ -759,8 +745,7 @@ public partial class GameController : MonoBehaviour {
 
 
 
-        a = new Vector2Int(generateX, generateY);
-        return a;
+        return new Vector2Int(generateX, generateY);
     }
 
     private bool ChackNearXY(Vector3 hitPos, int xT, int yT, bool penetrate,Vector3 rayorigin)

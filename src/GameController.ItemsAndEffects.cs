@@ -89,7 +89,7 @@ public partial class GameController : MonoBehaviour
 					// Rotate and BreakRound bubbles get an extra overlay, and it is tracked in
 					// grayObjectList. The Yes and No buttons destroy everything in that list, so
 					// an overlay created outside it would stay on screen.
-					GameObject go = Instantiate(clearGrayObject) as GameObject;
+					GameObject go = Instantiate(clearGrayObject);
 					go.transform.SetParent(clearGrayObject.transform.parent);
 					go.transform.localScale = clearGrayObject.transform.localScale;
 					go.transform.position = bubbleList[i][j].transform.position;
@@ -100,7 +100,7 @@ public partial class GameController : MonoBehaviour
 				//破壊バブルの場合
 				else if (bubbleList[i][j].bubbleType == Bubble.BubbleType.BreakRound)
 				{
-					GameObject go = Instantiate(clearBreakRoundObject) as GameObject;
+					GameObject go = Instantiate(clearBreakRoundObject);
 					go.transform.SetParent(bubbleList[i][j].transform.parent);
 					go.transform.localScale = clearBreakRoundObject.transform.localScale;
 					go.transform.position = bubbleList[i][j].transform.position;
@@ -270,7 +270,7 @@ public partial class GameController : MonoBehaviour
 				}
 
 				//エフェクト作成
-				GameObject go = Instantiate(itemEffectRipple) as GameObject;
+				GameObject go = Instantiate(itemEffectRipple);
 				go.transform.SetParent(bubbleList[i][j].transform);
 				go.transform.localScale = itemEffectRipple.transform.localScale;
 				go.transform.position = bubbleList[i][j].transform.position;
@@ -705,7 +705,7 @@ public partial class GameController : MonoBehaviour
 						//発生していたエフェクトはそのバブルに依存させておく
 						getEraseBubble.bubbleType = bubbleList[getEraseBubble.y][getEraseBubble.x].colorSubType;
 
-						GameObject go = Instantiate(clearGrowthEraseEffect) as GameObject;
+						GameObject go = Instantiate(clearGrowthEraseEffect);
 						go.transform.SetParent(clearGrowthEraseEffect.transform.parent);
 						go.transform.localScale = clearGrowthEraseEffect.transform.localScale;
 						go.transform.position = bubbleList[getEraseBubble.y][getEraseBubble.x].transform.position;
@@ -827,7 +827,7 @@ public partial class GameController : MonoBehaviour
 							|| bubbleList[getEraseBubble.y][getEraseBubble.x].bubbleType == Bubble.BubbleType.ChangeColorMyself)
 					{
 						//エフェクト生成・置く場所
-						GameObject go = Instantiate(effectObject) as GameObject;
+						GameObject go = Instantiate(effectObject);
 						if (StageType == (int)StageName.Fall)
 						{
 							//これまたすでに消されているバブルを参照してしまうのでこの当たりで調整してますね
@@ -896,7 +896,7 @@ public partial class GameController : MonoBehaviour
 
 						// The popup is placed at position * 1.01, which scales x, y and z
 						// together, so the offset grows with distance from the origin.
-						GameObject go = Instantiate(pointObject100) as GameObject;
+						GameObject go = Instantiate(pointObject100);
 						go.transform.SetParent(pointObject100.transform.parent);
 						go.transform.localScale = pointObject100.transform.localScale;
 						go.transform.position = bubbleList[getEraseBubble.y][getEraseBubble.x].transform.position * 1.01f;
@@ -991,7 +991,7 @@ public partial class GameController : MonoBehaviour
 				eraseReliefTextCount = 0;
 			}
 
-			GameObject text = Instantiate(pointObject100) as GameObject;
+			GameObject text = Instantiate(pointObject100);
 			text.transform.SetParent(pointObject100.transform.parent);
 			text.transform.localScale = pointObject100.transform.localScale;
 			text.transform.position = dropBubbleList[i].transform.position * 1.01f;
@@ -1005,7 +1005,7 @@ public partial class GameController : MonoBehaviour
 			if (dropBubbleList[i].bubbleType == Bubble.BubbleType.ClearColor)
 			{
 				GameObject go = eraseEffectClearColorList[dropBubbleList[i].colorSubType - 1];
-				GameObject go_second = Instantiate(go) as GameObject;
+				GameObject go_second = Instantiate(go);
 				if (StageType == (int)StageName.Fall)
 				{
 					go_second.transform.SetParent(dropBubbleList[i].transform.parent);
@@ -1099,7 +1099,7 @@ public partial class GameController : MonoBehaviour
 						//2回弾けるまでのエフェクトは、どろぉんというエフェクトとセットで生成しておく
 						effectObject2 = normalEffectList[(int)NormalEffectName.HitBreak1];
 					}
-					GameObject go2 = Instantiate(effectObject2) as GameObject;
+					GameObject go2 = Instantiate(effectObject2);
 					go2.transform.SetParent(bubble.transform);
 					go2.transform.localScale = effectObject2.transform.localScale;
 					go2.transform.localPosition = Vector3.zero;
@@ -1128,7 +1128,7 @@ public partial class GameController : MonoBehaviour
 			}
 
 			//エフェクト生成
-			GameObject go = Instantiate(effectObject) as GameObject;
+			GameObject go = Instantiate(effectObject);
 			go.transform.SetParent(bubble.transform);
 			go.transform.localScale = effectObject.transform.localScale;
 			go.transform.localPosition = Vector3.zero;

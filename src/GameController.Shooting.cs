@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 public partial class GameController : MonoBehaviour
 {
 	private void RayCastCheck(){
-		GameObject a = null;
 
 		RaycastHit hit;
 		Vector3 direction = dummyShootBubble.transform.position - shootBubbleTemp.transform.position;
@@ -18,7 +17,6 @@ public partial class GameController : MonoBehaviour
 		// Probe ahead along the current flight direction with a 0.06-radius sphere, at most 0.5
 		// units, to find which board bubble the shot is about to touch.
 		if( Physics.SphereCast( shootBubbleTemp.transform.position, 0.06f, normalizeDirection, out hit, 0.5f)){
-			a = hit.transform.gameObject;
 			int rotateI = 0;
 			int rotateN = 0;
 			float distance = 100;

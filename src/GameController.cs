@@ -353,7 +353,7 @@ public partial class GameController : MonoBehaviour
 		// on once so it initializes before being hidden.
 		for (int i = 0, j = 30; i < j; i++)
 		{
-			GameObject add = Instantiate(dropEffect) as GameObject;
+			GameObject add = Instantiate(dropEffect);
 			add.transform.SetParent(dropEffect.transform.parent);
 			add.transform.localScale = dropEffect.transform.localScale;
 			add.transform.position = dropEffect.transform.position;
@@ -477,7 +477,7 @@ public partial class GameController : MonoBehaviour
 					{
 						particle = eraseEffectList[13];
 					}
-					GameObject relief = Instantiate(particle) as GameObject;
+					GameObject relief = Instantiate(particle);
 					relief.transform.SetParent(particle.transform.parent);
 					relief.transform.localScale = particle.transform.localScale;
 					relief.transform.position = particle.transform.position;
@@ -634,7 +634,7 @@ public partial class GameController : MonoBehaviour
 				star2Got = true;
 				starGetAnim.gameObject.SetActive(false);
 
-				StarGetAnimation starAnim = Instantiate(starGetAnim) as StarGetAnimation;
+				StarGetAnimation starAnim = Instantiate(starGetAnim);
 				starAnim.transform.SetParent(starGetAnim.gameObject.transform.parent);
 				starAnim.transform.localPosition = starGetAnim.gameObject.transform.localPosition;
 				starAnim.transform.localScale = starGetAnim.gameObject.transform.localScale;
@@ -650,7 +650,7 @@ public partial class GameController : MonoBehaviour
 				star3Got = true;
 				starGetAnim.gameObject.SetActive(false);
 
-				StarGetAnimation starAnim = Instantiate(starGetAnim) as StarGetAnimation;
+				StarGetAnimation starAnim = Instantiate(starGetAnim);
 				starAnim.transform.SetParent(starGetAnim.gameObject.transform.parent);
 				starAnim.transform.localPosition = starGetAnim.gameObject.transform.localPosition;
 				starAnim.transform.localScale = starGetAnim.gameObject.transform.localScale;
@@ -807,7 +807,7 @@ public partial class GameController : MonoBehaviour
 				{
 					addX = 0;
 				}
-				Bubble parentAdd = Instantiate(bubble) as Bubble;
+				Bubble parentAdd = Instantiate(bubble);
 				parentAdd.transform.SetParent(bubble.transform.parent);
 				parentAdd.transform.localScale = bubble.transform.localScale;
 				if (StageType != 1)
@@ -821,8 +821,8 @@ public partial class GameController : MonoBehaviour
 				// BubbleTypeSet runs before GimmickTypeSet, so the base type and sprite are set
 				// first; the returned type decides below whether the cell is shown or marked
 				// empty.
-				int check = BubbleTypeSet(parentAdd, line[a].ToString(), a, i);
-				GimmickTypeSet(parentAdd, line[a].ToString());
+				int check = BubbleTypeSet(parentAdd, line[a], a, i);
+				GimmickTypeSet(parentAdd, line[a]);
 				if (parentAdd.bubbleType == Bubble.BubbleType.ClearDrop && parentAdd.clearDropType == 2)
 				{
 
@@ -873,7 +873,7 @@ public partial class GameController : MonoBehaviour
 								rb = parentAdd.GetComponent<Rigidbody>();
 								rb.useGravity = false;
 								rb.isKinematic = true;
-								GameObject dummy = Instantiate(sideDummy) as GameObject;
+								GameObject dummy = Instantiate(sideDummy);
 								dummy.transform.SetParent(parentAdd.transform);
 								dummy.transform.localScale = sideDummy.transform.localScale;
 								dummy.transform.position = parentAdd.transform.position;
@@ -948,7 +948,7 @@ public partial class GameController : MonoBehaviour
 					}
 					else
 					{
-						GameObject normalEffect = Instantiate(rotateNormalEffect) as GameObject;
+						GameObject normalEffect = Instantiate(rotateNormalEffect);
 						normalEffect.transform.SetParent(rotateNormalEffect.transform.parent);
 						normalEffect.transform.localScale = rotateNormalEffect.transform.localScale;
 						normalEffect.transform.position = bubbleList[i][a].transform.position;
