@@ -117,16 +117,16 @@ public partial class GameController : MonoBehaviour
                             if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearDrop)
                             {
                                 // クリアドロップ削除用
-                                GameObject testObject = Instantiate
+                                GameObject clearDropObject = Instantiate
                                     (clearDropEraseList[bubbleList[i][j].clearDropType - 1]);
-                                testObject.transform.SetParent(clearDropEraseList
+                                clearDropObject.transform.SetParent(clearDropEraseList
                                     [bubbleList[i][j].clearDropType - 1].transform.parent);
-                                testObject.transform.localScale = clearDropEraseList
+                                clearDropObject.transform.localScale = clearDropEraseList
                                     [bubbleList[i][j].clearDropType - 1].transform.localScale;
-                                testObject.transform.position = bubbleList[i][j].transform.position;
-                                testObject.transform.localEulerAngles = clearDropEraseList
+                                clearDropObject.transform.position = bubbleList[i][j].transform.position;
+                                clearDropObject.transform.localEulerAngles = clearDropEraseList
                                     [bubbleList[i][j].clearDropType - 1].transform.localEulerAngles;
-                                testObject.gameObject.SetActive(true);
+                                clearDropObject.gameObject.SetActive(true);
                                 clearDropCount++;
                                 // クリア予告
                                 if (!logoEffectList[(int)LogoEffectName.ClearDrop].gameObject.activeSelf)
@@ -227,38 +227,38 @@ public partial class GameController : MonoBehaviour
                             else if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearDrop)
                             {
                                 // クリアドロップだったら
-                                GameObject test3 = Instantiate
+                                GameObject eraseReliefText = Instantiate
                                     (pointObject100);
-                                test3.transform.SetParent(pointObject100.transform.parent);
-                                test3.transform.localScale = pointObject100.transform.localScale;
+                                eraseReliefText.transform.SetParent(pointObject100.transform.parent);
+                                eraseReliefText.transform.localScale = pointObject100.transform.localScale;
                                 // The point popup for a ClearDrop is placed at 1.01 times its
                                 // position, except type 2, which is moved down 0.1 instead.
-                                test3.transform.position = bubbleList[i][j].transform.position * 1.01f;
+                                eraseReliefText.transform.position = bubbleList[i][j].transform.position * 1.01f;
                                 if (bubbleList[i][j].clearDropType == 2)
                                 {
-                                    test3.transform.position = new Vector3(bubbleList[i][j].transform.position.x,
+                                    eraseReliefText.transform.position = new Vector3(bubbleList[i][j].transform.position.x,
                                    bubbleList[i][j].transform.position.y - 0.1f, bubbleList[i][j].transform.position.z);
                                 }
-                                test3.transform.localEulerAngles = pointObject100.transform.localEulerAngles;
+                                eraseReliefText.transform.localEulerAngles = pointObject100.transform.localEulerAngles;
                                 // Turning it off and then on restarts the popup even if the prefab
                                 // was saved active.
-                                test3.gameObject.SetActive(false);
-                                test3.gameObject.SetActive(true);
-                                GameObject test2 = Instantiate
+                                eraseReliefText.gameObject.SetActive(false);
+                                eraseReliefText.gameObject.SetActive(true);
+                                GameObject eraseReliefObject = Instantiate
                                      (clearDropEffectList[bubbleList[i][j].clearDropType - 1]);
-                                test2.transform.SetParent(moveParent.transform);
-                                test2.transform.localScale = clearDropEffectList
+                                eraseReliefObject.transform.SetParent(moveParent.transform);
+                                eraseReliefObject.transform.localScale = clearDropEffectList
                                     [bubbleList[i][j].clearDropType - 1].transform.localScale;
-                                test2.transform.position = bubbleList[i][j].transform.position;
+                                eraseReliefObject.transform.position = bubbleList[i][j].transform.position;
                                 if (bubbleList[i][j].clearDropType == 2)
                                 {
                                     // 見えない高さだから少ししたにずらす
-                                    test2.transform.position = new Vector3(bubbleList[i][j].transform.position.x,
+                                    eraseReliefObject.transform.position = new Vector3(bubbleList[i][j].transform.position.x,
                                     bubbleList[i][j].transform.position.y - 0.18f, bubbleList[i][j].transform.position.z);
                                 }
-                                test2.transform.localEulerAngles = clearDropEffectList
+                                eraseReliefObject.transform.localEulerAngles = clearDropEffectList
                                     [bubbleList[i][j].clearDropType - 1].transform.localEulerAngles;
-                                test2.gameObject.SetActive(true);
+                                eraseReliefObject.gameObject.SetActive(true);
                             }
                             // The cell is emptied and marked invisibleDeleted so InvisibleCheck
                             // skips a hidden-colour bubble that dropped in the same turn.
@@ -813,15 +813,15 @@ public partial class GameController : MonoBehaviour
                             if (bubbleList[i][j].bubbleType < Bubble.BubbleType.Non)
                             {
                                 int type = (int)bubbleList[i][j].bubbleType;
-                                bool errorFlg = false;
+                                bool foundFlg = false;
                                 for (int k = 0; k < colorTypeList.Count; ++k)
                                 {
                                     if (type == colorTypeList[k])
                                     {
-                                        errorFlg = true;
+                                        foundFlg = true;
                                     }
                                 }
-                                if (!errorFlg)
+                                if (!foundFlg)
                                 {
                                     colorTypeList.Add((int)bubbleList[i][j].bubbleType);
                                 }
@@ -842,12 +842,12 @@ public partial class GameController : MonoBehaviour
             bubbleList[yT][xT].colorSubType = 0;
             bubbleList[yT][xT].invisibleDeleted = true;
 
-            GameObject test2 = Instantiate
+            GameObject effect = Instantiate
                  (invisibleEffect);
-            test2.transform.SetParent(bubbleList[yT][xT].transform.parent);
-            test2.transform.localScale = invisibleEffect.transform.localScale;
-            test2.transform.position = bubbleList[yT][xT].transform.position;
-            test2.gameObject.SetActive(true);
+            effect.transform.SetParent(bubbleList[yT][xT].transform.parent);
+            effect.transform.localScale = invisibleEffect.transform.localScale;
+            effect.transform.position = bubbleList[yT][xT].transform.position;
+            effect.gameObject.SetActive(true);
             if (bubbleList[yT][xT].normalEffect1 != null)
             {
             }

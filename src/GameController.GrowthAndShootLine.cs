@@ -271,17 +271,17 @@ public partial class GameController : MonoBehaviour
         // too.
         if (list.Count > 0)
         {
-            List<Bubble> nullList = new List<Bubble>();
+            List<Bubble> occupiedList = new List<Bubble>();
 
             for (int i = 0; i < list.Count; i++)
             {
                 if (!list[i].noneFlg)
                 {
-                    nullList.Add(list[i]);
+                    occupiedList.Add(list[i]);
                 }
             }
 
-            list = nullList;
+            list = occupiedList;
         }
 
         if (list.Count <= 0)
@@ -289,31 +289,31 @@ public partial class GameController : MonoBehaviour
             return 0;
         }
 
-        Bubble templist = list[UnityEngine.Random.Range(0, list.Count)];
+        Bubble nextGrowthBubble = list[UnityEngine.Random.Range(0, list.Count)];
 
         // A cell already booked by another growth bubble returns 0, which lets the caller retry
         // with a different neighbour.
-        if (templist.nextGrowthFlg) //すでに成長予約が入っている
+        if (nextGrowthBubble.nextGrowthFlg) //すでに成長予約が入っている
         {
             return 0;
         }
 
-        templist.nextGrowthFlg = true;
+        nextGrowthBubble.nextGrowthFlg = true;
         // Entries added here are handled, and then nulled, by the first loop of ClearGrowthNext on
         // its next call.
-        clearGrowthNextBubbleList.Add(templist);
+        clearGrowthNextBubbleList.Add(nextGrowthBubble);
 
         GameObject effect = GameObject.Instantiate(growthObject);
         // The marker is parented to moveParent so that it scrolls along with the board.
         effect.transform.SetParent(moveParent.transform);
         effect.transform.localScale = growthObject.transform.localScale;
-        effect.transform.position = templist.transform.position;
+        effect.transform.position = nextGrowthBubble.transform.position;
         effect.gameObject.SetActive(true);
 
-        templist.growthObject = effect;
+        nextGrowthBubble.growthObject = effect;
         // This remembers which growth bubble did the booking. The first loop of ClearGrowthNext
         // checks that source again before the cell grows.
-        templist.originalGrowth = growthKeep;
+        nextGrowthBubble.originalGrowth = growthKeep;
 
         return 1;
     }
@@ -934,11 +934,11 @@ public partial class GameController : MonoBehaviour
                     }
                     else if (StageType != 1 && hitObj.gameObject.tag == "TopBubble")
                     {
-                        DummyBubble HitBubble = hitObj.gameObject.GetComponent<DummyBubble>();
+                        DummyBubble hitTop = hitObj.gameObject.GetComponent<DummyBubble>();
 
-                        Vector2Int pos = GetVecNearXY(hit.point, HitBubble.num, 0, false);
+                        Vector2Int pos = GetVecNearXY(hit.point, hitTop.num, 0, false);
                         yosokuBubble = hitObj.gameObject;
-                        yosokuBubblePos = new Vector2Int(HitBubble.num, 0);
+                        yosokuBubblePos = new Vector2Int(hitTop.num, 0);
                         yosokuPos = pos;
                         yosokuVec = ray;
                         yosokuObj.SetActive(true);
@@ -1015,10 +1015,10 @@ public partial class GameController : MonoBehaviour
                     Vector3 rayWall = rayA - rayP;
                     float wallHight = 4.4f - rayP.y;
                     float wallWidth = wallHight * rayWall.x;
-                    float wallWorkHight = wallWidth / rayWall.y;
-                    wallWorkHight = wallWorkHight + rayP.x;
-                    float wallWorkWidth = 4.4f;
-                    Vector3 wallWork = new Vector3(wallWorkHight, wallWorkWidth, rayP.z);
+                    float wallWorkWidth = wallWidth / rayWall.y;
+                    wallWorkWidth = wallWorkWidth + rayP.x;
+                    float wallWorkHight = 4.4f;
+                    Vector3 wallWork = new Vector3(wallWorkWidth, wallWorkHight, rayP.z);
                     // A segment that reaches y 3.9 or higher and would cross outside x ±2.65 hides
                     // every segment after the first, and tracing stops.
                     if (rayA.y >= 3.9f)

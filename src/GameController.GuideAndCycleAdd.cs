@@ -600,12 +600,12 @@ public partial class GameController : MonoBehaviour
     {
         // Parent is set first so the scale given is applied as local scale and the position as
         // world position.
-        GameObject background = Instantiate(original);
-        background.transform.SetParent(parent);
-        background.transform.localScale = scale;
-        background.transform.position = position;
-        background.gameObject.SetActive(true);
-        return background;
+        GameObject instance = Instantiate(original);
+        instance.transform.SetParent(parent);
+        instance.transform.localScale = scale;
+        instance.transform.position = position;
+        instance.gameObject.SetActive(true);
+        return instance;
     }
 
 

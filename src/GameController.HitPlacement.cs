@@ -257,8 +257,8 @@ public partial class GameController : MonoBehaviour {
             }
         }
 
-        int NearY = yosokuBubblePos.x;
-        int NearX = yosokuBubblePos.y;
+        int NearX = yosokuBubblePos.x;
+        int NearY = yosokuBubblePos.y;
 
         generateX = yosokuPos.x;
         generateY = yosokuPos.y;
@@ -272,7 +272,7 @@ public partial class GameController : MonoBehaviour {
                 {
                     float tempx = 0.255f;
 
-                    if ((NearX + 1) % 2 == 1)
+                    if ((NearY + 1) % 2 == 1)
                     {
                         if (x >= mapSizeX - 1)
                         {
@@ -289,14 +289,14 @@ public partial class GameController : MonoBehaviour {
                     bub.transform.localScale = bubble.transform.localScale;
                     bub.transform.localPosition = new Vector3(bubble.transform.localPosition.x + x * RangeX +
                                                               tempx,
-                        bubble.transform.localPosition.y - (NearX + 1) * RangeY,
+                        bubble.transform.localPosition.y - (NearY + 1) * RangeY,
                         bubble.transform.localPosition.z);
 
                     if (CycleMode)
                     {
                         bub.transform.localPosition = new Vector3(bubble.transform.localPosition.x + x * RangeX +
                                                               tempx,
-                        bubble.transform.localPosition.y - ((NearX + 1) - cycleAddLine) * RangeY,
+                        bubble.transform.localPosition.y - ((NearY + 1) - cycleAddLine) * RangeY,
                         bubble.transform.localPosition.z);
                     }
 
@@ -327,8 +327,8 @@ public partial class GameController : MonoBehaviour {
             {
 
 
-                int NearYyuo = 0;
-                int NearXyuo = 0;
+                int NearEmptyY = 0;
+                int NearEmptyX = 0;
                 float dis = 100.0f;
 
                 for (int y = 0; y < bubbleList.Count; y++)
@@ -354,8 +354,8 @@ public partial class GameController : MonoBehaviour {
                         if (Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[y][x].transform.position) <
                             dis)
                         {
-                            NearYyuo = y;
-                            NearXyuo = x;
+                            NearEmptyY = y;
+                            NearEmptyX = x;
                             dis = Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[y][x].transform.position);
                         }
                     }
@@ -363,8 +363,8 @@ public partial class GameController : MonoBehaviour {
 
                 if (!bubbleList[yosokuPos.y][yosokuPos.x].noneFlg)
                 {
-                    generateX = NearXyuo;
-                    generateY = NearYyuo;
+                    generateX = NearEmptyX;
+                    generateY = NearEmptyY;
                 }
 
 

@@ -639,13 +639,13 @@ public partial class GameController : MonoBehaviour
         }
 
         //ステルスバブルかどうか
-        int subData = shootBubbleTemp.intShootType;
+        int placeType = shootBubbleTemp.intShootType;
         // Shot types 10, 11 and 100 are placed as type 1.
         if (shootBubbleTemp.intShootType == 10 || 
             shootBubbleTemp.intShootType == 11 || 
             shootBubbleTemp.intShootType == 100)
         {
-            subData = 1;
+            placeType = 1;
         }
         
         if (bubbleList[0][n].noneFlg)//新規バブルが配置可能場所であれば
@@ -654,7 +654,7 @@ public partial class GameController : MonoBehaviour
             // and generateY still point there.
             if (shootBubbleTemp.intShootType != 100)
             {
-                temp.Initilize(bubbleSpriteList[subData], subData, n, 0);
+                temp.Initilize(bubbleSpriteList[placeType], placeType, n, 0);
                 temp.gameObject.SetActive(true);
                 bubbleList[0][n] = temp;
             }
@@ -663,8 +663,6 @@ public partial class GameController : MonoBehaviour
         }
         else//配置場所がなかったら,射撃エネルギー総量バブルの場所へ送る
         {
-            // x holds the row and y holds the column, the reverse of generateX and generateY; this
-            // swap is why they are assigned crosswise below.
             int x = 0;
             int y = 0;
 
@@ -692,8 +690,8 @@ public partial class GameController : MonoBehaviour
 
                     if (Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[i][j].transform.position) < distance)
                     {
-                        x = i;
-                        y = j;
+                        y = i;
+                        x = j;
                         distance = Vector3.Distance(shootBubbleTemp.transform.position,
                             bubbleList[i][j].transform.position);
                     }
@@ -701,12 +699,12 @@ public partial class GameController : MonoBehaviour
             }
 
 
-            temp.transform.localPosition = bubbleList[x][y].transform.localPosition;
-            temp.Initilize(bubbleSpriteList[subData], subData, y, x);
+            temp.transform.localPosition = bubbleList[y][x].transform.localPosition;
+            temp.Initilize(bubbleSpriteList[placeType], placeType, x, y);
             temp.gameObject.SetActive(true);
-            bubbleList[x][y] = temp;
-            generateX = y;
-            generateY = x;
+            bubbleList[y][x] = temp;
+            generateX = x;
+            generateY = y;
         }
 
         if (shootBubbleTemp.penetrateFlg)

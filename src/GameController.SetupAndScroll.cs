@@ -642,11 +642,11 @@ public partial class GameController : MonoBehaviour
 
                 if (bubbleList[i][k].bubbleType < Bubble.BubbleType.Non && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
                 {
-                    var count = (int)bubbleList[i][k].bubbleType;
+                    var color = (int)bubbleList[i][k].bubbleType;
                     var countFlg = false;
                     for (int l = 0, m = typeIntList.Count; l < m; l++)
                     {
-                        if (count == typeIntList[l])
+                        if (color == typeIntList[l])
                         {
                             countFlg = true;
                         }
@@ -660,11 +660,11 @@ public partial class GameController : MonoBehaviour
                 }
                 else if(bubbleList[i][k].colorSubType!=0)
                 {
-                    var count = bubbleList[i][k].colorSubType;
+                    var color = bubbleList[i][k].colorSubType;
                     var countFlg = false;
                     for (int l = 0, m = typeIntList.Count; l < m; l++)
                     {
-                        if (count == typeIntList[l])
+                        if (color == typeIntList[l])
                         {
                             countFlg = true;
                         }
@@ -921,13 +921,13 @@ public partial class GameController : MonoBehaviour
 
                 if (bubbleList[i][k].bubbleType < Bubble.BubbleType.Non && !bubbleList[i][k].clearDropSub  && !bubbleList[i][k].clearGrowthSub )
                 {
-                    var count = (int)bubbleList[i][k].bubbleType;
+                    var color = (int)bubbleList[i][k].bubbleType;
                     var countFlg = false;
 
                   
                     for (int l = 0, m = typeKind.Count; l < m; l++)
                     {
-                        if (count == typeKind[l])
+                        if (color == typeKind[l])
                         {
                             countFlg = true;
                         }
@@ -941,11 +941,11 @@ public partial class GameController : MonoBehaviour
                 }
                 else if (bubbleList[i][k].colorSubType != 0)
                 {
-                    var count = bubbleList[i][k].colorSubType;
+                    var color = bubbleList[i][k].colorSubType;
                     var countFlg = false;
                     for (int l = 0, m = typeKind.Count; l < m; l++)
                     {
-                        if (count == typeKind[l])
+                        if (color == typeKind[l])
                         {
                             countFlg = true;
                         }

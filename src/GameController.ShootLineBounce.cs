@@ -25,7 +25,7 @@ public partial class GameController : MonoBehaviour
         refPos = Vector3.zero;
         for (int i = 0; i < list.Count; i++)
         {
-            var sample = list[i].GetComponent<ShootLine>();
+            var shootLine = list[i].GetComponent<ShootLine>();
             Vector3 pos = list2[i].transform.position;
             list[i].transform.position = pos;
             // Right wall mirror: x 3.0 becomes 2.75 - 0.25 = 2.5. The mirroring happens for every
@@ -674,34 +674,34 @@ public partial class GameController : MonoBehaviour
                 // A dot whose timer is below zero is hidden if it is the last dot or follows a
                 // hidden dot, and its timer restarts at 0.06. Otherwise it is shown. A dot whose
                 // timer is zero or more stays hidden.
-                if (sample.timer < 0f)
+                if (shootLine.timer < 0f)
                 {
                     if (i == list.Count - 1 || (i != 0 && !list[i - 1].enabled))
                     {
-                        sample.spriteRenderer.enabled = false;
-                        sample.timer = 0.06f;
+                        shootLine.spriteRenderer.enabled = false;
+                        shootLine.timer = 0.06f;
                     }
                     else
                     {
-                        sample.spriteRenderer.enabled = true;
+                        shootLine.spriteRenderer.enabled = true;
                     }
                 }
                 else
                 {
-                    sample.spriteRenderer.enabled = false;
+                    shootLine.spriteRenderer.enabled = false;
                 }
 
                 //! 規定以上反射はしない
                 if (!itemReflectionFlg && reflect > 2)
                 {
-                    sample.spriteRenderer.enabled = false;
+                    shootLine.spriteRenderer.enabled = false;
                 }
 
                 // Without itemReflectionFlg, dots above y 3.4 are hidden. This uses the unfolded
                 // pos.
                 if (!itemReflectionFlg && pos.y > 3.4f)
                 {
-                    sample.spriteRenderer.enabled = false;
+                    shootLine.spriteRenderer.enabled = false;
                 }
 
                 // Dots take the sprite of shootBubbleTemp when it exists.
@@ -832,11 +832,11 @@ public partial class GameController : MonoBehaviour
 
                         // Odd rows are shifted right by 0.255 to stagger the grid. Even rows use
                         // 0.
-                        float num = 0.255f;
+                        float xAddTemp = 0.255f;
 
                         if (yosokuPos.y % 2 != 1)
                         {
-                            num = 0;
+                            xAddTemp = 0;
                         }
 
                         // The marker is parented beside the reference bubble so its local position
@@ -853,12 +853,12 @@ public partial class GameController : MonoBehaviour
                         {
                             // Other stages compute the cell from the reference bubble: column *
                             // RangeX plus the odd-row offset, and row * RangeY downward.
-                            yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + num, bubble.transform.localPosition.y - yosokuPos.y * RangeY, bubble.transform.localPosition.z);
+                            yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + xAddTemp, bubble.transform.localPosition.y - yosokuPos.y * RangeY, bubble.transform.localPosition.z);
 
                             if (CycleMode)
                             {
                                 //! サイクル状態の余所オブジェも新しく座標計算
-                                yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + num, bubble.transform.localPosition.y - (yosokuPos.y - cycleAddLine) * RangeY, bubble.transform.localPosition.z);
+                                yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + xAddTemp, bubble.transform.localPosition.y - (yosokuPos.y - cycleAddLine) * RangeY, bubble.transform.localPosition.z);
                             }
                         }
 
@@ -897,11 +897,11 @@ public partial class GameController : MonoBehaviour
                     yosokuObj.SetActive(true);
                     DebugAutoClearYosokuSet(this.yosokuPos, yosokuBubble, yosokuVec, yosokuBubblePos);
 
-                    float num = 0.255f;
+                    float xAddTemp = 0.255f;
 
                     if (yosokuPos.y % 2 != 1)
                     {
-                        num = 0;
+                        xAddTemp = 0;
                     }
 
                     yosokuObj.transform.SetParent(bubble.transform.parent);
@@ -912,12 +912,12 @@ public partial class GameController : MonoBehaviour
                     }
                     else
                     {
-                        yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + num, bubble.transform.localPosition.y - yosokuPos.y * RangeY, bubble.transform.localPosition.z);
+                        yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + xAddTemp, bubble.transform.localPosition.y - yosokuPos.y * RangeY, bubble.transform.localPosition.z);
 
                         if (CycleMode)
                         {
                             //! サイクル状態の余所オブジェも新しく座標計算
-                            yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + num, bubble.transform.localPosition.y - (yosokuPos.y - cycleAddLine) * RangeY, bubble.transform.localPosition.z);
+                            yosokuObj.transform.localPosition = new Vector3(bubble.transform.localPosition.x + yosokuPos.x * RangeX + xAddTemp, bubble.transform.localPosition.y - (yosokuPos.y - cycleAddLine) * RangeY, bubble.transform.localPosition.z);
                         }
                     }
 
