@@ -67,7 +67,7 @@ public partial class GameController : MonoBehaviour
 			}
 			if (set)
 			{
-				int id = (int)19;
+				int id = (int)TutorialFirstName.StageCycle;
 				if (id < tutorialFirstList.Count)
 				{
 					if (tutorialFirstList[id] != null)
@@ -261,7 +261,7 @@ public partial class GameController : MonoBehaviour
 			if (SaveData.TutorialSecondLoad(CycleStageNum) == 0 || DebugTutorialFlg)
 			{
 				// In cycle mode the second panel is always index 6, with no bounds or null check.
-				tutorialSecondList[6].SetActive(true);
+				tutorialSecondList[(int)TutorialSecondName.StageCycle].SetActive(true);
 				SaveData.TutorialSecondRecord(CycleStageNum, 1);
 				PlayerPrefs.Save();
 			}
@@ -300,9 +300,9 @@ public partial class GameController : MonoBehaviour
 					break;
 				//起動楽曲MAX	返し遊び方
 				case 20:
-					// Stage 20 also needs the flag stored under the key ReflectMax to be unseen,
+					// Stage 20 also needs the flag stored under the key 10 to be unseen,
 					// on top of the stage 20 flag.
-					if (SaveData.TutorialSecondLoad(ReflectMax) == 0 || DebugTutorialFlg)
+					if (SaveData.TutorialSecondLoad(10) == 0 || DebugTutorialFlg)
 					{
 						name = GameController.TutorialSecondName.Stage20;
 						set = true;
@@ -353,7 +353,7 @@ public partial class GameController : MonoBehaviour
 		// on once so it initializes before being hidden.
 		for (int i = 0, j = 30; i < j; i++)
 		{
-			GameObject add = Instantiate(dropEffect) as GameObject;
+			GameObject add = Instantiate(dropEffect);
 			add.transform.SetParent(dropEffect.transform.parent);
 			add.transform.localScale = dropEffect.transform.localScale;
 			add.transform.position = dropEffect.transform.position;
@@ -428,47 +428,47 @@ public partial class GameController : MonoBehaviour
 					GameObject particle = null;
 					// Plain colors 1 to 6 map to effect slots 0 to 5; special types then override
 					// this, and anything left unset falls back to slot 13.
-					if ((int)bubble.bubbleType < 7)
+					if (bubble.bubbleType < Bubble.BubbleType.Non)
 					{
 						particle = eraseEffectList[(int)bubble.bubbleType - 1];
 					}
 					switch (bubble.bubbleType)
 					{
 						case Bubble.BubbleType.BreakRound:
-							particle = eraseEffectList[6];
+							particle = eraseEffectList[(int)EraseEffectName.BreakRound];
 							break;
 						case Bubble.BubbleType.BreakSideAll:
-							particle = eraseEffectList[7];
+							particle = eraseEffectList[(int)EraseEffectName.BreakSideAll];
 							break;
 						case Bubble.BubbleType.HitBreak:
-							particle = eraseEffectList[8];
+							particle = eraseEffectList[(int)EraseEffectName.HitBreak];
 							break;
 						case Bubble.BubbleType.EnduranceAll:
-							particle = eraseEffectList[9];
+							particle = eraseEffectList[(int)EraseEffectName.EnduranceAll];
 							break;
 						case Bubble.BubbleType.EnduranceColor:
 							particle = eraseEffectEnduranceColorList[(int)bubble.colorSubType - 1];
 							break;
 						case Bubble.BubbleType.Infection:
-							particle = eraseEffectList[ReflectMax];
+							particle = eraseEffectList[(int)EraseEffectName.Infection];
 							break;
 						case Bubble.BubbleType.ClearColor:
 							particle = eraseEffectClearColorList[(int)bubble.colorSubType - 1];
 							break;
 						case Bubble.BubbleType.ChangeColorRound:
-							particle = eraseEffectList[CycleNotRayLayer];
+							particle = eraseEffectList[(int)EraseEffectName.ChangeColorRound];
 							break;
 						case Bubble.BubbleType.Unrivaled:
-							particle = eraseEffectList[12];
+							particle = eraseEffectList[(int)EraseEffectName.Unrivaled];
 							break;
 						case Bubble.BubbleType.Invisible:
 							particle = invisibleEffect;
 							break;
 						case Bubble.BubbleType.Adhesion:
-							particle = eraseEffectList[14];
+							particle = eraseEffectList[(int)EraseEffectName.Adhention];
 							break;
 						case Bubble.BubbleType.Needle:
-							particle = eraseEffectList[15];
+							particle = eraseEffectList[(int)EraseEffectName.Needle];
 							break;
 						default:
 							break;
@@ -477,7 +477,7 @@ public partial class GameController : MonoBehaviour
 					{
 						particle = eraseEffectList[13];
 					}
-					GameObject relief = Instantiate(particle) as GameObject;
+					GameObject relief = Instantiate(particle);
 					relief.transform.SetParent(particle.transform.parent);
 					relief.transform.localScale = particle.transform.localScale;
 					relief.transform.position = particle.transform.position;
@@ -634,7 +634,7 @@ public partial class GameController : MonoBehaviour
 				star2Got = true;
 				starGetAnim.gameObject.SetActive(false);
 
-				StarGetAnimation starAnim = Instantiate(starGetAnim) as StarGetAnimation;
+				StarGetAnimation starAnim = Instantiate(starGetAnim);
 				starAnim.transform.SetParent(starGetAnim.gameObject.transform.parent);
 				starAnim.transform.localPosition = starGetAnim.gameObject.transform.localPosition;
 				starAnim.transform.localScale = starGetAnim.gameObject.transform.localScale;
@@ -650,7 +650,7 @@ public partial class GameController : MonoBehaviour
 				star3Got = true;
 				starGetAnim.gameObject.SetActive(false);
 
-				StarGetAnimation starAnim = Instantiate(starGetAnim) as StarGetAnimation;
+				StarGetAnimation starAnim = Instantiate(starGetAnim);
 				starAnim.transform.SetParent(starGetAnim.gameObject.transform.parent);
 				starAnim.transform.localPosition = starGetAnim.gameObject.transform.localPosition;
 				starAnim.transform.localScale = starGetAnim.gameObject.transform.localScale;
@@ -764,10 +764,10 @@ public partial class GameController : MonoBehaviour
 	{
 		// The map string splits on ';' into rows and each row on '.' into cells; cycle mode
 		// ignores the stage map and always reads CycleResource.
-		string[] stages = StageData.MapResource[StageNumber].Split(';');
+		string[] stages = StageData.MapResource[StageNumber].Split(SplitChar.Stage);
 		if (CycleMode)
 		{
-			stages = StageData.CycleResource.Split(';');
+			stages = StageData.CycleResource.Split(SplitChar.Stage);
 		}
 
 		mapData = new List<string>();
@@ -781,16 +781,16 @@ public partial class GameController : MonoBehaviour
 		}
 
 		mapSizeY = mapData.Count;
-		// With StageType 0 the width comes from CycleNotRayLayer; any other stage type uses 21
+		// With StageType 0 the board is 11 columns wide; any other stage type uses 21
 		// columns.
-		mapSizeX = StageType == 0 ? CycleNotRayLayer : 21;
+		mapSizeX = StageType == 0 ? 11 : 21;
 		int nullRow = 0;
 
 		for (int i = 0, j = mapData.Count; i < j; i++)
 		{
 			List<Bubble> data = new List<Bubble>();
 			int notNone = 0;
-			string[] line = mapData[i].Split('.');
+			string[] line = mapData[i].Split(SplitChar.Mass);
 			for (int a = 0, b = line.Length; a < b; a++)
 			{
 				float addX = 0.255f;
@@ -807,7 +807,7 @@ public partial class GameController : MonoBehaviour
 				{
 					addX = 0;
 				}
-				Bubble parentAdd = Instantiate(bubble) as Bubble;
+				Bubble parentAdd = Instantiate(bubble);
 				parentAdd.transform.SetParent(bubble.transform.parent);
 				parentAdd.transform.localScale = bubble.transform.localScale;
 				if (StageType != 1)
@@ -821,8 +821,8 @@ public partial class GameController : MonoBehaviour
 				// BubbleTypeSet runs before GimmickTypeSet, so the base type and sprite are set
 				// first; the returned type decides below whether the cell is shown or marked
 				// empty.
-				int check = BubbleTypeSet(parentAdd, line[a].ToString(), a, i);
-				GimmickTypeSet(parentAdd, line[a].ToString());
+				int check = BubbleTypeSet(parentAdd, line[a], a, i);
+				GimmickTypeSet(parentAdd, line[a]);
 				if (parentAdd.bubbleType == Bubble.BubbleType.ClearDrop && parentAdd.clearDropType == 2)
 				{
 
@@ -873,7 +873,7 @@ public partial class GameController : MonoBehaviour
 								rb = parentAdd.GetComponent<Rigidbody>();
 								rb.useGravity = false;
 								rb.isKinematic = true;
-								GameObject dummy = Instantiate(sideDummy) as GameObject;
+								GameObject dummy = Instantiate(sideDummy);
 								dummy.transform.SetParent(parentAdd.transform);
 								dummy.transform.localScale = sideDummy.transform.localScale;
 								dummy.transform.position = parentAdd.transform.position;
@@ -948,7 +948,7 @@ public partial class GameController : MonoBehaviour
 					}
 					else
 					{
-						GameObject normalEffect = Instantiate(rotateNormalEffect) as GameObject;
+						GameObject normalEffect = Instantiate(rotateNormalEffect);
 						normalEffect.transform.SetParent(rotateNormalEffect.transform.parent);
 						normalEffect.transform.localScale = rotateNormalEffect.transform.localScale;
 						normalEffect.transform.position = bubbleList[i][a].transform.position;
@@ -1043,11 +1043,11 @@ public partial class GameController : MonoBehaviour
 				break;
 			//強化ブロック
 			case "9":
-				type = ReflectMax;
+				type = 10;
 				break;
 			//C変化リング
 			case "f":
-				type = CycleNotRayLayer;
+				type = 11;
 				break;
 			//エクストラボール
 			case "z":

@@ -88,9 +88,9 @@ public partial class GameController : MonoBehaviour
                             clearColorCount++;
                             
                             // クリアカラー×3の卵
-                            if(!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                            if(!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                             {
-                                logoEffectList[4].gameObject.SetActive(true);
+                                logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                             }
                             achieveClearColorCount++;
                         }
@@ -171,9 +171,9 @@ public partial class GameController : MonoBehaviour
                     {
                         clearColorCount++;
 
-                        if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                        if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                         {
-                            logoEffectList[4].gameObject.SetActive(true);
+                            logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                         }
                         achieveClearColorCount++;
 
@@ -307,9 +307,9 @@ public partial class GameController : MonoBehaviour
         //消したバブルがあるか
         if (sameEraseCount > 0)
         {
-            // Every erased and every dropped bubble scores a flat cycleAddScore each. For example,
-            // 4 erased plus 3 dropped with cycleAddScore 10 gives 70.
-            sameEraseScore = cycleAddScore;
+            // Every erased and every dropped bubble scores a flat 100 each. For example, 4 erased
+            // plus 3 dropped gives 700.
+            sameEraseScore = 100;
         }
         //消したバブル分スコアを加算
         for (int i = 0, size1 = sameEraseCount; i < size1; i++)
@@ -323,7 +323,7 @@ public partial class GameController : MonoBehaviour
         //消したバブルがあるか
         if (sameDropCount > 0)
         {
-            sameDropScore = cycleAddScore;
+            sameDropScore = 100;
         }
         //消したバブル分スコアを加算
         for (int i = 0, size1 = sameDropCount; i < size1; i++)
@@ -427,9 +427,9 @@ public partial class GameController : MonoBehaviour
                 {
                     clearRotateCount++;
                     
-                    if (!logoEffectList[6].gameObject.activeSelf)//achieveClearRotateCount
+                    if (!logoEffectList[(int)LogoEffectName.ClearRotate].gameObject.activeSelf)//achieveClearRotateCount
                     {
-                        logoEffectList[6].gameObject.SetActive(true);
+                        logoEffectList[(int)LogoEffectName.ClearRotate].gameObject.SetActive(true);
                     }
                     achieveClearRotateCount++;
                     
@@ -639,22 +639,22 @@ public partial class GameController : MonoBehaviour
         }
 
         //ステルスバブルかどうか
-        int subData = shootBubbleTemp.intShootType;
-        // Shot types equal to ReflectMax, CycleNotRayLayer or cycleAddScore are placed as type 1.
-        if (shootBubbleTemp.intShootType == ReflectMax || 
-            shootBubbleTemp.intShootType == CycleNotRayLayer || 
-            shootBubbleTemp.intShootType == cycleAddScore)
+        int placeType = shootBubbleTemp.intShootType;
+        // Shot types 10, 11 and 100 are placed as type 1.
+        if (shootBubbleTemp.intShootType == 10 || 
+            shootBubbleTemp.intShootType == 11 || 
+            shootBubbleTemp.intShootType == 100)
         {
-            subData = 1;
+            placeType = 1;
         }
         
         if (bubbleList[0][n].noneFlg)//新規バブルが配置可能場所であれば
         {
-            // When the shot type equals cycleAddScore, nothing is placed in row 0, but generateX
+            // When the shot type equals 100, nothing is placed in row 0, but generateX
             // and generateY still point there.
-            if (shootBubbleTemp.intShootType != cycleAddScore)
+            if (shootBubbleTemp.intShootType != 100)
             {
-                temp.Initilize(bubbleSpriteList[subData], subData, n, 0);
+                temp.Initilize(bubbleSpriteList[placeType], placeType, n, 0);
                 temp.gameObject.SetActive(true);
                 bubbleList[0][n] = temp;
             }
@@ -663,8 +663,6 @@ public partial class GameController : MonoBehaviour
         }
         else//配置場所がなかったら,射撃エネルギー総量バブルの場所へ送る
         {
-            // x holds the row and y holds the column, the reverse of generateX and generateY; this
-            // swap is why they are assigned crosswise below.
             int x = 0;
             int y = 0;
 
@@ -692,8 +690,8 @@ public partial class GameController : MonoBehaviour
 
                     if (Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[i][j].transform.position) < distance)
                     {
-                        x = i;
-                        y = j;
+                        y = i;
+                        x = j;
                         distance = Vector3.Distance(shootBubbleTemp.transform.position,
                             bubbleList[i][j].transform.position);
                     }
@@ -701,12 +699,12 @@ public partial class GameController : MonoBehaviour
             }
 
 
-            temp.transform.localPosition = bubbleList[x][y].transform.localPosition;
-            temp.Initilize(bubbleSpriteList[subData], subData, y, x);
+            temp.transform.localPosition = bubbleList[y][x].transform.localPosition;
+            temp.Initilize(bubbleSpriteList[placeType], placeType, x, y);
             temp.gameObject.SetActive(true);
-            bubbleList[x][y] = temp;
-            generateX = y;
-            generateY = x;
+            bubbleList[y][x] = temp;
+            generateX = x;
+            generateY = y;
         }
 
         if (shootBubbleTemp.penetrateFlg)
@@ -760,9 +758,9 @@ public partial class GameController : MonoBehaviour
             if (bubbleList[y][x].bubbleType == Bubble.BubbleType.ClearColor)
             {
                 clearColorCount++;
-                if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                 {
-                    logoEffectList[4].gameObject.SetActive(true);
+                    logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                 }
                 achieveClearColorCount++;
             }
@@ -777,7 +775,7 @@ public partial class GameController : MonoBehaviour
             bubbleList[y][x].sphereCollider.enabled = false;
             bubbleList[y][x].noneFlg = true;
             sameEraseCount++;
-            sameEraseScore = cycleAddScore;
+            sameEraseScore = 100;
 
             NewDropBubbleSet();
         }
@@ -810,9 +808,9 @@ public partial class GameController : MonoBehaviour
                     if (bubbleList[i][j].bubbleType == Bubble.BubbleType.ClearColor)
                     {
                         clearColorCount++;
-                        if (!logoEffectList[4].gameObject.activeSelf)//achieveClearColorCount
+                        if (!logoEffectList[(int)LogoEffectName.ClearColor].gameObject.activeSelf)//achieveClearColorCount
                         {
-                            logoEffectList[4].gameObject.SetActive(true);
+                            logoEffectList[(int)LogoEffectName.ClearColor].gameObject.SetActive(true);
                         }
                         achieveClearColorCount++;
 

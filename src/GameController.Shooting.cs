@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 public partial class GameController : MonoBehaviour
 {
 	private void RayCastCheck(){
-		GameObject a = null;
 
 		RaycastHit hit;
 		Vector3 direction = dummyShootBubble.transform.position - shootBubbleTemp.transform.position;
@@ -18,7 +17,6 @@ public partial class GameController : MonoBehaviour
 		// Probe ahead along the current flight direction with a 0.06-radius sphere, at most 0.5
 		// units, to find which board bubble the shot is about to touch.
 		if( Physics.SphereCast( shootBubbleTemp.transform.position, 0.06f, normalizeDirection, out hit, 0.5f)){
-			a = hit.transform.gameObject;
 			int rotateI = 0;
 			int rotateN = 0;
 			float distance = 100;
@@ -630,7 +628,7 @@ public partial class GameController : MonoBehaviour
 				// A trigger collider lets the penetrating shot pass through bubbles instead of
 				// stopping on them.
 				shootBubbleTemp.sphereCollider.isTrigger = true;
-				shootBubbleTemp.Initilize( itemPenetrationSprite, ReflectMax );
+				shootBubbleTemp.Initilize( itemPenetrationSprite, 10 );
 				itemPenetrationBtAnim.enabled = true;
 				itemAlmightyNumBtAnim.enabled = false;
 				itemAlmightyNumBtAnim.transform.localScale = new Vector3( 1, 1, 1 );
@@ -668,7 +666,7 @@ public partial class GameController : MonoBehaviour
 				}
 				shootBubbleTemp.almightyFlg = true;
 				shootBubbleTemp.sphereCollider.isTrigger = false;
-				shootBubbleTemp.Initilize( itemAlmightySprite, CycleNotRayLayer );
+				shootBubbleTemp.Initilize( itemAlmightySprite, 11 );
 				itemAlmightyNumBtAnim.enabled = true;
 				itemPenetrationBtAnim.enabled = false;
 				itemPenetrationBtAnim.transform.localScale = new Vector3( 1, 1, 1 );

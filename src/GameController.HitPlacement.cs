@@ -134,7 +134,7 @@ public partial class GameController : MonoBehaviour {
 
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -207,7 +207,7 @@ public partial class GameController : MonoBehaviour {
                     
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -257,8 +257,8 @@ public partial class GameController : MonoBehaviour {
             }
         }
 
-        int NearY = yosokuBubblePos.x;
-        int NearX = yosokuBubblePos.y;
+        int NearX = yosokuBubblePos.x;
+        int NearY = yosokuBubblePos.y;
 
         generateX = yosokuPos.x;
         generateY = yosokuPos.y;
@@ -272,7 +272,7 @@ public partial class GameController : MonoBehaviour {
                 {
                     float tempx = 0.255f;
 
-                    if ((NearX + 1) % 2 == 1)
+                    if ((NearY + 1) % 2 == 1)
                     {
                         if (x >= mapSizeX - 1)
                         {
@@ -289,20 +289,20 @@ public partial class GameController : MonoBehaviour {
                     bub.transform.localScale = bubble.transform.localScale;
                     bub.transform.localPosition = new Vector3(bubble.transform.localPosition.x + x * RangeX +
                                                               tempx,
-                        bubble.transform.localPosition.y - (NearX + 1) * RangeY,
+                        bubble.transform.localPosition.y - (NearY + 1) * RangeY,
                         bubble.transform.localPosition.z);
 
                     if (CycleMode)
                     {
                         bub.transform.localPosition = new Vector3(bubble.transform.localPosition.x + x * RangeX +
                                                               tempx,
-                        bubble.transform.localPosition.y - ((NearX + 1) - cycleAddLine) * RangeY,
+                        bubble.transform.localPosition.y - ((NearY + 1) - cycleAddLine) * RangeY,
                         bubble.transform.localPosition.z);
                     }
 
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -327,8 +327,8 @@ public partial class GameController : MonoBehaviour {
             {
 
 
-                int NearYyuo = 0;
-                int NearXyuo = 0;
+                int NearEmptyY = 0;
+                int NearEmptyX = 0;
                 float dis = 100.0f;
 
                 for (int y = 0; y < bubbleList.Count; y++)
@@ -354,8 +354,8 @@ public partial class GameController : MonoBehaviour {
                         if (Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[y][x].transform.position) <
                             dis)
                         {
-                            NearYyuo = y;
-                            NearXyuo = x;
+                            NearEmptyY = y;
+                            NearEmptyX = x;
                             dis = Vector3.Distance(shootBubbleTemp.transform.position, bubbleList[y][x].transform.position);
                         }
                     }
@@ -363,8 +363,8 @@ public partial class GameController : MonoBehaviour {
 
                 if (!bubbleList[yosokuPos.y][yosokuPos.x].noneFlg)
                 {
-                    generateX = NearXyuo;
-                    generateY = NearYyuo;
+                    generateX = NearEmptyX;
+                    generateY = NearEmptyY;
                 }
 
 
@@ -378,7 +378,7 @@ public partial class GameController : MonoBehaviour {
                     bub.transform.eulerAngles = bubbleList[generateY][generateX].transform.eulerAngles;
                     int colorType = shootBubbleTemp.intShootType;
 
-                    if (shootBubbleTemp.intShootType == ReflectMax || shootBubbleTemp.intShootType == CycleNotRayLayer || shootBubbleTemp.intShootType == cycleAddScore)
+                    if (shootBubbleTemp.intShootType == 10 || shootBubbleTemp.intShootType == 11 || shootBubbleTemp.intShootType == 100)
                     {
                         colorType = 1;
                     }
@@ -409,8 +409,6 @@ public partial class GameController : MonoBehaviour {
 
     private Vector2Int GetNearXY(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
-       
         generateX = 0;
         generateY = 0;
 
@@ -552,14 +550,12 @@ public partial class GameController : MonoBehaviour {
 
             if (generateY >= bubbleList.Count)
             {
-                a = new Vector2Int(generateX,generateY);
-                return a;
+                return new Vector2Int(generateX,generateY);
             }
 
             if (bubbleList[generateY][generateX] != null&& bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             generateY = yT;
@@ -581,8 +577,7 @@ public partial class GameController : MonoBehaviour {
 
             if (bubbleList[generateY][generateX] != null && bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
         }
         else
@@ -616,35 +611,29 @@ public partial class GameController : MonoBehaviour {
 
             if (generateY >= bubbleList.Count)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             if (bubbleList[generateY][generateX] != null && bubbleList[generateY][generateX].noneFlg)
             {
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
 
             if (xT - 1 >= 0 && bubbleList[yT][xT - 1] != null && bubbleList[yT][xT - 1].noneFlg)
             {
                 generateY = yT;
                 generateX = xT - 1;
-                a = new Vector2Int(generateX, generateY);
-                return a;
+                return new Vector2Int(generateX, generateY);
             }
         }
 
 
 
-        a = new Vector2Int(generateX, generateY);
-        return a;
+        return new Vector2Int(generateX, generateY);
     }
 
     Vector2Int GetNearXYNotEmpty(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
-
         int NearX = xT;
         int NearY = yT;
 
@@ -684,13 +673,10 @@ public partial class GameController : MonoBehaviour {
             NearY = y;
         }
 
-        a = new Vector2Int(NearX, NearY);
-
-        return a;
+        return new Vector2Int(NearX, NearY);
     }
     Vector2Int GetVecNearXY(Vector3 hitPos, int xT, int yT, bool penetrate)
     {
-        Vector2Int a = Vector2Int.zero;
         generateX = 0;
         generateY = 0;
 
@@ -759,8 +745,7 @@ public partial class GameController : MonoBehaviour {
 
 
 
-        a = new Vector2Int(generateX, generateY);
-        return a;
+        return new Vector2Int(generateX, generateY);
     }
 
     private bool ChackNearXY(Vector3 hitPos, int xT, int yT, bool penetrate,Vector3 rayorigin)
