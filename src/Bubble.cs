@@ -171,7 +171,7 @@ public class Bubble : MonoBehaviour {
 	}
 
 	public bool NormalBubbleCheck(){
-		if ((int)bubbleType < (int)BubbleType.Rotate){
+		if (bubbleType < BubbleType.Rotate){
 			return true;
 		}
 		return false;

@@ -152,8 +152,7 @@ public class ChangeColorMyselfEffect : MonoBehaviour
             // The step is scaled by maxDist so the whole change takes about 1 / (0.5 * speed)
             // seconds, 0.4 s at speed 5, whatever the colour pair.
             Vector3 newColor = Vector3.MoveTowards(nowVec, endVec, 0.5f * speed * Time.deltaTime * maxDist);
-            Color color = new Color(newColor.x, newColor.y, newColor.z, 1);
-            myImage.color = new Color(color.r, color.g, color.b, 1);
+            myImage.color = new Color(newColor.x, newColor.y, newColor.z, 1);
 
 
             nowVec = new Vector3(myImage.color.r, myImage.color.g, myImage.color.b);
@@ -219,8 +218,7 @@ public class ChangeColorMyselfEffect : MonoBehaviour
         endVec = new Vector3(nc.r / par, nc.g / par, nc.b / par);
 
         Vector3 newColor = Vector3.MoveTowards(nowVec, endVec, 0.5f * speed * Time.deltaTime * maxDist);
-        Color color = new Color(newColor.x, newColor.y, newColor.z, 1);
-        myImage.color = new Color(color.r, color.g, color.b, 1);
+        myImage.color = new Color(newColor.x, newColor.y, newColor.z, 1);
 
 
         nowVec = new Vector3(myImage.color.r, myImage.color.g, myImage.color.b);

@@ -166,10 +166,8 @@ public class ShootBubble : MonoBehaviour
         // pulled back by 0.42 of that move. For example, a 0.5 move becomes 0.29.
         if (dis > DISATANCE_RADIUS) //移動距離が一定距離ならば
         {
-            float x = transform.position.x;
-            float wallX = 2.75f; // 常に固定値として設定される壁の位置
             // No pullback at the walls, so a bounce is not dragged back across the wall line.
-            if (x > -wallX && x < wallX)
+            if (posX > -wallPosX && posX < wallPosX)
             {
                 transform.position -= (afterVec) * (DISATANCE_RADIUS+0.08f);
             }

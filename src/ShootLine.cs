@@ -27,7 +27,7 @@ public class ShootLine : MonoBehaviour
                 return;
             }
             //消去中なら関係がない
-            if (collision.gameObject.GetComponent<Bubble>().deleteCheckFlg == true)
+            if (bubble.deleteCheckFlg)
             {
                 return;
             }
