@@ -50,9 +50,9 @@ public class CycleGamePlantItem : MonoBehaviour
 
         // Sprites are laid out three per item type, one per growth level; type 2 at level 1 uses
         // index 7.
-        if ((plantItem * 3 + level) < plantSprite.Length)
+        if ((plantItem * PlantItem.levelCount + level) < plantSprite.Length)
         {
-            plantImage.sprite = plantSprite[plantItem * 3 + level];
+            plantImage.sprite = plantSprite[plantItem * PlantItem.levelCount + level];
         }
         else 
         {

@@ -16,7 +16,7 @@ public class PlantItem : MonoBehaviour
     /// 60 * 30 = 1800 seconds, so a plant resets 30 minutes after its recorded time.
     /// </summary>
     public static int resetTime = 60 * 30;
-    public static int itemTypeMax = 3;
+    public static int levelCount = 3;
 
     public void SetInfo(int num)
     {
@@ -32,8 +32,8 @@ public class PlantItem : MonoBehaviour
             item = SaveData.PlantItemLoad(this.num);
         }
 
-        // Sprites are grouped per item, itemTypeMax levels each; item 2 at level 1 uses index 7.
-        plantImage.sprite = plantSprite[item * itemTypeMax + level];
+        // Sprites are grouped per item, levelCount levels each; item 2 at level 1 uses index 7.
+        plantImage.sprite = plantSprite[item * levelCount + level];
     }
 
 
@@ -82,7 +82,7 @@ public class PlantItem : MonoBehaviour
         }
         int level = SaveData.PlantLevelLoad(num);
         int item = SaveData.PlantItemLoad(num);
-        plantImage.sprite = plantSprite[item * itemTypeMax + level];
+        plantImage.sprite = plantSprite[item * levelCount + level];
     }
 
     private void GameItemReset()
