@@ -105,10 +105,10 @@ public class Bubble : MonoBehaviour {
     public BubbleType oldBubbleType = new BubbleType();
     public bool autoClearEvaulted;
 
-    public void Initilize(Sprite sprite, int t, int x, int y)
+    public void Initilize(Sprite sprite, int type, int x, int y)
     {
         spriteRenderer.sprite = sprite;
-        bubbleType = (BubbleType)t;
+        bubbleType = (BubbleType)type;
         PositionX = x;
         PositionY = y;
         hitFlg = false;

@@ -87,7 +87,7 @@ public class CycleEndManager : MonoBehaviour
         {
             shownDiaPiace = true;
 
-            bool flg = false;
+            bool exchanged = false;
             int diaNum = 0;
 
             // Every full set of 15 pieces becomes one diamond; with 37 pieces, 2 diamonds are
@@ -96,7 +96,7 @@ public class CycleEndManager : MonoBehaviour
             {
                 if (SaveData.DiamondPiace >= diamondPiaceExchangeNum)
                 {
-                    flg = true;
+                    exchanged = true;
                     SaveData.DiamondPiace -= diamondPiaceExchangeNum;
                     SaveData.Diamond += 1;
 
@@ -110,7 +110,7 @@ public class CycleEndManager : MonoBehaviour
             }
 
             //ダイヤかけら交換表示
-            if (flg)
+            if (exchanged)
             {
                 diamondPiaceObj.SetActive(true);
                 // Writes the leftover piece count straight to the Text, replacing the rolled

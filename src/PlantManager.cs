@@ -39,7 +39,7 @@ public class PlantManager : MonoBehaviour
         int itemCenterFloor = Mathf.FloorToInt(generateCount / 2.0f);
 
         //1-x-1
-        for (int i = 0, int_up = itemCenterFloor; i < int_up; i++)
+        for (int i = 0, max = itemCenterFloor; i < max; i++)
         {
             // Distance from the centre; i = 0 gives 2 with 5 pots, so the outermost pair is placed
             // first.
@@ -50,57 +50,57 @@ public class PlantManager : MonoBehaviour
             }
 
             //値　マイナス
-            CycleGamePlantItem ctm_a = GameObject.Instantiate(plantItemOrigin);
+            CycleGamePlantItem leftItem = GameObject.Instantiate(plantItemOrigin);
             {
-                ctm_a.transform.SetParent(plantItemParent.transform);
+                leftItem.transform.SetParent(plantItemParent.transform);
 
-                ctm_a.transform.localScale = plantItemOrigin.transform.localScale;
+                leftItem.transform.localScale = plantItemOrigin.transform.localScale;
 
                 // Left side, mirrored in x and raised by offset.y per step from the centre.
-                ctm_a.transform.localPosition = new Vector3(
+                leftItem.transform.localPosition = new Vector3(
                     plantItemOrigin.gameObject.transform.localPosition.x + offset.x * centerNum * -1,
                     plantItemOrigin.gameObject.transform.localPosition.y + offset.y * centerNum,
                     0.0f);
 
-                ctm_a.gameObject.SetActive(true);
+                leftItem.gameObject.SetActive(true);
                 // Left items get indexes from 0 upward, right items from the last index down, so
                 // indexes run left to right.
-                ctm_a.SetInfo(i);
+                leftItem.SetInfo(i);
             }
 
             //値　プラス
-            CycleGamePlantItem ctm_p = GameObject.Instantiate(plantItemOrigin);
+            CycleGamePlantItem rightItem = GameObject.Instantiate(plantItemOrigin);
             {
-                ctm_p.transform.SetParent(plantItemParent.transform);
+                rightItem.transform.SetParent(plantItemParent.transform);
 
-                ctm_p.transform.localScale = plantItemOrigin.transform.localScale;
+                rightItem.transform.localScale = plantItemOrigin.transform.localScale;
 
-                ctm_p.transform.localPosition = new Vector3(
+                rightItem.transform.localPosition = new Vector3(
                     plantItemOrigin.gameObject.transform.localPosition.x + offset.x * centerNum,
                     plantItemOrigin.gameObject.transform.localPosition.y + offset.y * centerNum,
                     0.0f);
 
-                ctm_p.gameObject.SetActive(true);
-                ctm_p.SetInfo(generateCount - (i + 1));
+                rightItem.gameObject.SetActive(true);
+                rightItem.SetInfo(generateCount - (i + 1));
             }
         }
 
         //中央
         if ((generateCount % 2) == 1)
         {
-            CycleGamePlantItem ctm = GameObject.Instantiate(plantItemOrigin);
+            CycleGamePlantItem centerItem = GameObject.Instantiate(plantItemOrigin);
             {
-                ctm.transform.SetParent(plantItemParent.transform);
+                centerItem.transform.SetParent(plantItemParent.transform);
 
-                ctm.transform.localScale = plantItemOrigin.transform.localScale;
+                centerItem.transform.localScale = plantItemOrigin.transform.localScale;
 
-                ctm.transform.localPosition = new Vector3(
+                centerItem.transform.localPosition = new Vector3(
                     plantItemOrigin.gameObject.transform.localPosition.x,
                     plantItemOrigin.gameObject.transform.localPosition.y,
                     0.0f);
 
-                ctm.gameObject.SetActive(true);
-                ctm.SetInfo(itemCenterFloor);
+                centerItem.gameObject.SetActive(true);
+                centerItem.SetInfo(itemCenterFloor);
             }
         }
 

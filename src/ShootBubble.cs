@@ -60,10 +60,10 @@ public class ShootBubble : MonoBehaviour
     /*
      * スポーン時設定
      */
-    public void Initilize(Sprite sprite, int t)
+    public void Initilize(Sprite sprite, int shootType)
     {
         spriteRenderer.sprite = sprite;
-        intShootType = t;
+        intShootType = shootType;
 
         oldVec = transform.position;
     }
