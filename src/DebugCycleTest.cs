@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class DebugAutoClearData
 {
     public Vector3 worldPosition;
-    public Vector2Int vec2;
+    public Vector2Int gridPos;
     public int point;
 
     public Vector2Int yosokuPos = Vector2Int.zero;
@@ -20,11 +20,11 @@ public class DebugAutoClearData
     /// <summary>
     /// Sets only position, point and grid cell; prediction fields keep their defaults.
     /// </summary>
-    public DebugAutoClearData(Vector3 pos, int point, Vector2Int vec2)
+    public DebugAutoClearData(Vector3 pos, int point, Vector2Int gridPos)
     {
         worldPosition = pos;
         this.point = point;
-        this.vec2 = vec2;
+        this.gridPos = gridPos;
     }
 
     public DebugAutoClearData(Vector2Int yosokuPos, GameObject yosokuBubble, Vector3 yosokuVec, Vector2Int yosokuBubblePos)
