@@ -103,14 +103,14 @@ public class CycleStageDialog : MonoBehaviour
 
             DateTime nowTime = DateTime.Now;
             //今週の月曜０時を求める
-            DateTime firstDayOfWeekTwoWeeksRecently = GetNearestDayOfWeek(nowTime, DayOfWeek.Monday);
+            DateTime thisWeekMonday = GetNearestDayOfWeek(nowTime, DayOfWeek.Monday);
 
             // Drops the time of day so the boundary is Monday 00:00 local time.
-            firstDayOfWeekTwoWeeksRecently = new DateTime(firstDayOfWeekTwoWeeksRecently.Year, firstDayOfWeekTwoWeeksRecently.Month, firstDayOfWeekTwoWeeksRecently.Day);
+            thisWeekMonday = new DateTime(thisWeekMonday.Year, thisWeekMonday.Month, thisWeekMonday.Day);
 
             // A best score recorded before this Monday midnight belongs to an earlier week and is
             // reset.
-            if ((int)(firstDayOfWeekTwoWeeksRecently - recordTime).TotalSeconds >= 0)
+            if ((int)(thisWeekMonday - recordTime).TotalSeconds >= 0)
             {
                 //遅い場合は初期値を返す
                 SaveData.CycleBestScore = 0;

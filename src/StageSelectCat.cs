@@ -69,7 +69,7 @@ public class StageSelectCat : MonoBehaviour
 
     Vector3 startScale = Vector3.one;
 
-    private string[] openAnimHash = { "Test tube Green", "Test tube Blue", "Test tube Rainbow" };
+    private string[] openAnimNames = { "Test tube Green", "Test tube Blue", "Test tube Rainbow" };
 
     private Vector3 openStartPos = Vector3.zero;
     private Vector2Int openStartVec = Vector2Int.zero;
@@ -332,7 +332,7 @@ public class StageSelectCat : MonoBehaviour
         catParent[1].SetActive(false);
         catAnim.SetTrigger("Open");
         // Star count 1..3 picks the green, blue or rainbow clip; 0 stars gives index -1.
-        int hashGet = Animator.StringToHash(openAnimHash[(SaveData.StarLoad(GameController.StageNumber)) - 1]);
+        int hashGet = Animator.StringToHash(openAnimNames[(SaveData.StarLoad(GameController.StageNumber)) - 1]);
         sikenkanAnim.gameObject.SetActive(true);
         sikenkanAnim.SetInteger("Type", SaveData.StarLoad(GameController.StageNumber));
         sikenkanAnim.Play(hashGet);

@@ -402,29 +402,29 @@ public class StageSelectManager : MonoBehaviour
             float pos = float.Parse(values[3]);
 
             float scale = 1f;
-            // With 5 or more fields, the fifth is scale. The offsets follow only when more fields
-            // are present.
+            // With 5 or more fields, the fifth is scale. The float delay, range and speed follow only
+            // when more fields are present.
             if (values.Length >= 5)
             {
                 scale = float.Parse(values[4]);
             }
-            float offsetX = 0f;
+            float delayTime = 0f;
             if (values.Length > 5)
             {
-                offsetX = float.Parse(values[5]);
+                delayTime = float.Parse(values[5]);
             }
-            float offsetY = 0f;
+            float floatRange = 0f;
             if (values.Length > 6)
             {
-                offsetY = float.Parse(values[6]);
+                floatRange = float.Parse(values[6]);
             }
-            float offsetZ = 0f;
+            float floatSpeed = 0f;
             if (values.Length > 7)
             {
-                offsetZ = float.Parse(values[7]);
+                floatSpeed = float.Parse(values[7]);
             }
 
-            stageDataList.Add(new BlockData(orderIds, front, back, pos, scale, offsetX, offsetY, offsetZ));
+            stageDataList.Add(new BlockData(orderIds, front, back, pos, scale, delayTime, floatRange, floatSpeed));
         }
     }
 

@@ -136,8 +136,8 @@ public class TicketManager : MonoBehaviour
             System.DateTime nowTime = System.DateTime.Now;
 
             // 経過時間(秒)
-            double restTime = (nowTime - beforTime).TotalSeconds;
-            if (restTime > TicketRepairTime)
+            double elapsedTime = (nowTime - beforTime).TotalSeconds;
+            if (elapsedTime > TicketRepairTime)
             {
 
                 TicketPlus(1);
