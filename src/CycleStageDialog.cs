@@ -48,7 +48,7 @@ public class CycleStageDialog : MonoBehaviour
         if (TicketManager.IsTicketHave() == true)
         {
             useTicket = true;
-            useItemImage.sprite = useItemSprites[0];
+            useItemImage.sprite = useItemSprites[(int)UseItemIcon.TICKET];
         }
         else
         {
@@ -56,12 +56,12 @@ public class CycleStageDialog : MonoBehaviour
             if (LifeManager.IsLifeHave(cycleUseLife) == false)
             {
                 notTicketLife = true;
-                useItemImage.sprite = useItemSprites[0];
+                useItemImage.sprite = useItemSprites[(int)UseItemIcon.TICKET];
             }
             else
             {
                 notTicketLife = false;
-                useItemImage.sprite = useItemSprites[1];
+                useItemImage.sprite = useItemSprites[(int)UseItemIcon.LIFE];
             }
 
         }

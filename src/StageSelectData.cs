@@ -4,7 +4,7 @@
 public class StageSelectData
 {
     /// <summary>ワールド枠数</summary>
-    const int WorldSlot = 4;
+    public const int WorldSlot = 4;
 
     /// <summary>ワールドごとのWorldData行（1行目はヘッダ）</summary>
     public static string[][] stageData = NewSlots();

@@ -2070,7 +2070,7 @@ public class StageSelectManager : MonoBehaviour
         // 現在時刻を取得
         System.DateTime time = System.DateTime.Now;
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < PlantManager.generateCount; i++)
         {
             SaveData.PlantTimeRecord(i, time.ToString());
         }

@@ -50,7 +50,7 @@ public class TicketChackDialog : MonoBehaviour
             CycleStageDialog.useTicket = false;
 
             //ライフ無し
-            if (!LifeManager.IsLifeHave(2))
+            if (!LifeManager.IsLifeHave(CycleStageDialog.cycleUseLife))
             {
                 CycleStageDialog.notTicketLife = true;
 

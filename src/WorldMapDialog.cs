@@ -68,7 +68,7 @@ public class WorldMapDialog : MonoBehaviour
         }
 
         // At most four world cards are shown.
-        if (worldNum > 4) worldNum = 4;
+        if (worldNum > StageSelectData.WorldSlot) worldNum = StageSelectData.WorldSlot;
 
         for (int i = 0; i < worldNum; i++)
         {
