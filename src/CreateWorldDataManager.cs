@@ -248,7 +248,7 @@ public class CreateWorldDataManager : MonoBehaviour
 
         // Shifts the parent down by half the height of the top cell, so the diamond is vertically
         // centred. For a 9x9 grid with offset.y 0.5 the shift is (8*0.5+8*0.5)*0.5 = -4.
-        blockParent.transform.localPosition = new Vector3(0, ((((float)this.mapSize.y - 1) * this.offset.y) + (((float)this.mapSize.x - 1) * this.offset.y)) * 0.5f * -1f, 0);
+        blockParent.transform.localPosition = new Vector3(0, (((this.mapSize.y - 1) * this.offset.y) + ((this.mapSize.x - 1) * this.offset.y)) * 0.5f * -1f, 0);
     }
 
 

@@ -146,7 +146,7 @@ public class NormalStageDialog : MonoBehaviour
 
                 // Each cell can overwrite missionType, so the mission shown is the type of the
                 // last matching cell in the map.
-                BubbleTypeSet(str[j].ToString());
+                BubbleTypeSet(str[j]);
             }
         }
 
