@@ -11,7 +11,7 @@ public class ButtonRectSet : Button
 
     private Vector3 mousePos = new Vector3();
     private float rangeSize = 40;
-    private PointerEventData ed;
+    private PointerEventData pressEventData;
 
     void Update()
     {
@@ -24,7 +24,7 @@ public class ButtonRectSet : Button
             // the button, and uses the press's event data.
             if (isPressing == true && range < rangeSize)
             {
-                base.OnPointerClick(ed);
+                base.OnPointerClick(pressEventData);
             }
 
             isPressing = false;
@@ -39,7 +39,7 @@ public class ButtonRectSet : Button
         isPressing = true;
 
         mousePos = Input.mousePosition;
-        ed = eventData;
+        pressEventData = eventData;
     }
 
     /// <summary>

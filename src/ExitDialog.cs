@@ -29,7 +29,7 @@ public class ExitDialog : MonoBehaviour
     private void OnEnable()
     {
 
-        bool term = false;                          //ボタン設定が取れなかったか
+        bool buttonSettingMissing = false;                          //ボタン設定が取れなかったか
 
         // Settings are read again from ServerSave each time the dialog opens.
         ServerUrlButtonUse = ServerSave.ServerUrlButtonUse2;
@@ -64,7 +64,7 @@ public class ExitDialog : MonoBehaviour
         {
             // The three lists must have the same nonzero count, or the link button is hidden.
             // Example: 2 titles, 2 English titles and 1 URL hide it.
-            term = true;
+            buttonSettingMissing = true;
         }
         else
         {
@@ -81,7 +81,7 @@ public class ExitDialog : MonoBehaviour
         if ( string.IsNullOrEmpty(ServerButtonTitleString) )
         {
             // An empty chosen Japanese title also hides the button, even for English players.
-            term = true;
+            buttonSettingMissing = true;
         }
 
         //日本語ならテキストを日本語に
@@ -96,7 +96,7 @@ public class ExitDialog : MonoBehaviour
         }
 
         //ServerUrlButtonUseが1かつ上の３つの条件が設定通りならばボタンを有効にする
-        if(ServerUrlButtonUse == 1 && term == false)
+        if(ServerUrlButtonUse == 1 && buttonSettingMissing == false)
         {
             // ServerUrlButtonUse must be exactly 1. With the link shown, the side buttons move out
             // to ±130 and shrink to 115 wide; otherwise they sit at ±90 and are 145 wide. Only x

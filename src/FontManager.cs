@@ -76,12 +76,12 @@ public class FontManager : MonoBehaviour
 	IEnumerator ChineseTextRefresh(Text text)
 	{
 		yield return new WaitForEndOfFrame();
-		var map = text.text;
+		var savedText = text.text;
 		if (text != null)
 			text.text = "　";
 
 		yield return new WaitForEndOfFrame();
 		if (text != null)
-			text.text = map;
+			text.text = savedText;
 	}
 }

@@ -81,11 +81,11 @@ public class RollText : MonoBehaviour
     {
         if(nowNum < textNum)
         {
-            float frameS = 1.0f / Time.deltaTime;
+            float framesPerSecond = 1.0f / Time.deltaTime;
 
             // Adds textNum / (fps * rollTime) each frame, so the roll takes about rollTime
             // seconds; for 3000 in 3 s at 60 fps, 16.7 per frame.
-            float setNum = textNum / (frameS * rollTime);
+            float setNum = textNum / (framesPerSecond * rollTime);
 
             nowNum += setNum;
 

@@ -237,19 +237,19 @@ public class SoundManager : MonoBehaviour
     public static void PlayMe(string name, float volume = 0f)
     {
         if (Application.loadedLevelName == SceneName.Main.ToString()) return;
-        float length = 0f;
-        for (int i = 0, length2 = SeSources.Length; i < length2; ++i)
+        float seSeconds = 0f;
+        for (int i = 0, length = SeSources.Length; i < length; ++i)
         {
             if (SeSources[i].clip.name == name)
             {
-                length = SeSources[i].clip.length;
+                seSeconds = SeSources[i].clip.length;
                 SeSources[i].Play();
                 break;
             }
         }
         if (SoundManager.Instance != null)
         {
-            Instance.MeBgmVolumeContorol(length, volume);
+            Instance.MeBgmVolumeContorol(seSeconds, volume);
         }
     }
     	
