@@ -12,7 +12,7 @@ namespace SceneChangeEffect
 		[SerializeField]
 		private CanvasGroup image;
 		//今のAの色情報
-		private float color;
+		private float alpha;
 		//フェードインフェードアウトのスピード
 		[SerializeField]
 		private float speed = 0.001f;
@@ -22,9 +22,9 @@ namespace SceneChangeEffect
 		{
 			gameObject.SetActive(true);
 			DontDestroyOnLoad(gameObject);
-			color = image.alpha;
-			color = 1.0f;
-			image.alpha = color;
+			alpha = image.alpha;
+			alpha = 1.0f;
+			image.alpha = alpha;
 		}
 
 		//シーンの読み込みが始まった時に1度だけ呼ばれる
@@ -32,36 +32,36 @@ namespace SceneChangeEffect
 		{
 			gameObject.SetActive(true);
 			DontDestroyOnLoad(gameObject);
-			color = image.alpha;
-			color = 0.0f;
-			image.alpha = color;
+			alpha = image.alpha;
+			alpha = 0.0f;
+			image.alpha = alpha;
 		}
 
 		//読み込み時のエフェクト（Aの値を減らすことで、だんだんと透明になっていく）
 		public bool LoadEffectIn()
 		{
-			color -= speed;
-			if (color <= 0f)
+			alpha -= speed;
+			if (alpha <= 0f)
 			{
-				color = 0f;
-				image.alpha = color;
+				alpha = 0f;
+				image.alpha = alpha;
 				return true;
 			}
-			image.alpha = color;
+			image.alpha = alpha;
 			return false;
 		}
 
 		//終了時のエフェクト（Aの値を増やすことで、透明からだんだん色がついていく）
 		public bool LoadEffectOut()
 		{
-			color += speed;
-			if (color >= 1f)
+			alpha += speed;
+			if (alpha >= 1f)
 			{
-				color = 1f;
-				image.alpha = color;
+				alpha = 1f;
+				image.alpha = alpha;
 				return true;
 			}
-			image.alpha = color;
+			image.alpha = alpha;
 			return false;
 		}
 		//アイドル
