@@ -49,17 +49,13 @@ public class DialogOpenClose : MonoBehaviour
         }
 
         // Openを入れる
-        string frameAnimName = "Animation/DialogFrameOpenAnimation";
         // Only the runtimeAnimatorController of each loaded Resources object is used.
-        dialogFrameOpenAnim = Resources.Load<Animator>(frameAnimName);
-        string filterAnimName = "Animation/DialogFilterOpenAnimation";
-        dialogFilterOpenAnim = Resources.Load<Animator>(filterAnimName);
+        dialogFrameOpenAnim = Resources.Load<Animator>("Animation/DialogFrameOpenAnimation");
+        dialogFilterOpenAnim = Resources.Load<Animator>("Animation/DialogFilterOpenAnimation");
 
         // Closeを入れる
-        string frameCloseAnimName = "Animation/DialogFrameCloseAnimation";
-        dialogFrameCloseAnim = Resources.Load<Animator>(frameCloseAnimName);
-        string filterCloseAnimName = "Animation/DialogFilterCloseAnimation";
-        dialogFilterCloseAnim = Resources.Load<Animator>(filterCloseAnimName);
+        dialogFrameCloseAnim = Resources.Load<Animator>("Animation/DialogFrameCloseAnimation");
+        dialogFilterCloseAnim = Resources.Load<Animator>("Animation/DialogFilterCloseAnimation");
 
         frameAnim.runtimeAnimatorController = dialogFrameOpenAnim.runtimeAnimatorController;
         backFilterAnim.runtimeAnimatorController = dialogFilterOpenAnim.runtimeAnimatorController;

@@ -29,13 +29,11 @@ public class MainManager : MainManagerBase
     {
         get
         {
-            User u = new User();
-            return u.GenerateId;
+            return new User().GenerateId;
         }
         set
         {
-            User u = new User();
-            u.GenerateId = value;
+            new User().GenerateId = value;
         }
     }
 
@@ -76,7 +74,7 @@ public class MainManager : MainManagerBase
     protected override void OnInitializeProgress(int current, int max)
     {
         // With 4 steps this gives 0, 25, 50 and 75, then 100 at the end.
-        nowMax = (float)current / (float)max * 100;
+        nowMax = (float)current / max * 100;
     }
 
     protected override void OnInitializeCompleted()

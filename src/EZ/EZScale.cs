@@ -127,13 +127,11 @@ namespace EZ
 
         private void ValueSet()
         {
-            var value = nowValue;
-
             if ( target != null)
             {
                 // The same value is used on all three axes, so a negative value mirrors the object
                 // on every axis.
-                target.transform.localScale = new Vector3(value, value, value);
+                target.transform.localScale = new Vector3(nowValue, nowValue, nowValue);
             }
         }
     }
