@@ -80,6 +80,6 @@ public abstract class MainManagerBase : MonoBehaviour
         // are done.
         while (nowGaugePercent < 100) { yield return null; }
         yield return new WaitForSeconds(0.1f);
-        SceneChange.FadeInOut(1);
+        SceneChange.FadeInOut((int)SceneName.Title);
     }
 }
