@@ -77,7 +77,7 @@ public class LocalNotificationController : MonoBehaviour
 
             {
                 // 432000 seconds is five days, the general reminder to play.
-                var target3 = 432000;
+                var target3 = SaveData.NoticeReturnTime;
                 string message3 = string.Empty;
                     if(Language.NowLanguage == Language.LANGUAGE.Japanese)
                     {

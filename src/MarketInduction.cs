@@ -55,7 +55,7 @@ public class MarketInduction : MonoBehaviour
 	{
 		// Clearing MarketUpdateFlg marks the update prompt as handled, whichever button is
 		// pressed.
-		Application.OpenURL("market://details?id=com.obveza.bubblecatworld");
+		Application.OpenURL(SaveData.MarketURL);
 		MarketUpdateFlg = false;
 	}
 

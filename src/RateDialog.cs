@@ -94,7 +94,7 @@ public class RateDialog : MonoBehaviour {
         PlayerPrefs.Save();
 
         gameObject.SetActive(false);
-        Application.OpenURL("market://details?id=com.obveza.bubblecatworld");
+        Application.OpenURL(SaveData.MarketURL);
 
     }
 
