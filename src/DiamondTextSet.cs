@@ -85,7 +85,7 @@ public class DiamondTextSet : MonoBehaviour
     int HaveNum()
     {
         // Every item type returns Diamond.
-        if ( (int)itemType == (int)ItemType.Diamond)
+        if ( itemType == ItemType.Diamond)
         {
             return SaveData.Diamond;
         }

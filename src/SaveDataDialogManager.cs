@@ -38,9 +38,9 @@ public class SaveDataDialogManager : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(UsedTakeover.Instance.Uid))
 		{
-			switch ((int)Language.NowLanguage)
+			switch (Language.NowLanguage)
 			{
-				case (int)Language.LANGUAGE.Japanese:
+				case Language.LANGUAGE.Japanese:
 					saveButtonText.text = saveButtonStrList[0];
 					break;
 				default:
@@ -51,9 +51,9 @@ public class SaveDataDialogManager : MonoBehaviour
 		}
 		else
 		{
-			switch ((int)Language.NowLanguage)
+			switch (Language.NowLanguage)
 			{
-				case (int)Language.LANGUAGE.Japanese:
+				case Language.LANGUAGE.Japanese:
 					saveButtonText.text = saveButtonStrList[1];
 					break;
 				default:

@@ -183,9 +183,9 @@ public class SaveDataIDDialog : MonoBehaviour
 
 	public void LanguageChange()
 	{
-		switch ((int)Language.NowLanguage)
+		switch (Language.NowLanguage)
 		{
-			case (int)Language.LANGUAGE.Japanese:
+			case Language.LANGUAGE.Japanese:
 				errorMessege.text = textStr[nowtextStrNum];
 				break;
 			default:

@@ -50,7 +50,7 @@ namespace JALNEDOR
 			}
 
 			//スター獲得数の獲得割合を<現在獲得スター数/ステージ数/パーセント>にしたstring
-			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / (float)levelMax * 100f) + "%";
+			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / levelMax * 100f) + "%";
 
 			//ワールド毎のゲット数を「_」区切りにしたstring
 			string stringWorldStar = string.Empty;
@@ -129,7 +129,7 @@ namespace JALNEDOR
 			}
 
 			//スター獲得数の獲得割合を<現在獲得スター数/ステージ数/パーセント>にしたstring
-			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / (float)levelMax * 100f) + "%";
+			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / levelMax * 100f) + "%";
 
 			//ワールド毎のゲット数を「_」区切りにしたstring
 			string stringWorldStar = string.Empty;
@@ -202,7 +202,7 @@ namespace JALNEDOR
 			}
 
 			//スター獲得数の獲得割合を<現在獲得スター数/ステージ数/パーセント>にしたstring
-			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / (float)levelMax * 100f) + "%";
+			string starRate = totleStar + "_" + levelMax + "_" + (int)((float)totleStar / levelMax * 100f) + "%";
 
 			//ワールド毎のゲット数を「_」区切りにしたstring
 			string stringWorldStar = string.Empty;
