@@ -18,7 +18,7 @@ namespace JALNEDOR
 		{
 			// A null response is treated as a failed request: failure runs if given, then the
 			// error is logged. Success runs only with a non-null response.
-			Action<JsonBase> s = (json) =>
+			Action<JsonBase> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -39,7 +39,7 @@ namespace JALNEDOR
 				"sub_string", sub_string,
 				"debug", GameController.DebugMode ? 1 : 0,
 				"app_ver", Application.version
-				).Start<JsonBase>(s);
+				).Start<JsonBase>(callback);
 		}
 	}
 }

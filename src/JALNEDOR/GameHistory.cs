@@ -18,7 +18,7 @@ namespace JALNEDOR
 		{
 			// A null response counts as failure: failure runs first, then the error is logged.
 			// Success never sees null.
-			Action<JsonBase> s = (json) =>
+			Action<JsonBase> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -49,7 +49,7 @@ namespace JALNEDOR
 				"sub_int", sub_int,
 				"sub_string", sub_string,
 				"app_ver", Application.version
-			).Start<JsonBase>(s);
+			).Start<JsonBase>(callback);
 
 		}
 
@@ -61,7 +61,7 @@ namespace JALNEDOR
 		public static void InsertVideo(string type_name, int type_id, int get_type, int get_num, int play_level, int play_count, int sub_int, string sub_string, Action<JsonBase> success = null, Action failure = null)
 		{
 			// Same null handling as InsertGameNormal. Only a non-null response reaches success.
-			Action<JsonBase> s = (json) =>
+			Action<JsonBase> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -84,7 +84,7 @@ namespace JALNEDOR
 				"sub_int", sub_int,
 				"sub_string", sub_string,
 				"app_ver", Application.version
-			).Start<JsonBase>(s);
+			).Start<JsonBase>(callback);
 		}
 
 		/// <summary>

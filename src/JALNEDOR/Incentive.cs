@@ -19,7 +19,7 @@ namespace JALNEDOR
 		/// </summary>
 		public static JsonController SetDefaultIncentive(Action<IncentiveJson> callback)
 		{
-			Action<IncentiveJson> s = (json) =>
+			Action<IncentiveJson> onResponse = (json) =>
 			{
 				if (json == null)
 				{
@@ -35,7 +35,7 @@ namespace JALNEDOR
 			// HTTP POST
 			return new JsonController(Url.Incentive("GetDefaultIncentive"),
 				"generate_id", MainManager.GenerateId
-			).Start<IncentiveJson>(s);
+			).Start<IncentiveJson>(onResponse);
 		}
 	}
 

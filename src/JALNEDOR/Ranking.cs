@@ -18,7 +18,7 @@ namespace JALNEDOR
 		{
 			// Posts to the ranking URL with no extra fields and returns the started controller. A
 			// null RankingJson runs failure and logs the error.
-			Action<RankingJson> s = (json) =>
+			Action<RankingJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -30,7 +30,7 @@ namespace JALNEDOR
 
 			// HTTP POST
 			return new JsonController(Url.Ranking("GetRankingList"))
-				.Start<RankingJson>(s);
+				.Start<RankingJson>(callback);
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace JALNEDOR
 		{
 			// The score sent is SaveData.CycleBestScore, together with the saved user name and
 			// generate_id.
-			Action<RankingJson> s = (json) =>
+			Action<RankingJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -57,7 +57,7 @@ namespace JALNEDOR
 				"generate_id", MainManager.GenerateId,
 				"user_name", SaveData.UserName,
 				"score", SaveData.CycleBestScore
-				).Start<RankingJson>(s);
+				).Start<RankingJson>(callback);
 		}
 
 		/// <summary>
@@ -68,7 +68,7 @@ namespace JALNEDOR
 		public static JsonController UpDateRankingNameList(Action<RankingJson> success = null, Action failure = null)
 		{
 			// Sends only generate_id and the saved user name. The score is not resent.
-			Action<RankingJson> s = (json) =>
+			Action<RankingJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -82,7 +82,7 @@ namespace JALNEDOR
 			return new JsonController(Url.Ranking("UpDateRankingNameList"),
 				"generate_id", MainManager.GenerateId,
 				"userName", SaveData.UserName
-			).Start<RankingJson>(s);
+			).Start<RankingJson>(callback);
 		}
 	}
 

@@ -18,7 +18,7 @@ namespace JALNEDOR
 		{
 			// A null UserJson runs failure, if given, and then logs. Success is called only with a
 			// non-null response.
-			Action<UserJson> s = (json) =>
+			Action<UserJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -89,7 +89,7 @@ namespace JALNEDOR
 				"progress", SaveData.BestStageNum,
 				"star_rate", starRate,
 				"world_star", stringWorldStar
-			).Start<UserJson>(s);
+			).Start<UserJson>(callback);
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace JALNEDOR
 		{
 			// Builds the same payload as Send and adds total_login_count. Any change to the star
 			// fields must be made in all three senders.
-			Action<UserJson> s = (json) =>
+			Action<UserJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -163,7 +163,7 @@ namespace JALNEDOR
 				"star_rate", starRate,
 				"world_star", stringWorldStar,
 				"total_login_count", SaveData.TotalLogin
-			).Start<UserJson>(s);
+			).Start<UserJson>(callback);
 		}
 
 		/// <summary>
@@ -174,7 +174,7 @@ namespace JALNEDOR
 		public static JsonController SendAddOutProgress(Action<UserJson> success = null, Action failure = null)
 		{
 			// Same payload as SendAddLogin, plus out_progress from SaveData.
-			Action<UserJson> s = (json) =>
+			Action<UserJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -237,7 +237,7 @@ namespace JALNEDOR
 				"world_star", stringWorldStar,
 				"total_login_count", SaveData.TotalLogin,
 				"out_progress", SaveData.OutProgress
-			).Start<UserJson>(s);
+			).Start<UserJson>(callback);
 		}
 
 		/// <summary>
@@ -249,7 +249,7 @@ namespace JALNEDOR
 		{
 			// Sends only generate_id and the current diamond count, with none of the star or item
 			// fields.
-			Action<UserJson> s = (json) =>
+			Action<UserJson> callback = (json) =>
 			{
 				if (json == null)
 				{
@@ -263,7 +263,7 @@ namespace JALNEDOR
 			return new JsonController(Url.UserData("LoginGetSend"),
 				"generate_id", MainManager.GenerateId,
 				"diamond", SaveData.Diamond
-			).Start<UserJson>(s);
+			).Start<UserJson>(callback);
 		}
 	}
 

@@ -416,9 +416,9 @@ namespace JALNEDOR
         /// The full JSON is written to the log on every call.
         /// </summary>
         public string ToJSON () {
-           string strin = JsonUtility.ToJson(this);
-           Debug.Log("ToJSON : \n" + strin);
-           return strin;
+           string json = JsonUtility.ToJson(this);
+           Debug.Log("ToJSON : \n" + json);
+           return json;
         }
 
         /// <summary>
