@@ -13,21 +13,21 @@ public class GeneralController : MonoBehaviour
     public static void GetGeneral()
     {
         var general = new General();
-        general.GetGeneralList((GeneralJson) =>
+        general.GetGeneralList((json) =>
         {
             GeneralChecked = true;
 
-            if (GeneralJson != null)
+            if (json != null)
             {
-                if (GeneralJson.generalList == null || GeneralJson.generalList.Count == 0)
+                if (json.generalList == null || json.generalList.Count == 0)
                 {
                     Debug.Log("<color=yellow>【サーバーチェック】失敗1 EMPTY</color>");
                     return;
                 }
 
-                for (int i = 0; i < GeneralJson.generalList.Count; i++)
+                for (int i = 0; i < json.generalList.Count; i++)
                 {
-                    var generalDto = GeneralJson.generalList[i];
+                    var generalDto = json.generalList[i];
                     // Each row id routes its generic int and string fields to one settings area;
                     // unknown ids are ignored.
                     switch(generalDto.id)

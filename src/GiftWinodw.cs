@@ -132,10 +132,10 @@ public class GiftWinodw : MonoBehaviour
 			indexList[n].getTimeLabel.text = string.Empty;
 		}
 
-		bool causeObj = indexList.Count > 0;
-		newLabel.gameObject.SetActive(causeObj);
-		newLabel2.gameObject.SetActive(causeObj);
-		newLabel3.gameObject.SetActive(causeObj);
+		bool hasPresent = indexList.Count > 0;
+		newLabel.gameObject.SetActive(hasPresent);
+		newLabel2.gameObject.SetActive(hasPresent);
+		newLabel3.gameObject.SetActive(hasPresent);
 	}
 
 	public void GetHistory()

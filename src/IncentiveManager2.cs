@@ -75,27 +75,27 @@ public class IncentiveManager2 : IncentiveController
       return;
     }
 
-    var nokori = string.Empty;
+    var itemName = string.Empty;
     switch (IncentiveDto.incentiveType)
     {
         case 1:
             SaveData.Diamond += IncentiveDto.incentiveVolume;
-            nokori = "ダイヤ";
+            itemName = "ダイヤ";
             break;
         case 2:
             SaveData.ItemPenetrationHave += IncentiveDto.incentiveVolume;
-            nokori = "貫通";
+            itemName = "貫通";
             break;
         case 3:
             SaveData.ItemAlmightyHave += IncentiveDto.incentiveVolume;
-            nokori = "オール";
+            itemName = "オール";
             break;
         case 4:
             SaveData.ItemColorChangeHave += IncentiveDto.incentiveVolume;
-            nokori = "色変更";
+            itemName = "色変更";
             break;
     }
 
-    Debug.Log("付与:" + nokori + " +" + IncentiveDto.incentiveVolume);
+    Debug.Log("付与:" + itemName + " +" + IncentiveDto.incentiveVolume);
   }
 }

@@ -81,18 +81,18 @@ public class LoginBonusManager : MonoBehaviour
 			loginBonusIconArray = new List<LoginBonusIcon>();
 			for (int i = 0, iMax = LoginBonusList.Count; i < iMax; i++)
 			{
-				var temp = Instantiate<LoginBonusIcon>(loginBonusIconOriginal);
-				temp.transform.SetParent(loginBonusIconOriginal.transform.parent);
-				temp.transform.localScale = loginBonusIconOriginal.transform.localScale;
-				temp.transform.position = loginBonusIconOriginal.transform.position;
-				loginBonusIconArray.Add(temp);
+				var icon = Instantiate<LoginBonusIcon>(loginBonusIconOriginal);
+				icon.transform.SetParent(loginBonusIconOriginal.transform.parent);
+				icon.transform.localScale = loginBonusIconOriginal.transform.localScale;
+				icon.transform.position = loginBonusIconOriginal.transform.position;
+				loginBonusIconArray.Add(icon);
 
 				loginBonusIconArray[i].numText.text = "x" + LoginBonusList[i].giftNum;
 				// giftSpriteList is indexed by the GiftType value, so it needs at least one sprite
 				// per enum member, in enum order.
 				loginBonusIconArray[i].giftImage.sprite = giftSpriteList[(int)LoginBonusList[i].giftType];
 
-				temp.gameObject.SetActive(true);
+				icon.gameObject.SetActive(true);
 			}
 		}
 

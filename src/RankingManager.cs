@@ -122,10 +122,10 @@ public class RankingManager : MonoBehaviour
 				for (int i = 0; i < max; i++)
 				{
 
-                    RankingItem o = Instantiate(rankingItemOrigin);
-                    o.transform.SetParent(rankingItemParent);
-                    o.transform.localScale = rankingItemOrigin.transform.localScale;
-                    o.gameObject.SetActive(true);
+                    RankingItem item = Instantiate(rankingItemOrigin);
+                    item.transform.SetParent(rankingItemParent);
+                    item.transform.localScale = rankingItemOrigin.transform.localScale;
+                    item.gameObject.SetActive(true);
 
                     if (i > 0)
                     {
@@ -134,18 +134,18 @@ public class RankingManager : MonoBehaviour
                         {
                             // Ties reuse the previous row's shown rank, so 500, 500, 400 ranks as
                             // 1, 1, 3; this relies on rankingItemList matching the data index.
-                            o.SetInfo(rankingItemList[i - 1].rank, rankingDataList[i]);
+                            item.SetInfo(rankingItemList[i - 1].rank, rankingDataList[i]);
                         }
                         else
                         {
-                            o.SetInfo(i + 1, rankingDataList[i]);
+                            item.SetInfo(i + 1, rankingDataList[i]);
                         }
                     }
                     else
                     {
-                        o.SetInfo(i + 1, rankingDataList[i]);
+                        item.SetInfo(i + 1, rankingDataList[i]);
                     }
-                    rankingItemList.Add(o);
+                    rankingItemList.Add(item);
 				}
 
                 finish = true;
