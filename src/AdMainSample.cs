@@ -16,7 +16,7 @@ public class AdMainSample : AdEventBase
     protected Text _log = null;
 
     protected Action _update = null;
-    protected string _temp = string.Empty;
+    protected string _pendingLog = string.Empty;
 
     #region Unity functions.
     private void Update()
@@ -26,12 +26,12 @@ public class AdMainSample : AdEventBase
             _update.Invoke();
         }
 
-        // Events add text to _temp, and Update moves it into the UI Text once per frame, newest
+        // Events add text to _pendingLog, and Update moves it into the UI Text once per frame, newest
         // entry first.
-        if (!string.IsNullOrEmpty(_temp))
+        if (!string.IsNullOrEmpty(_pendingLog))
         {
-            _log.text = _temp + "\n" + _log.text;
-            _temp = string.Empty;
+            _log.text = _pendingLog + "\n" + _log.text;
+            _pendingLog = string.Empty;
         }
     }
     #endregion
@@ -52,13 +52,13 @@ public class AdMainSample : AdEventBase
         _adLauncher.LoadAd(this);
         // CurrenrtAdView can be null when no ad view is chosen, and this line and the event
         // handlers below would then throw.
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : LoadAd\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : LoadAd\n" + _pendingLog;
     }
 
     public void Show()
     {
         _adLauncher.ShowAd();
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : ShowAd\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : ShowAd\n" + _pendingLog;
     }
 
     public void SwitchActive(GameObject g)
@@ -74,38 +74,38 @@ public class AdMainSample : AdEventBase
     {
         Debug.Log("########## OnAdLoaded");
         _update = null;
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdLoaded\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdLoaded\n" + _pendingLog;
     }
 
     public override void OnAdFailedToLoad(params System.Object[] args)
     {
         Debug.Log("########## OnAdFailedToLoad");
         _update = null;
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdFailedToLoad\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdFailedToLoad\n" + _pendingLog;
     }
 
     public override void OnAdOpening(params System.Object[] args)
     {
         Debug.Log("########## OnAdOpening");
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdOpening\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdOpening\n" + _pendingLog;
     }
 
     public override void OnAdClosed(params System.Object[] args)
     {
         Debug.Log("########## OnAdClosed");
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdClosed\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdClosed\n" + _pendingLog;
     }
 
     public override void OnAdLeavingApplication(params System.Object[] args)
     {
         Debug.Log("########## OnAdLeavingApplication");
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdLeavingApplication\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdLeavingApplication\n" + _pendingLog;
     }
 
     public override void OnAdRewarded(params System.Object[] args)
     {
         Debug.Log("########## OnAdRewarded");
-        _temp = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdRewarded\n" + _temp;
+        _pendingLog = _adLauncher.CurrenrtAdView.GetType().Name + " : OnAdRewarded\n" + _pendingLog;
     }
     #endregion
 }

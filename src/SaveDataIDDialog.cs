@@ -89,7 +89,7 @@ public class SaveDataIDDialog : MonoBehaviour
 
 		// UIDの被りチェック
 		connect = true;
-		UsedTakeover.Instance.CheckName(inputField[0].text, TextChackSuccess);
+		UsedTakeover.Instance.CheckName(inputField[0].text, NameChackSuccess);
 
 		while (connect)
 		{
@@ -98,7 +98,7 @@ public class SaveDataIDDialog : MonoBehaviour
 
 		// パスワードチェック
 		connect = true;
-		UsedTakeover.Instance.CheckPassword(inputField[1].text, TextChackSuccess2);
+		UsedTakeover.Instance.CheckPassword(inputField[1].text, PasswordChackSuccess);
 
 		while (connect)
 		{
@@ -131,13 +131,13 @@ public class SaveDataIDDialog : MonoBehaviour
 		loadObj.SetActive(false);
 	}
 
-	private void TextChackSuccess(bool result)
+	private void NameChackSuccess(bool result)
 	{
 		connect = false;
 		inputOk[0] = result;
 	}
 
-	private void TextChackSuccess2(bool result)
+	private void PasswordChackSuccess(bool result)
 	{
 		connect = false;
 		inputOk[1] = result;
