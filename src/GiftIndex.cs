@@ -58,8 +58,7 @@ public class GiftIndex : MonoBehaviour
 
 	private void GetGift()
 	{
-		string id = MainManager.GenerateId;
-		present.GetPresent(id, new int[] { this.id }, GetEnd);
+		present.GetPresent(MainManager.GenerateId, new int[] { this.id }, GetEnd);
 
 		gameObject.SetActive(false);
 	}

@@ -11,9 +11,7 @@ namespace TapjoyUnity {
 		/// </summary>
 		public override string GetFyberUserId ()
 		{
-			string fyberUserId = string.Empty;
-
-			return fyberUserId;
+			return string.Empty;
 		}
 	}
 	}
